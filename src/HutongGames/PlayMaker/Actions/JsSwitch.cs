@@ -1,0 +1,64 @@
+using UnityEngine;
+using HutongGames.PlayMaker;
+using JsonFx.Json;
+namespace HutongGames.PlayMaker.Actions {
+	[ActionCategory("FB2")]
+	[Tooltip("Sends an Event based on the value of an Integer Variable.")]
+	public class JsSwitch : FsmStateAction {
+		[RequiredField]
+		public FsmString jsVariable;
+		[CompoundArray("Switches", "Compare", "Send Event")]
+		public FsmString[] jsCompareTo;
+		public FsmEvent[] sendEvent;
+		public bool everyFrame;
+		public override void Reset() {
+			jsVariable = null;
+			jsCompareTo = new FsmString[1];
+			sendEvent = new FsmEvent[1];
+			everyFrame = false;
+		}
+		
+		public override void OnEnter() {
+			DoIntSwitch();
+			if (!everyFrame) {
+				Finish();
+			}
+		}
+		
+		public override void OnUpdate() {
+			DoIntSwitch();
+		}
+		
+		void DoIntSwitch() {
+			
+			// An unset variable sends no event.
+			if (jsVariable.IsNone)
+				return;
+			
+			var str1 = JsonPlaymaker.GetStringFromKey(jsVariable.Value,Fsm);
+			
+			int tryInt;
+			// Cases are tried in order, and the first match sends its event and stops.
+			// sendEvent[i] pairs with jsCompareTo[i].
+			for (int i = 0; i < jsCompareTo.Length; i++) {
+				var str2 = JsonPlaymaker.GetStringFromKey(jsCompareTo[i].Value,Fsm);
+				// Exact text is tried first. A numeric match via DMData.toInt is tried only when
+				// the case text parses as an int.
+				if(str1==str2)
+				{
+					Fsm.Event(sendEvent[i]);
+					return;
+				}
+				else if(int.TryParse(str2,out tryInt))
+				{
+					if(DMData.toInt(str1)==tryInt)
+					{
+						Fsm.Event(sendEvent[i]);
+						return;
+					}
+				}
+			}
+			
+		}
+	}
+}

@@ -1,0 +1,11 @@
+using UnityEngine;
+
+public class IncrementRenderQueue : MonoBehaviour {
+	void Start () {
+	
+	}
+	
+	void Update () {
+	
+	}
+}
