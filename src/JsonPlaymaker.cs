@@ -7,7 +7,7 @@ using DMSimpleJSON;
 /// Path access to two JSON stores: keys marked "/DB/" go to the shared CDTables data, and keys
 /// marked "/JS/" go to a scratch JSONClass held per Fsm. Keys not starting with '/' are literals.
 /// </summary>
-public class JsonPlaymaker
+public static class JsonPlaymaker
 {
     #region Json保存
     /// <summary>
@@ -32,7 +32,7 @@ public class JsonPlaymaker
     /// the result becomes the key. E.g. "/JS/k.value" where /JS/k holds "/DB/hp" returns the DB
     /// entry hp.
     /// </summary>
-    public static string GetStringFromKey(string key, Fsm instID)
+    public static string GetStringFromKey(this string key, Fsm instID)
     {
         if (key.Length == 0 || key[0] != '/')
         {
@@ -61,7 +61,7 @@ public class JsonPlaymaker
     /// Resolves ".value" indirection and nothing else. Unlike GetStringFromKey, it does not require
     /// a leading '/'.
     /// </summary>
-    public static string CheckValueString(string key, Fsm instID)
+    public static string CheckValueString(this string key, Fsm instID)
     {
         int index = key.LastIndexOf(".value");
         if (index != -1)
@@ -74,7 +74,7 @@ public class JsonPlaymaker
     /// <summary>
     /// Returns false when the key is a literal or names neither store.
     /// </summary>
-    public static bool SetStringFromKey(Fsm instID, string key, string value)
+    public static bool SetStringFromKey(this Fsm instID, string key, string value)
     {
         if (key.Length == 0 || key[0] != '/')
         {
@@ -102,7 +102,7 @@ public class JsonPlaymaker
         return true;
     }
 
-    public static bool SetJsonFromKey(Fsm instID, string key, JSONNode value)
+    public static bool SetJsonFromKey(this Fsm instID, string key, JSONNode value)
     {
         if (key.Length == 0 || key[0] != '/')
         {
@@ -136,7 +136,7 @@ public class JsonPlaymaker
     /// A key of up to four characters, such as "/DB" or "/JS/", returns the whole table or scratch
     /// object. Returns null, without creating anything, when this Fsm has no scratch data.
     /// </summary>
-    public static JSONNode GetJsonFromKey(string key, Fsm instID)
+    public static JSONNode GetJsonFromKey(this string key, Fsm instID)
     {
         if (key.Length == 0 || key[0] != '/')
         {
@@ -231,7 +231,7 @@ public class JsonPlaymaker
         }
     }
 
-    public static string GetJsonKey(string key, int keyIndex, Fsm instID)
+    public static string GetJsonKey(this string key, int keyIndex, Fsm instID)
     {
         if (key.Length == 0 || key[0] != '/')
         {

@@ -3,8 +3,6 @@ using System;
 using System.Collections;
 using System.Collections.Generic;
 using DMSimpleJSON;
-using JsonFx.Json;
-using MVCoverView;
 
 public partial class gameMgr : MonoBehaviour {
 	

@@ -2,12 +2,10 @@ using UnityEngine;
 using System.Net.NetworkInformation;
 using System;
 
-using MiniJSON;
 using DMSimpleJSON;
 using UnityEngine.Advertisements;
 using UnityEngine.Purchasing;
 using PlayerPrefs = CodeStage.AntiCheat.Storage.ObscuredPrefs;
-using MVCoverView;
 
 public partial class gameMgr : MonoBehaviour
 {

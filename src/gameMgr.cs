@@ -2,7 +2,6 @@ using UnityEngine;
 using System;
 using System.Collections.Generic;
 using DMSimpleJSON;
-using zne.Json;
 
 using UnityEngine.SceneManagement;
 #if UNITY_5_3_7 || UNITY_5_5 || UNITY_5_6
@@ -10,9 +9,8 @@ using UnityEngine.Advertisements;
 #endif
 using UnityEngine.UI;
 
-using MadIAP;
+using static MadIAP;
 
-using I2.Loc;
 
 public partial class gameMgr : MonoBehaviour {
 	public static gameMgr instance = null;

@@ -1,7 +1,6 @@
 using UnityEngine;
 using HutongGames.PlayMaker;
 using System.Collections.Generic;
-using JsonFx.Json;
 namespace HutongGames.PlayMaker.Actions {
 	[Tooltip("Gets the Position of a Game Object and stores it in a Vector3 Variable or each Axis in a Float Variable")]
 	[ActionCategory("FB2")]

@@ -1,6 +1,5 @@
 using UnityEngine;
 using HutongGames.PlayMaker;
-using JsonFx.Json;
 namespace HutongGames.PlayMaker.Actions {
 	[ActionCategory("FB2")]
 	[Tooltip("Sends Events based on the comparison of 2 Integers.")]

@@ -1,6 +1,5 @@
 using UnityEngine;
 using HutongGames.PlayMaker;
-using JsonFx.Json;
 namespace HutongGames.PlayMaker.Actions {
 	[ActionCategory("FB2")]
 	[Tooltip("Sends an Event based on the value of an Integer Variable.")]

@@ -1,7 +1,6 @@
 using UnityEngine;
 using HutongGames.PlayMaker;
 using System.Collections.Generic;
-using JsonFx.Json;
 namespace HutongGames.PlayMaker.Actions {
 	[ActionCategory("FB2")]
 	[Tooltip("Sends Events based on the comparison of 2 Integers.")]

@@ -1,7 +1,6 @@
 using UnityEngine;
 using HutongGames.PlayMaker;
 using System.Collections.Generic;
-using JsonFx.Json;
 
 
 namespace HutongGames.PlayMaker.Actions {

@@ -5,7 +5,6 @@
  * delegate that sets IsFinish; OnUpdate then sends the event and finishes. setEndToFrom also makes
  * that delegate move the tween's start to its final value.
  */
-using JsonFx.Json;
 using UnityEngine;
 
 namespace HutongGames.PlayMaker.Actions{

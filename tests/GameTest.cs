@@ -1,0 +1,19 @@
+using System;
+using System.IO;
+using Xunit;
+
+[assembly: CollectionBehavior(DisableTestParallelization = true)]
+
+/// <summary>Each test starts on the shipped tables, with its own save folder.</summary>
+public abstract class GameTest
+{
+	protected GameTest()
+	{
+		var dir = Path.Combine(Path.GetTempPath(), "game-test-" + Guid.NewGuid().ToString("N"));
+		Environment.SetEnvironmentVariable("GAME_DATA_DIR", dir);
+		CDTables.Load();
+	}
+
+	/// <summary>One line of the example, as a player types it.</summary>
+	protected static string Run(string line) { return Host.Run(line); }
+}
