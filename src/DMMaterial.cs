@@ -1,0 +1,7 @@
+using UnityEngine;
+
+/// <summary>A material loaded by DMAssetManager.</summary>
+public class DMMaterial
+{
+	public Material material;
+}

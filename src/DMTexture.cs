@@ -1,0 +1,7 @@
+using UnityEngine;
+
+/// <summary>A texture loaded by DMAssetManager.</summary>
+public class DMTexture
+{
+	public Texture texture;
+}
