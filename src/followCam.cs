@@ -99,7 +99,7 @@ public class followCam : MonoBehaviour {
 	}
 
 	private bool _moveCamera = false;
-	public void cameraTargetChange(GameObject dieObj){
+	public void cameraTargetChange(GameObject dieObj = null){
 		_dieTargetObj = dieObj;
 		
 		

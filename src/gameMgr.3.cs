@@ -385,7 +385,7 @@ public partial class gameMgr : MonoBehaviour
 			CDTables.rootJson["tables"]["user"]["history"]["cfViewCount"].AsInt = cfViewCount;
 
 			//first stage
-			if(eventMgr.instance.currentEventStep == EVENTSTEP.stage1){
+			if(eventMgr.instance.currentEventStep == eventMgr.EEVENTSTEP.eventStep1){
 				eventMgr.instance.eventStep1CompleteCheck(eventMgr.EEVENTSTEP1_TYPE.cfView,cfViewCount);
 			}
 
@@ -798,7 +798,7 @@ public partial class gameMgr : MonoBehaviour
 			fellow["upgradeValue"].AsInt = upgradeValue + 1;
 			
 			//첫 스텝 펠로우 강화 체크
-			if(eventMgr.instance.currentEventStep == EVENTSTEP.stage1){
+			if(eventMgr.instance.currentEventStep == eventMgr.EEVENTSTEP.eventStep1){
 				eventMgr.instance.eventStep1CompleteCheck(eventMgr.EEVENTSTEP1_TYPE.fellowUpgrade,0,0,true);
 			}
 		}

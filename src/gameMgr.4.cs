@@ -520,7 +520,7 @@ public partial class gameMgr : MonoBehaviour
 			currentMission++;
 		}
 		
-		if(((eventMgr.EEVENTSTEP1_TYPE)eventMgr.instance.currentEventStep == eventMgr.EEVENTSTEP1_TYPE.prologue))
+		if((eventMgr.instance.currentEventStep == eventMgr.EEVENTSTEP.eventStep1))
 		{
 			eventMgr.instance.eventStep1CompleteCheck(eventMgr.EEVENTSTEP1_TYPE.stage, getCurrentStageStep(), 0, false);
 		}
@@ -858,7 +858,7 @@ public partial class gameMgr : MonoBehaviour
 			cfViewCount ++;
             CDTables.rootJson["tables"]["user"]["history"]["cfViewCount"].AsInt = cfViewCount;
 			
-			if(((eventMgr.EEVENTSTEP1_TYPE)eventMgr.instance.currentEventStep == eventMgr.EEVENTSTEP1_TYPE.prologue))
+			if((eventMgr.instance.currentEventStep == eventMgr.EEVENTSTEP.eventStep1))
 			{
 				eventMgr.instance.eventStep1CompleteCheck(eventMgr.EEVENTSTEP1_TYPE.cfView, cfViewCount, 0, false);
 			}

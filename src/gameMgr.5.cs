@@ -842,7 +842,7 @@ public partial class gameMgr : MonoBehaviour
         this.StopCoroutine("speedGameDelay");
     }
 
-	public void speedGameStart(bool start, bool checkSpeedGame = false,bool beginUser = false)
+	public void speedGameStart(bool start = true, bool checkSpeedGame = false,bool beginUser = false)
 	{
 		if (start)
 		{

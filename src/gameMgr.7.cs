@@ -8,7 +8,6 @@ using DMSimpleJSON;
 
 using Spine;
 using Spine.Unity;
-using Spine.Unity.Modules;
 
 public partial class gameMgr : MonoBehaviour
 {

@@ -192,7 +192,7 @@ public partial class gameMgr : MonoBehaviour {
         Vector3 offsetPos = new Vector3(0f, -(jsUserRelicClass.Count * 120), 0f);
 
         GameObject addObj = (GameObject)GameObject.Instantiate(baseChild, baseChild.transform.localPosition, Quaternion.Euler(Vector3.zero)) as GameObject;
-        if (eventMgr.instance.currentEventStep == eventMgr.EEVENTSTEP1)
+        if (eventMgr.instance.currentEventStep == eventMgr.EEVENTSTEP.eventStep1)
         {
             // The event step check receives the relic count from before this relic is added.
             eventMgr.instance.eventStep1CompleteCheck(eventMgr.EEVENTSTEP1_TYPE.relic, jsUserRelicClass.Count);

@@ -119,7 +119,7 @@ public partial class gameMgr : MonoBehaviour
         {
             // The event check for a plain upgrade passes 0, while grade changes (types 2 and 3)
             // pass 2.
-            if (eventMgr.instance.currentEventStep == eventMgr.EVENTSTEP.ONE)
+            if (eventMgr.instance.currentEventStep == eventMgr.EEVENTSTEP.eventStep1)
             {
                 eventMgr.instance.eventStep1CompleteCheck(eventMgr.EEVENTSTEP1_TYPE.fellowUpgrade, 0, 0, true);
             }
@@ -128,7 +128,7 @@ public partial class gameMgr : MonoBehaviour
         else if (popupType == 2)
         {
             destext = string.Format(stringMgr.instance.getJsonToStringData("fellowGradeText"), gradeText);
-            if (eventMgr.instance.currentEventStep == eventMgr.EVENTSTEP.ONE)
+            if (eventMgr.instance.currentEventStep == eventMgr.EEVENTSTEP.eventStep1)
             {
                 eventMgr.instance.eventStep1CompleteCheck(eventMgr.EEVENTSTEP1_TYPE.fellowUpgrade, 0, 2, true);
             }
@@ -144,7 +144,7 @@ public partial class gameMgr : MonoBehaviour
                 destext += string.Format(stringMgr.instance.getJsonToStringData("fellowUpgradeChangeSell"), sellPrice);
             }
 
-            if (eventMgr.instance.currentEventStep == eventMgr.EVENTSTEP.ONE)
+            if (eventMgr.instance.currentEventStep == eventMgr.EEVENTSTEP.eventStep1)
             {
                 eventMgr.instance.eventStep1CompleteCheck(eventMgr.EEVENTSTEP1_TYPE.fellowUpgrade, 0, 2, true);
             }
@@ -161,7 +161,7 @@ public partial class gameMgr : MonoBehaviour
 
         // This grade check runs for every popupType and always after the type-specific event
         // checks above.
-        if (eventMgr.instance.currentEventStep == eventMgr.EVENTSTEP.ONE)
+        if (eventMgr.instance.currentEventStep == eventMgr.EEVENTSTEP.eventStep1)
         {
             eventMgr.instance.eventStep1CompleteCheck(eventMgr.EEVENTSTEP1_TYPE.fellowTakeGrade, grade, 0, false);
         }
@@ -790,7 +790,7 @@ public partial class gameMgr : MonoBehaviour
 
 
     //tutorial, iap [o]
-    public GameObject loadNoticePopupPrefab(string comment, noticePopup.noticePopupClosed delegateClosed)
+    public GameObject loadNoticePopupPrefab(string comment, noticePopup.noticePopupClosed delegateClosed = null)
     {
 
         string path;

@@ -208,6 +208,29 @@ public class globalGameData {
 		public float skillAttackOnDelay;
 	};
 
+	public enum eFORMER_LIFE_TYPE
+	{
+		noHell = 0,
+		hutBattle,
+		hell
+	}
+
+	public static class globalSkillData
+	{
+		public const string skillFire = "skillFire";
+		public const string skillIce = "skillIce";
+		public const string skillPoison = "skillPoison";
+		public const string skillStun = "skillStun";
+		public const string skillSummon = "skillSummon";
+		public const string skillGargoyle = "skillGargoyle";
+		public const string skillFireEndCollTime = "skillFireEndCollTime";
+		public const string skillIceEndCollTime = "skillIceEndCollTime";
+		public const string skillPoisonEndCollTime = "skillPoisonEndCollTime";
+		public const string skillStunEndCollTime = "skillStunEndCollTime";
+		public const string skillSummonEndCollTime = "skillSummonEndCollTime";
+		public const string skillGargoyleEndCollTime = "skillGargoyleEndCollTime";
+	}
+
 	public enum eventType
 	{
 		none = 0,

@@ -48,10 +48,12 @@ public class UIPanel : MonoBehaviour
 {
 	public float alpha = 1f;
 	public int depth;
+	public Vector4 baseClipRegion;
 }
 
 public class UIRoot : MonoBehaviour
 {
+	public int manualWidth = 1280;
 	public int manualHeight = 720;
 	public int minimumHeight = 320;
 	public int maximumHeight = 1536;

@@ -69,5 +69,15 @@ namespace UnityEngine
 				return new Vector2(r * Mathf.Cos(a), r * Mathf.Sin(a));
 			}
 		}
+
+		public static Vector3 insideUnitSphere
+		{
+			get
+			{
+				Vector3 v;
+				do v = new Vector3(Range(-1f, 1f), Range(-1f, 1f), Range(-1f, 1f)); while (v.sqrMagnitude > 1f);
+				return v;
+			}
+		}
 	}
 }

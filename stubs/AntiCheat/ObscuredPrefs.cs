@@ -1,0 +1,7 @@
+// Stand-in for CodeStage Anti-Cheat Toolkit's ObscuredPrefs (CodeStage.AntiCheat.Storage), prefs kept
+// obscured over PlayerPrefs. The game only names it (gameMgr.12 aliases PlayerPrefs to it and calls
+// none of its members), so it holds nothing.
+namespace CodeStage.AntiCheat.Storage
+{
+	public static class ObscuredPrefs { }
+}
