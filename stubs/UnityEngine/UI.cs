@@ -27,7 +27,7 @@ namespace UnityEngine.UI
 	{
 		public class ButtonClickedEvent : Events.UnityEvent { }
 
-		public ButtonClickedEvent onClick = new ButtonClickedEvent();
+		public readonly ButtonClickedEvent onClick = new ButtonClickedEvent();
 
 		void OnClick() { if (interactable) onClick.Invoke(); }
 	}
