@@ -91,6 +91,7 @@ public static class Host
 		var action = (FsmStateAction)Activator.CreateInstance(type);
 		action.Fsm = fsm;
 		action.Reset();
+		Blank(type, action);
 		var arrays = new Dictionary<FieldInfo, List<object>>();
 		foreach (var f in fields)
 		{
@@ -112,10 +113,10 @@ public static class Host
 			a.Key.SetValue(action, array);
 		}
 		action.OnEnter();
+		owner.AddComponent<ActionRunner>().action = action;
 		for (int frame = 0; frame < 300 && !action.Finished && !fsm.StateEnded; frame++)
 		{
 			EngineLoop.Frame();
-			action.OnUpdate();
 		}
 		action.OnExit();
 		EngineLoop.EndOfFrame();
@@ -159,9 +160,43 @@ public static class Host
 		}
 		if (type == typeof(FsmOwnerDefault))
 			return new FsmOwnerDefault { OwnerOption = OwnerDefaultOption.SpecifyGameObject, GameObject = EngineLoop.Find(text, true) };
+		if (type == typeof(FsmVar)) return new FsmVar { Type = VariableType.String, stringValue = text };
+		if (type == typeof(Vector3))
+		{
+			var xyz = text.Split(',').Select(t => float.Parse(t, System.Globalization.CultureInfo.InvariantCulture)).ToArray();
+			return new Vector3(xyz[0], xyz[1], xyz[2]);
+		}
 		if (type == typeof(string)) return text;
 		if (type == typeof(GameObject)) return EngineLoop.Find(text, true);
 		if (type.IsEnum) return Enum.Parse(type, text);
 		return Convert.ChangeType(text, type, System.Globalization.CultureInfo.InvariantCulture);
+	}
+
+	/// <summary>The state's update runs inside the frame, as PlayMakerFSM's Update does, so an
+	/// action sees that frame's input.</summary>
+	class ActionRunner : MonoBehaviour
+	{
+		internal FsmStateAction action;
+
+		void Update() { if (!action.Finished && !action.Fsm.StateEnded) action.OnUpdate(); }
+	}
+
+	/// <summary>As PlayMaker's loader does, a variable field (or array element) that Reset left
+	/// null comes in as a blank variable; events stay null.</summary>
+	static void Blank(Type type, FsmStateAction action)
+	{
+		foreach (var field in type.GetFields(BindingFlags.Public | BindingFlags.NonPublic | BindingFlags.Instance))
+		{
+			var t = field.FieldType.IsArray ? field.FieldType.GetElementType() : field.FieldType;
+			if (!typeof(NamedVariable).IsAssignableFrom(t) && t != typeof(FsmVar) && t != typeof(FsmOwnerDefault)) continue;
+			if (!field.FieldType.IsArray)
+			{
+				if (field.GetValue(action) == null) field.SetValue(action, Activator.CreateInstance(t));
+				continue;
+			}
+			var array = (Array)field.GetValue(action);
+			for (int i = 0; array != null && i < array.Length; i++)
+				if (array.GetValue(i) == null) array.SetValue(Activator.CreateInstance(t), i);
+		}
 	}
 }

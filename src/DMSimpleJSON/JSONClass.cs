@@ -37,6 +37,9 @@ namespace DMSimpleJSON
 			get { return keys.Select(k => new KeyValuePair<string, JSONNode>(k, values[k])).ToList(); }
 		}
 
+		/// <summary>foreach over an object gives its entries in order, as KeyValuePair&lt;string, JSONNode&gt;.</summary>
+		public System.Collections.IEnumerator GetEnumerator() { return Dict.GetEnumerator(); }
+
 		public bool ContainsKey(string aKey) { return values.ContainsKey(aKey); }
 
 		public string GetKey(int aIndex) { return aIndex >= 0 && aIndex < keys.Count ? keys[aIndex] : null; }

@@ -166,6 +166,17 @@ namespace UnityEngine
 				Debug.LogError("BroadcastMessage " + methodName + " has no receiver!");
 		}
 
+		public void SendMessageUpwards(string methodName, SendMessageOptions options) { SendMessageUpwards(methodName, null, options); }
+
+		/// <summary>Calls the method on this object, then on each parent up to the root.</summary>
+		public void SendMessageUpwards(string methodName, object value, SendMessageOptions options)
+		{
+			bool any = false;
+			for (var t = transform; t != null; t = t.parent) any |= Messages.Send(t.gameObject, methodName, value);
+			if (!any && options == SendMessageOptions.RequireReceiver)
+				Debug.LogError("SendMessageUpwards " + methodName + " has no receiver!");
+		}
+
 		/// <summary>"/a/b" is a path from a scene root; a plain name is looked for everywhere.</summary>
 		public static GameObject Find(string name) { return EngineLoop.Find(name, true); }
 

@@ -81,7 +81,7 @@ namespace HutongGames.PlayMaker.Actions
 				toLastFrame = toGameObject;
 
 				var fsm = ActionHelpers.GetGameObjectFsm(toGameObject, toFsmName.Value);
-				toFsm = fsm.FsmVariables;
+				toFsm = fsm != null ? fsm.FsmVariables : null;
 			}
 
 			if (fromGameObject != fromLastFrame)
@@ -89,7 +89,7 @@ namespace HutongGames.PlayMaker.Actions
 				fromLastFrame = fromGameObject;
 
 				var fsm = ActionHelpers.GetGameObjectFsm(fromGameObject, fromFsmName.Value);
-				fromFsm = fsm.FsmVariables;
+				fromFsm = fsm != null ? fsm.FsmVariables : null;
 			}
 
 

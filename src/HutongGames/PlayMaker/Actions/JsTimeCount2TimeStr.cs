@@ -23,7 +23,7 @@ namespace HutongGames.PlayMaker.Actions {
 			jsNode = "/DB/";
 			valueKey = "timeCount";
 			formatJs0="{0}day {1}hours {2}min {3}second";
-			formatJs1="{0:00}:{1:00}{2:00}";
+			formatJs1="{0:00}:{1:00}:{2:00}";
 			formatJs2="{0:00}:{1:00}";
 			formatJs3="{0:00}";
 			storeKey="timeStr";
@@ -70,7 +70,7 @@ namespace HutongGames.PlayMaker.Actions {
 				}
 				else
 				{
-					json[store]=string.Format(format3,min,sec);
+					json[store]=string.Format(format3,sec);
 				}
 			}
 				

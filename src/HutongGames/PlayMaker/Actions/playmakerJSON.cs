@@ -689,6 +689,7 @@ namespace HutongGames.PlayMaker.Actions
 			}else{
 				object v = JsonPlaymaker.GetJsonFromKey(jsValue.Value, instID);
 				if(v == null){
+					JsonPlaymaker.SetJsonFromKey( Fsm, jsValue.Value, new DMSimpleJSON.JSONClass() );
 					v = JsonPlaymaker.GetJsonFromKey(jsValue.Value, instID);
 					if(v == null) return;
 				}
