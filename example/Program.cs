@@ -11,7 +11,15 @@ public static class Program
 		while ((line = Console.ReadLine()) != null)
 		{
 			if (line.Trim() == "quit") break;
-			Console.WriteLine(Host.Run(line));
+			try
+			{
+				Console.WriteLine(Host.Run(line));
+			}
+			catch (Exception e)
+			{
+				// As the Unity player does, an exception is logged and the program goes on.
+				Console.WriteLine("exception: " + (e.InnerException ?? e));
+			}
 		}
 	}
 }
