@@ -23,6 +23,8 @@ public static class Host
 	{
 		EngineLoop.sceneBuilder = Build;
 		Application.platform = RuntimePlatform.Android;
+		// In Unity the game and NGUI share one assembly, so a tween's type name alone finds it.
+		AppDomain.CurrentDomain.TypeResolve += (sender, e) => typeof(UITweener).Assembly.GetType(e.Name) != null ? typeof(UITweener).Assembly : null;
 	}
 
 	static void Build(string name)
@@ -53,6 +55,10 @@ public static class Host
 				return "time " + Time.time.ToString("F2");
 			case "send":
 				return Send(words.Skip(1).ToArray());
+			case "label":
+				var labelObject = EngineLoop.Find(rest, false);
+				var label = labelObject == null ? null : labelObject.GetComponent<UILabel>();
+				return label == null ? "no label at " + rest : label.text;
 			case "db":
 				var node = CDTables.instance.GetData(rest);
 				return node == null ? "null" : node is DMSimpleJSON.JSONData ? node.Value : node.ToString();
@@ -91,6 +97,18 @@ public static class Host
 		var action = (FsmStateAction)Activator.CreateInstance(type);
 		action.Fsm = fsm;
 		action.Reset();
+		// As PlayMaker's loader does, a variable left null by Reset is an unset (None) variable.
+		foreach (var field in type.GetFields(BindingFlags.Public | BindingFlags.Instance))
+		{
+			if (field.GetValue(action) != null) continue;
+			if (typeof(NamedVariable).IsAssignableFrom(field.FieldType) && !field.FieldType.IsAbstract)
+			{
+				var none = (NamedVariable)Activator.CreateInstance(field.FieldType);
+				none.UseVariable = true;
+				field.SetValue(action, none);
+			}
+			else if (field.FieldType == typeof(FsmOwnerDefault)) field.SetValue(action, new FsmOwnerDefault());
+		}
 		var arrays = new Dictionary<FieldInfo, List<object>>();
 		foreach (var f in fields)
 		{
@@ -111,16 +129,19 @@ public static class Host
 			for (int i = 0; i < a.Value.Count; i++) array.SetValue(a.Value[i], i);
 			a.Key.SetValue(action, array);
 		}
-		action.OnEnter();
-		for (int frame = 0; frame < 300 && !action.Finished && !fsm.StateEnded; frame++)
+		// As in Unity, an exception an action throws is logged and the game goes on; the action
+		// is not run further.
+		var thrown = Call(action.OnEnter);
+		for (int frame = 0; frame < 300 && thrown == null && !action.Finished && !fsm.StateEnded; frame++)
 		{
 			EngineLoop.Frame();
-			action.OnUpdate();
+			thrown = Call(action.OnUpdate);
 		}
-		action.OnExit();
+		thrown = thrown ?? Call(action.OnExit);
 		EngineLoop.EndOfFrame();
 		var sb = new StringBuilder();
 		sb.Append(name).Append(": events [").Append(string.Join(", ", fsm.SentEvents)).Append("] finished ").Append(action.Finished.ToString().ToLower());
+		if (thrown != null) sb.Append(" threw ").Append(thrown.GetType().Name);
 		foreach (var field in type.GetFields(BindingFlags.Public | BindingFlags.NonPublic | BindingFlags.Instance))
 		{
 			if (!IsFsmValue(field.FieldType)) continue;
@@ -128,6 +149,20 @@ public static class Host
 		}
 		UnityEngine.Object.Destroy(owner);
 		return sb.ToString();
+	}
+
+	static Exception Call(Action step)
+	{
+		try
+		{
+			step();
+			return null;
+		}
+		catch (Exception e)
+		{
+			Debug.LogException(e);
+			return e;
+		}
 	}
 
 	static bool IsFsmValue(Type t)
@@ -161,6 +196,15 @@ public static class Host
 			return new FsmOwnerDefault { OwnerOption = OwnerDefaultOption.SpecifyGameObject, GameObject = EngineLoop.Find(text, true) };
 		if (type == typeof(string)) return text;
 		if (type == typeof(GameObject)) return EngineLoop.Find(text, true);
+		if (typeof(Component).IsAssignableFrom(type)) return EngineLoop.Find(text, true)?.GetComponent(type);
+		if (type == typeof(FsmVar)) return new FsmVar { Type = (VariableType)Enum.Parse(typeof(VariableType), text) };
+		if (type == typeof(Vector3) || type == typeof(Color) || type == typeof(Rect))
+		{
+			var n = text.Split(',').Select(x => float.Parse(x, System.Globalization.CultureInfo.InvariantCulture)).ToArray();
+			if (type == typeof(Color)) return new Color(n[0], n[1], n[2], n.Length > 3 ? n[3] : 1f);
+			if (type == typeof(Rect)) return new Rect(n[0], n[1], n[2], n[3]);
+			return new Vector3(n[0], n[1], n.Length > 2 ? n[2] : 0f);
+		}
 		if (type.IsEnum) return Enum.Parse(type, text);
 		return Convert.ChangeType(text, type, System.Globalization.CultureInfo.InvariantCulture);
 	}

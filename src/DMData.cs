@@ -1,5 +1,7 @@
 using System;
 using System.Globalization;
+using DMSimpleJSON;
+using UnityEngine;
 
 /// <summary>
 /// The studio's conversions between text, numbers and JSON. Text that does not parse reads as 0
@@ -38,5 +40,25 @@ public static class DMData
 	{
 		bool b;
 		return bool.TryParse(value, out b) ? b : toFloat(value) != 0f;
+	}
+
+	/// <summary>{"x":1,"y":2,"z":3}; a missing node or axis reads 0.</summary>
+	public static Vector3 Json2Vector3(JSONNode json)
+	{
+		if (json == null)
+		{
+			return Vector3.zero;
+		}
+		return new Vector3(toFloat(json["x"].Value), toFloat(json["y"].Value), toFloat(json["z"].Value));
+	}
+
+	/// <summary>{"r":1,"g":0,"b":0,"a":1}; a missing node reads white and a missing alpha 1.</summary>
+	public static Color Json2Color(JSONNode json)
+	{
+		if (json == null)
+		{
+			return Color.white;
+		}
+		return new Color(toFloat(json["r"].Value), toFloat(json["g"].Value), toFloat(json["b"].Value), json["a"] == null ? 1f : toFloat(json["a"].Value));
 	}
 }

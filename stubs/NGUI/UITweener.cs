@@ -30,6 +30,7 @@ public abstract class UITweener : MonoBehaviour
 		float now = ignoreTimeScale ? Time.unscaledTime : Time.time;
 		if (!started)
 		{
+			delta = 0f;
 			started = true;
 			startTime = now + delay;
 		}

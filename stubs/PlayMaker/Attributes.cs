@@ -3,9 +3,9 @@ using System;
 
 namespace HutongGames.PlayMaker
 {
-	public enum ActionCategory { Animation, Application, Audio, Camera, Color, Convert, Debug, GameObject, GUI, Input, Lights, Logic, Material, Math, Physics, StateMachine, String, Time, Transform, Vector3 }
+	public enum ActionCategory { Animation, Application, Audio, Camera, Color, Convert, Debug, GameObject, GUI, Input, Lights, Logic, Material, Math, Physics, StateMachine, String, Time, Transform, Vector3, Particle }
 
-	public enum UIHint { None, TextArea, Comment, Variable, Layer, Tag, FsmName, FsmEvent, FsmFloat, FsmInt, FsmBool, FsmString, FsmGameObject, FsmVector3, Description, ScriptComponent, Behaviour }
+	public enum UIHint { None, TextArea, Comment, Variable, Layer, Tag, FsmName, FsmEvent, FsmFloat, FsmInt, FsmBool, FsmString, FsmGameObject, FsmVector3, Description, ScriptComponent, Behaviour, BehaviourName }
 
 	[AttributeUsage(AttributeTargets.Class)]
 	public sealed class ActionCategoryAttribute : Attribute

@@ -261,6 +261,7 @@ namespace UnityEngine
 			var name = pendingScene;
 			pendingScene = null;
 			foreach (var r in roots.ToArray()) if (!r.gameObject.keep) DestroyNow(r.gameObject);
+			SceneManagement.SceneManager.Unloaded();
 			SceneManagement.SceneManager.activeScene = name;
 			sceneBuilder?.Invoke(name);
 		}

@@ -9,6 +9,11 @@ namespace UnityEngine.SceneManagement
 		public static void LoadScene(string sceneName) { EngineLoop.RequestScene(sceneName); }
 
 		public static Scene GetActiveScene() { return new Scene { name = activeScene }; }
+
+		/// <summary>Called once the objects of the scene being left have been destroyed.</summary>
+		public static event System.Action<Scene> sceneUnloaded;
+
+		internal static void Unloaded() { sceneUnloaded?.Invoke(GetActiveScene()); }
 	}
 
 	public struct Scene
