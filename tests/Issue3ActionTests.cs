@@ -116,7 +116,7 @@ public class Issue3ActionTests : GameTest
 	public void JsFormatStringEx_builds_a_string_from_two_db_values()
 	{
 		Set("{'n':'Kim','lv':'7'}");
-		var got = Run("action JsFormatStringEx format={0}:{1} formatValues={0} formatValues=Lv{0} jsValues=/DB/t/n jsValues=/DB/t/lv storeResultJs=/DB/o");
+		var got = Run("action JsFormatStringEx format={0}:{1} formatValues={0} formatValues=Lv{0} jsValues=/DB/t/n jsValues=/DB/t/lv storeResultJs=/DB/o storeResult=x");
 		Assert.Equal("Kim:Lv7", Db("o"));
 		Assert.Contains("storeResult = Kim:Lv7", got);
 	}
@@ -155,9 +155,9 @@ public class Issue3ActionTests : GameTest
 		var hand = new GameObject("hand");
 		hand.transform.SetParent(arm.transform);
 		hand.SetActive(false);
-		Assert.Contains("storeResult = hand", Run("action FindChild gameObject=/i3root childName=arm/hand"));
-		Assert.Contains("storeResult = None", Run("action FindChild gameObject=/i3root childName=hand"));
-		Assert.Contains("storeResult = hand", Run("action JsFindChild gameObject=/i3root childNameJs=hand hardFind=true"));
+		Assert.Contains("storeResult = hand", Run("action FindChild gameObject=/i3root childName=arm/hand storeResult=x"));
+		Assert.Contains("storeResult = None", Run("action FindChild gameObject=/i3root childName=hand storeResult=x"));
+		Assert.Contains("storeResult = hand", Run("action JsFindChild gameObject=/i3root childNameJs=hand hardFind=true storeResult=x"));
 
 		Run("action JsGetObjectChildNames gameObject=/i3root/arm storeJs=/DB/o");
 		Assert.Equal("[]", Db("o"));

@@ -40,11 +40,13 @@ namespace HutongGames.PlayMaker
 
 		public void Event(string fsmEventName) { Event(FsmEvent.GetFsmEvent(fsmEventName)); }
 
+		/// <summary>An event sent to a target is recorded; it reaches the target's machines but does
+		/// not end this state.</summary>
 		public void Event(FsmEventTarget eventTarget, string fsmEventName)
 		{
 			if (eventTarget == null || eventTarget.target == FsmEventTarget.EventTarget.Self)
 			{
-				Event(fsmEventName);
+				SentEvents.Add(fsmEventName);
 				return;
 			}
 			var go = eventTarget.target == FsmEventTarget.EventTarget.FSMComponent && eventTarget.fsmComponent != null
