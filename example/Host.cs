@@ -23,6 +23,8 @@ public static class Host
 	{
 		EngineLoop.sceneBuilder = Build;
 		Application.platform = RuntimePlatform.Android;
+		// In Unity the game and NGUI share one assembly, so a tween's type name alone finds it.
+		AppDomain.CurrentDomain.TypeResolve += (sender, e) => typeof(UITweener).Assembly.GetType(e.Name) != null ? typeof(UITweener).Assembly : null;
 	}
 
 	static void Build(string name)
@@ -56,6 +58,10 @@ public static class Host
 			case "db":
 				var node = CDTables.instance.GetData(rest);
 				return node == null ? "null" : node is DMSimpleJSON.JSONData ? node.Value : node.ToString();
+			case "label":
+				var labelObject = EngineLoop.Find(rest, false);
+				var label = labelObject == null ? null : labelObject.GetComponent<UILabel>();
+				return label == null ? "no label at " + rest : label.text;
 			case "action":
 				return RunAction(words[1], words.Skip(2).ToArray());
 			default:
@@ -91,6 +97,7 @@ public static class Host
 		var action = (FsmStateAction)Activator.CreateInstance(type);
 		action.Fsm = fsm;
 		action.Reset();
+		Blank(type, action);
 		var arrays = new Dictionary<FieldInfo, List<object>>();
 		foreach (var f in fields)
 		{
@@ -111,16 +118,20 @@ public static class Host
 			for (int i = 0; i < a.Value.Count; i++) array.SetValue(a.Value[i], i);
 			a.Key.SetValue(action, array);
 		}
-		action.OnEnter();
-		for (int frame = 0; frame < 300 && !action.Finished && !fsm.StateEnded; frame++)
+		// As in Unity, an exception an action throws is logged and the game goes on; the action
+		// is not run further.
+		var runner = owner.AddComponent<ActionRunner>();
+		runner.action = action;
+		runner.thrown = Call(action.OnEnter);
+		for (int frame = 0; frame < 300 && runner.thrown == null && !action.Finished && !fsm.StateEnded; frame++)
 		{
 			EngineLoop.Frame();
-			action.OnUpdate();
 		}
-		action.OnExit();
+		var thrown = runner.thrown ?? Call(action.OnExit);
 		EngineLoop.EndOfFrame();
 		var sb = new StringBuilder();
 		sb.Append(name).Append(": events [").Append(string.Join(", ", fsm.SentEvents)).Append("] finished ").Append(action.Finished.ToString().ToLower());
+		if (thrown != null) sb.Append(" threw ").Append(thrown.GetType().Name);
 		foreach (var field in type.GetFields(BindingFlags.Public | BindingFlags.NonPublic | BindingFlags.Instance))
 		{
 			if (!IsFsmValue(field.FieldType)) continue;
@@ -159,9 +170,85 @@ public static class Host
 		}
 		if (type == typeof(FsmOwnerDefault))
 			return new FsmOwnerDefault { OwnerOption = OwnerDefaultOption.SpecifyGameObject, GameObject = EngineLoop.Find(text, true) };
+		if (type == typeof(FsmVar)) return MakeVar(text);
+		if (type == typeof(Vector3) || type == typeof(Color) || type == typeof(Rect))
+		{
+			var n = text.Split(',').Select(x => float.Parse(x, System.Globalization.CultureInfo.InvariantCulture)).ToArray();
+			if (type == typeof(Color)) return new Color(n[0], n[1], n[2], n.Length > 3 ? n[3] : 1f);
+			if (type == typeof(Rect)) return new Rect(n[0], n[1], n[2], n[3]);
+			return new Vector3(n[0], n[1], n.Length > 2 ? n[2] : 0f);
+		}
 		if (type == typeof(string)) return text;
 		if (type == typeof(GameObject)) return EngineLoop.Find(text, true);
+		if (typeof(Component).IsAssignableFrom(type)) return EngineLoop.Find(text, true)?.GetComponent(type);
 		if (type.IsEnum) return Enum.Parse(type, text);
 		return Convert.ChangeType(text, type, System.Globalization.CultureInfo.InvariantCulture);
+	}
+
+	/// <summary>An FsmVar from "TYPE", "TYPE:value" or plain text (a String).</summary>
+	static FsmVar MakeVar(string text)
+	{
+		int colon = text.IndexOf(':');
+		VariableType vt;
+		if (!Enum.TryParse(colon < 0 ? text : text.Substring(0, colon), out vt) || !Enum.IsDefined(typeof(VariableType), vt) || char.IsDigit(text[0]))
+			return new FsmVar { Type = VariableType.String, stringValue = text };
+		var v = new FsmVar { Type = vt };
+		if (colon >= 0) v.SetValue(text.Substring(colon + 1));
+		return v;
+	}
+
+	static Exception Call(Action step)
+	{
+		try
+		{
+			step();
+			return null;
+		}
+		catch (Exception e)
+		{
+			Debug.LogException(e);
+			return e;
+		}
+	}
+
+	/// <summary>The state's update runs inside the frame, as PlayMakerFSM's Update does, so an
+	/// action sees that frame's input.</summary>
+	class ActionRunner : MonoBehaviour
+	{
+		internal FsmStateAction action;
+		internal Exception thrown;
+
+		void Update()
+		{
+			if (thrown == null && !action.Finished && !action.Fsm.StateEnded) thrown = Call(action.OnUpdate);
+		}
+	}
+
+	/// <summary>As PlayMaker's loader does, a variable field (or array element) that Reset left
+	/// null comes in unset: None where it asks for a variable (UIHint.Variable), else blank;
+	/// events stay null.</summary>
+	static void Blank(Type type, FsmStateAction action)
+	{
+		foreach (var field in type.GetFields(BindingFlags.Public | BindingFlags.NonPublic | BindingFlags.Instance))
+		{
+			var t = field.FieldType.IsArray ? field.FieldType.GetElementType() : field.FieldType;
+			if (!typeof(NamedVariable).IsAssignableFrom(t) && t != typeof(FsmVar) && t != typeof(FsmOwnerDefault) || t.IsAbstract) continue;
+			var hint = field.GetCustomAttribute<UIHintAttribute>();
+			bool none = hint != null && hint.Hint == UIHint.Variable;
+			Func<object> make = () =>
+			{
+				var v = Activator.CreateInstance(t);
+				if (none && v is NamedVariable nv) nv.UseVariable = true;
+				return v;
+			};
+			if (!field.FieldType.IsArray)
+			{
+				if (field.GetValue(action) == null) field.SetValue(action, make());
+				continue;
+			}
+			var array = (Array)field.GetValue(action);
+			for (int i = 0; array != null && i < array.Length; i++)
+				if (array.GetValue(i) == null) array.SetValue(make(), i);
+		}
 	}
 }

@@ -63,8 +63,3 @@ public class fileMgr
 	}
 }
 
-/// <summary>TEMPORARY: the DM framework's scene helper.</summary>
-public static class DMScene
-{
-	public static void DontDestroyOnScene(Object obj) { Object.DontDestroyOnLoad(obj); }
-}
