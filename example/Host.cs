@@ -58,6 +58,8 @@ public static class Host
 				return node == null ? "null" : node is DMSimpleJSON.JSONData ? node.Value : node.ToString();
 			case "action":
 				return RunAction(words[1], words.Skip(2).ToArray());
+			case "server":
+				return rest == "stop" ? Services.StopServer() : Services.StartServer();
 			default:
 				return "unknown command " + words[0];
 		}
@@ -87,6 +89,7 @@ public static class Host
 		var type = game.GetTypes().FirstOrDefault(t => t.Name == name && typeof(FsmStateAction).IsAssignableFrom(t));
 		if (type == null) return "no action " + name;
 		var owner = new GameObject(name);
+		Services.Fit(name, owner);
 		var fsm = new Fsm(owner);
 		var action = (FsmStateAction)Activator.CreateInstance(type);
 		action.Fsm = fsm;
@@ -111,6 +114,9 @@ public static class Host
 			for (int i = 0; i < a.Value.Count; i++) array.SetValue(a.Value[i], i);
 			a.Key.SetValue(action, array);
 		}
+		// PlayMaker loads an array field the scene left empty as an empty array, not null.
+		foreach (var field in type.GetFields(BindingFlags.Public | BindingFlags.Instance))
+			if (field.FieldType.IsArray && field.GetValue(action) == null) field.SetValue(action, Array.CreateInstance(field.FieldType.GetElementType(), 0));
 		action.OnEnter();
 		for (int frame = 0; frame < 300 && !action.Finished && !fsm.StateEnded; frame++)
 		{

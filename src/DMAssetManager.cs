@@ -65,6 +65,11 @@ public class DMAssetManager
 		{
 			asset = new DMAssetObject { gameObject = Resources.Load<GameObject>(res) };
 		}
+		else if (typeof(T) == typeof(DMGif))
+		{
+			TextAsset gif = Resources.Load<TextAsset>(res);
+			asset = new DMGif { mainObj = gif == null ? null : new DMGif.DMStream { stream = new System.IO.MemoryStream(gif.bytes) } };
+		}
 		return (T)asset;
 	}
 }

@@ -39,4 +39,13 @@ public static class DMData
 		bool b;
 		return bool.TryParse(value, out b) ? b : toFloat(value) != 0f;
 	}
+
+	/// <summary>Copies every key of src into dest, over the value dest has under it.</summary>
+	public static void ReplaceJson(DMSimpleJSON.JSONClass dest, DMSimpleJSON.JSONClass src)
+	{
+		foreach (System.Collections.Generic.KeyValuePair<string, DMSimpleJSON.JSONNode> pair in src.Dict)
+		{
+			dest[pair.Key] = pair.Value;
+		}
+	}
 }
