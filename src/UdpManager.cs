@@ -190,12 +190,11 @@ public class UdpManager : MonoBehaviour
 		}
 	}
 
-	/// <summary>The socket to the server at address and port, with the dead check: while it is on,
+	/// <summary>The socket to the server at address, with the dead check: while it is on,
 	/// deadTime seconds without a packet make the socket dead.</summary>
 	public class UdpSocket
 	{
 		public string address;
-		public int port;
 
 		Socket socket;
 		bool deadCheck;
@@ -204,7 +203,6 @@ public class UdpManager : MonoBehaviour
 		public void Open(string address, int port)
 		{
 			this.address = address;
-			this.port = port;
 			socket = new Socket(AddressFamily.InterNetwork, SocketType.Dgram, ProtocolType.Udp);
 			socket.Connect(address, port);
 			lastRecv = Time.realtimeSinceStartup;

@@ -142,8 +142,10 @@ public class DeviceNetworkActionTests : GameTest
 	[Fact]
 	public void DMNativeSend_stores_the_answer_of_its_method_and_billing_answers_unpaid()
 	{
-		Assert.Contains("events [done]", Run("action DMNativeSend finishEvent=done"));
-		Assert.Equal("ChargeInit", Run("db temp/method"));
+		CDTables.instance.SetData("pay", JSON.Parse("{\"productId\":\"gem1\"}"));
+		Assert.Contains("events [done]", Run("action DMNativeSend methodJs=Charge sendJs=/DB/pay finishEvent=done"));
+		Assert.Equal("Charge", Run("db temp/method"));
+		Assert.Equal("gem1", Run("db temp/productId"));
 		Assert.Equal("unpaid", Run("db temp/result"));
 		Assert.Contains("events [done]", Run("action DMNativeSend classJs=DMGooglePlus methodJs=ConnectCheck storeJs=/DB/gp finishEvent=done"));
 		Assert.Equal("ok", Run("db gp/result"));

@@ -56,7 +56,7 @@ public class GameServer
 		if (udp != null) udp.Close();
 	}
 
-	public static JsonObject Answer(JsonObject request)
+	static JsonObject Answer(JsonObject request)
 	{
 		string method = request["method"] == null ? "" : request["method"].ToString();
 		var answer = new JsonObject

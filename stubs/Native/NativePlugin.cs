@@ -1,9 +1,9 @@
 // Stand-in for the device's native plug-in (the studio's Android/iOS library behind the game's
 // DMNative): it takes the game's JSON messages {class, method, ...} and answers each one on the next
 // frame through the game's receive path, as the plug-in does with UnitySendMessage to the object
-// "DMNative", method "ReciveNative". The answer repeats the class and method with a result: "ok",
-// and "unpaid" from the billing class DMInApp, which takes no payment here. InitLocale also answers
-// the device's locale and its store (market).
+// "DMNative", method "ReciveNative". The answer repeats the message with a result: "ok", and
+// "unpaid" from the billing class DMInApp, which takes no payment here. InitLocale also answers the
+// device's locale and its store (market).
 using System.Collections.Generic;
 using System.Globalization;
 using System.Text.Json.Nodes;
@@ -21,7 +21,7 @@ public static class NativePlugin
 		var request = (JsonObject)JsonNode.Parse(message);
 		string className = request["class"] == null ? "" : request["class"].ToString();
 		string method = request["method"] == null ? "" : request["method"].ToString();
-		var answer = new JsonObject { ["class"] = className, ["method"] = method };
+		var answer = (JsonObject)request.DeepClone();
 		answer["result"] = className == "DMInApp" ? "unpaid" : "ok";
 		if (method == "InitLocale")
 		{
