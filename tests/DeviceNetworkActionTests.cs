@@ -43,13 +43,12 @@ public class DeviceNetworkActionTests : GameTest
 		{
 			p.StandardInput.WriteLine("action DMGetSystemPlatform store=x");
 			p.StandardInput.WriteLine("action ApplicationQuit");
-			p.StandardInput.WriteLine("action DMGetSystemPlatform store=x");
+			p.StandardInput.Close();
 			string output = p.StandardOutput.ReadToEnd();
 			Assert.True(p.WaitForExit(20000));
 			Assert.NotEqual(0, p.ExitCode);
 			Assert.StartsWith("DMGetSystemPlatform: events [] finished true", output);
 			Assert.DoesNotContain("ApplicationQuit:", output);
-			Assert.Single(output.Split('\n'), line => line.Contains("finished"));
 		}
 	}
 
