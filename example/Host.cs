@@ -64,6 +64,8 @@ public static class Host
 				return label == null ? "no label at " + rest : label.text;
 			case "action":
 				return RunAction(words[1], words.Skip(2).ToArray());
+			case "server":
+				return rest == "stop" ? Services.StopServer() : Services.StartServer();
 			default:
 				return "unknown command " + words[0];
 		}
@@ -93,10 +95,14 @@ public static class Host
 		var type = game.GetTypes().FirstOrDefault(t => t.Name == name && typeof(FsmStateAction).IsAssignableFrom(t));
 		if (type == null) return "no action " + name;
 		var owner = new GameObject(name);
+		Services.Fit(name, owner);
 		var fsm = new Fsm(owner);
 		var action = (FsmStateAction)Activator.CreateInstance(type);
 		action.Fsm = fsm;
 		action.Reset();
+		// PlayMaker loads an array field the scene left empty as an empty array, not null.
+		foreach (var field in type.GetFields(BindingFlags.Public | BindingFlags.Instance))
+			if (field.FieldType.IsArray && field.GetValue(action) == null) field.SetValue(action, Array.CreateInstance(field.FieldType.GetElementType(), 0));
 		Blank(type, action);
 		var arrays = new Dictionary<FieldInfo, List<object>>();
 		foreach (var f in fields)
