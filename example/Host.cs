@@ -64,6 +64,8 @@ public static class Host
 				return label == null ? "no label at " + rest : label.text;
 			case "action":
 				return RunAction(words[1], words.Skip(2).ToArray());
+			case "add":
+				return Add(words.Skip(1).ToArray());
 			default:
 				return "unknown command " + words[0];
 		}
@@ -77,11 +79,33 @@ public static class Host
 			var go = EngineLoop.Find(string.Join(" ", words.Take(i)), false);
 			if (go == null) continue;
 			var arg = words.Length > i + 1 ? string.Join(" ", words.Skip(i + 1)) : null;
-			go.SendMessage(words[i], arg, SendMessageOptions.RequireReceiver);
+			go.SendMessage(words[i], Arg(go, words[i], arg), SendMessageOptions.RequireReceiver);
 			EngineLoop.EndOfFrame();
 			return "sent " + words[i] + " to " + go.name;
 		}
 		return "no object at " + (words.Length > 0 ? words[0] : "");
+	}
+
+	/// <summary>A method that takes a JSON node is handed the node at the /DB/ key given, as the
+	/// game's state machines hand it over; any other argument stays text.</summary>
+	static object Arg(GameObject go, string method, string arg)
+	{
+		if (arg == null || !arg.StartsWith("/DB/")) return arg;
+		bool takesJson = go.GetComponents<MonoBehaviour>().Any(c => c.GetType().GetMethods(BindingFlags.Public | BindingFlags.NonPublic | BindingFlags.Instance)
+			.Any(m => m.Name == method && m.GetParameters().Length == 1 && m.GetParameters()[0].ParameterType == typeof(DMSimpleJSON.JSONNode)));
+		return takesJson ? CDTables.instance.GetData(arg.Substring(4)) : arg;
+	}
+
+	/// <summary>add PATH COMPONENT: attaches one of the game's components to the object at PATH,
+	/// as a scene file would.</summary>
+	static string Add(string[] words)
+	{
+		if (words.Length < 2) return "add PATH COMPONENT";
+		var type = game.GetTypes().FirstOrDefault(t => t.Name == words[words.Length - 1] && typeof(MonoBehaviour).IsAssignableFrom(t));
+		if (type == null) return "no component " + words[words.Length - 1];
+		var go = EngineLoop.Find(string.Join(" ", words.Take(words.Length - 1)), true);
+		go.AddComponent(type);
+		return "added " + type.Name + " to " + go.name;
 	}
 
 	/// <summary>

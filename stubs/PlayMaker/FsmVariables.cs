@@ -143,7 +143,9 @@ namespace HutongGames.PlayMaker
 
 		public FsmGameObject FindFsmGameObject(string name) { return Find<FsmGameObject>(name); }
 
-		public FsmTexture FindFsmTexture(string name) { return Find<FsmTexture>(name); }
+		/// <summary>Textures are art: a texture variable the machine does not declare is supplied,
+		/// holding a blank placeholder texture named after it.</summary>
+		public FsmTexture FindFsmTexture(string name) { return GetOrAdd(name, () => new FsmTexture { Name = name, Value = Resources.Load<Texture>(name) }); }
 
 		public FsmVector3 FindFsmVector3(string name) { return Find<FsmVector3>(name); }
 	}

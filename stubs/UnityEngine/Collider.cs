@@ -5,4 +5,10 @@ namespace UnityEngine
 	{
 		public bool enabled { get; set; } = true;
 	}
+
+	// Unity's BoxCollider: no physics; it keeps its size (1,1,1 until set, as in Unity).
+	public class BoxCollider : Collider
+	{
+		public Vector3 size = Vector3.one;
+	}
 }

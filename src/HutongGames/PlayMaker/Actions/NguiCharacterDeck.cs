@@ -405,7 +405,7 @@ namespace HutongGames.PlayMaker.Actions
                 if(obj==null)
                     return;
 
-                JSONNode dummy = json["linuUp"];
+                JSONNode dummy = json["lineUp"];
                 if(dummy.AsBool)
                     return;
 
