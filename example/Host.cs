@@ -96,12 +96,12 @@ public static class Host
 		return takesJson ? CDTables.instance.GetData(arg.Substring(4)) : arg;
 	}
 
-	/// <summary>add PATH COMPONENT: attaches one of the game's components to the object at PATH,
-	/// as a scene file would.</summary>
+	/// <summary>add PATH COMPONENT: attaches one of the game's (or the engine's) components to the
+	/// object at PATH, as a scene file would.</summary>
 	static string Add(string[] words)
 	{
 		if (words.Length < 2) return "add PATH COMPONENT";
-		var type = game.GetTypes().FirstOrDefault(t => t.Name == words[words.Length - 1] && typeof(MonoBehaviour).IsAssignableFrom(t));
+		var type = game.GetTypes().Concat(typeof(Component).Assembly.GetTypes()).FirstOrDefault(t => t.Name == words[words.Length - 1] && typeof(Component).IsAssignableFrom(t));
 		if (type == null) return "no component " + words[words.Length - 1];
 		var go = EngineLoop.Find(string.Join(" ", words.Take(words.Length - 1)), true);
 		go.AddComponent(type);

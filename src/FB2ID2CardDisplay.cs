@@ -10,13 +10,14 @@ public static class FB2ID2CardDisplay
 {
 	/// <summary>
 	/// The card the user holds in a slot ("athlete", "bat"): userKey names the user, user[slot]
-	/// holds the card's values, and its "id" names its entry in the table named after the slot
-	/// (e.g. bat/b00).
+	/// holds the card's values, and its "id" (if any) names its entry in the table named after
+	/// the slot (e.g. bat/b00).
 	/// </summary>
 	public static JSONNode Key2Card(string userKey, string slot, bool clone, Fsm fsm)
 	{
 		JSONNode userCard = JsonPlaymaker.GetJsonFromKey(userKey, fsm)[slot];
-		JSONNode tableCard = Tables.instance.GetData(slot + "/" + userCard["id"].Value);
+		JSONNode id = userCard["id"];
+		JSONNode tableCard = id == null ? null : Tables.instance.GetData(slot + "/" + id.Value);
 		return Key2Card(userCard, tableCard == null ? null : tableCard.AsObject, clone);
 	}
 
