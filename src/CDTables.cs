@@ -1,4 +1,5 @@
 using System;
+using System.IO;
 using UnityEngine;
 using DMSimpleJSON;
 
@@ -35,11 +36,39 @@ public class CDTables
 		}
 	}
 
-	/// <summary>Reads the tables from Resources/DB.</summary>
+	/// <summary>
+	/// Reads the tables from Resources/DB, then lays the player's save (fileMgr's user.json, when
+	/// there is one) over DB's tables: saved values win, keys the save lacks keep DB's value.
+	/// </summary>
 	public static void Load()
 	{
 		TextAsset db = Resources.Load<TextAsset>("DB");
 		root = JSON.Parse(db.text).AsObject;
+		if (File.Exists(fileMgr.savePath))
+		{
+			JSONClass saved = JSON.Parse(File.ReadAllText(fileMgr.savePath)).AsObject;
+			if (saved != null)
+			{
+				LayOver(root["tables"].AsObject, saved);
+			}
+		}
+	}
+
+	/// <summary>Copies every key of saved into node, going into objects both sides hold.</summary>
+	private static void LayOver(JSONClass node, JSONClass saved)
+	{
+		foreach (var pair in saved.Dict)
+		{
+			JSONClass inner = node[pair.Key] as JSONClass;
+			if (inner != null && pair.Value is JSONClass)
+			{
+				LayOver(inner, (JSONClass)pair.Value);
+			}
+			else
+			{
+				node[pair.Key] = pair.Value;
+			}
+		}
 	}
 
 	/// <summary>The live node at the path, or null when it is missing.</summary>

@@ -265,4 +265,36 @@ public class globalGameData {
 		}
 	}
 
+	/// <summary>
+	/// The rebirth kinds formerLife takes as an int: the two below hell keep the quests, hell
+	/// restarts higher up.
+	/// </summary>
+	public enum eFORMER_LIFE_TYPE
+	{
+		noHell = 0,
+		hutBattle,
+		hell
+	}
+
+	/// <summary>
+	/// The skill names (the skill buttons and tables/user/stateInfo) and their cooldown keys in
+	/// tables/user/player.
+	/// </summary>
+	public class globalSkillData
+	{
+		public static string skillFire = "skillFire";
+		public static string skillIce = "skillIce";
+		public static string skillPoison = "skillPoison";
+		public static string skillStun = "skillStun";
+		public static string skillSummon = "skillSummon";
+		public static string skillGargoyle = "skillGargoyle";
+
+		public static string skillFireEndCollTime = "skillFireEndCollTime";
+		public static string skillIceEndCollTime = "skillIceEndCollTime";
+		public static string skillPoisonEndCollTime = "skillPoisonEndCollTime";
+		public static string skillStunEndCollTime = "skillStunEndCollTime";
+		public static string skillSummonEndCollTime = "skillSummonEndCollTime";
+		public static string skillGargoyleEndCollTime = "skillGargoyleEndCollTime";
+	}
+
 }

@@ -98,8 +98,9 @@ public class goldManager : MonoBehaviour {
 		if ( count < 0 )
 			return resultUserGStr;
 		
-		// Past Z the letters stack. count 27 gives "AB", which getSearchIndex reads back as 27.
-		if (count > 26)
+		// Past Z the letters stack. count 26 gives "AA" and 27 "AB", which getSearchIndex reads
+		// back as 26 and 27.
+		if (count >= 26)
 		{
 			int calcValue = count / 26;
 			if ( calcValue > 26)
@@ -338,8 +339,12 @@ public class goldManager : MonoBehaviour {
 		int preIndex = resultNum / 1000 % 1000; //index
 		int score = resultNum % 1000; //score
 		
-		if (findUnitIndex > 0) {
-			goldList [findUnitIndex - 1] = score;
+		// Without a borrow both groups take the result; goldMinusCheck has written a borrow.
+		if (resultNum >= 0) {
+			goldList [findUnitIndex] = preIndex;
+			if (findUnitIndex > 0) {
+				goldList [findUnitIndex - 1] = score;
+			}
 		}
 		
 		string userGStr = getUserGoldStr ();
