@@ -7,7 +7,7 @@ using UnityEngine;
 /// </summary>
 public class fileMgr
 {
-	public const string saveFileName = "user.json";
+	private const string saveFileName = "user.json";
 
 	private static fileMgr _instance;
 

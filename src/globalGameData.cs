@@ -266,8 +266,8 @@ public class globalGameData {
 	}
 
 	/// <summary>
-	/// The rebirth kinds formerLife takes as an int: the two below hell keep the quests, hell
-	/// restarts higher up.
+	/// The rebirth kinds formerLife and getFormerMapage take as an int. Below hell the quests
+	/// restart; hutBattle pays twice noHell's mapae, and hell starts again at mission 9.
 	/// </summary>
 	public enum eFORMER_LIFE_TYPE
 	{
