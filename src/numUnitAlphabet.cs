@@ -49,9 +49,9 @@ public class numUnitAlphabet {
 
 	/// <summary>
 	/// Short form: below 1000 the plain number ("130"); above, the top group of three digits, one
-	/// digit of the next group and the top group's unit letter. A is thousands, B millions, and past
-	/// Z the letters stack as goldManager reads them (AA, AB ...): 1234 gives "1.2A", 1234567 gives
-	/// "1.2B", 1050 gives "1.0A".
+	/// digit of the next group and the top group's unit letter, lettered as goldManager letters its
+	/// groups (A the ones, B thousands, C millions; past Z AA, AB ...): 1234 gives "1.2B", 1234567
+	/// gives "1.2C", 1050 gives "1.0B".
 	/// </summary>
 	public string getAlphabetStr()
 	{
@@ -62,7 +62,7 @@ public class numUnitAlphabet {
 		int group = (digits.Length - 1) / 3;
 		int topLen = digits.Length - group * 3;
 
-		return digits.Substring(0, topLen) + "." + digits.Substring(topLen, 1) + getUnitStr(group - 1);
+		return digits.Substring(0, topLen) + "." + digits.Substring(topLen, 1) + getUnitStr(group);
 	}
 
 	// 0 is "A", 25 "Z", 26 "AA", 27 "AB".

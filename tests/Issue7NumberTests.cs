@@ -16,12 +16,12 @@ public class Issue7NumberTests : GameTest
 		// updateSaintStat's example: hp 100 with hpValue 10 after 3 upgrades gives 130.
 		Assert.Equal("130", (N("100") + N("10") * 3f).getAlphabetStr());
 		Assert.Equal("999", N("999").getAlphabetStr());
-		Assert.Equal("1.0A", N("1050").getAlphabetStr());
-		Assert.Equal("1.2B", N("1234567").getAlphabetStr());
-		Assert.Equal("999.9A", N("999999").getAlphabetStr());
-		Assert.Equal("1.0Z", N("1" + new string('0', 78)).getAlphabetStr());
-		Assert.Equal("1.0AA", N("1" + new string('0', 81)).getAlphabetStr());
-		Assert.Equal("12.0AB", N("12" + new string('0', 84)).getAlphabetStr());
+		Assert.Equal("1.0B", N("1050").getAlphabetStr());
+		Assert.Equal("1.2C", N("1234567").getAlphabetStr());
+		Assert.Equal("999.9B", N("999999").getAlphabetStr());
+		Assert.Equal("1.0AA", N("1" + new string('0', 78)).getAlphabetStr());
+		Assert.Equal("1.0AB", N("1" + new string('0', 81)).getAlphabetStr());
+		Assert.Equal("12.0AC", N("12" + new string('0', 84)).getAlphabetStr());
 	}
 
 	[Fact]
