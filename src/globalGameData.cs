@@ -208,29 +208,6 @@ public class globalGameData {
 		public float skillAttackOnDelay;
 	};
 
-	public enum eFORMER_LIFE_TYPE
-	{
-		noHell = 0,
-		hutBattle,
-		hell
-	}
-
-	public static class globalSkillData
-	{
-		public const string skillFire = "skillFire";
-		public const string skillIce = "skillIce";
-		public const string skillPoison = "skillPoison";
-		public const string skillStun = "skillStun";
-		public const string skillSummon = "skillSummon";
-		public const string skillGargoyle = "skillGargoyle";
-		public const string skillFireEndCollTime = "skillFireEndCollTime";
-		public const string skillIceEndCollTime = "skillIceEndCollTime";
-		public const string skillPoisonEndCollTime = "skillPoisonEndCollTime";
-		public const string skillStunEndCollTime = "skillStunEndCollTime";
-		public const string skillSummonEndCollTime = "skillSummonEndCollTime";
-		public const string skillGargoyleEndCollTime = "skillGargoyleEndCollTime";
-	}
-
 	public enum eventType
 	{
 		none = 0,
@@ -286,6 +263,38 @@ public class globalGameData {
 		default:
 			return "kr";
 		}
+	}
+
+	/// <summary>
+	/// The rebirth kinds formerLife and getFormerMapage take as an int. Below hell the quests
+	/// restart; hutBattle pays twice noHell's mapae, and hell starts again at mission 9.
+	/// </summary>
+	public enum eFORMER_LIFE_TYPE
+	{
+		noHell = 0,
+		hutBattle,
+		hell
+	}
+
+	/// <summary>
+	/// The skill names (the skill buttons and tables/user/stateInfo) and their cooldown keys in
+	/// tables/user/player.
+	/// </summary>
+	public class globalSkillData
+	{
+		public static string skillFire = "skillFire";
+		public static string skillIce = "skillIce";
+		public static string skillPoison = "skillPoison";
+		public static string skillStun = "skillStun";
+		public static string skillSummon = "skillSummon";
+		public static string skillGargoyle = "skillGargoyle";
+
+		public static string skillFireEndCollTime = "skillFireEndCollTime";
+		public static string skillIceEndCollTime = "skillIceEndCollTime";
+		public static string skillPoisonEndCollTime = "skillPoisonEndCollTime";
+		public static string skillStunEndCollTime = "skillStunEndCollTime";
+		public static string skillSummonEndCollTime = "skillSummonEndCollTime";
+		public static string skillGargoyleEndCollTime = "skillGargoyleEndCollTime";
 	}
 
 }
