@@ -15,7 +15,12 @@ using UnityEngine.SceneManagement;
 public static class Host
 {
 	/// <summary>Which of the game's components each scene starts, by object path.</summary>
-	static readonly Dictionary<string, (string path, Type component)[]> scenes = new Dictionary<string, (string, Type)[]>();
+	static readonly Dictionary<string, (string path, Type component)[]> scenes = new Dictionary<string, (string, Type)[]>
+	{
+		// The idle game: gameMgr, the touch input and the camera that follows the fight; the
+		// managers are singletons that create themselves.
+		["game"] = new[] { ("/root/gameMgr", typeof(gameMgr)), ("/root/inputMgr", typeof(inputMgr)), ("/root/game Root/gameCamera", typeof(followCam)) },
+	};
 
 	static readonly Assembly game = typeof(CDTables).Assembly;
 
@@ -58,6 +63,12 @@ public static class Host
 			case "db":
 				var node = CDTables.instance.GetData(rest);
 				return node == null ? "null" : node is DMSimpleJSON.JSONData ? node.Value : node.ToString();
+			case "touch":
+				Input.QueueTouch(EngineLoop.Find(rest, true));
+				return "touch " + rest;
+			case "key":
+				Input.QueueKey((KeyCode)Enum.Parse(typeof(KeyCode), rest));
+				return "key " + rest;
 			case "label":
 				var labelObject = EngineLoop.Find(rest, false);
 				var label = labelObject == null ? null : labelObject.GetComponent<UILabel>();
