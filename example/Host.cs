@@ -20,6 +20,13 @@ public static class Host
 		// The idle game: gameMgr, the touch input and the camera that follows the fight; the
 		// managers are singletons that create themselves.
 		["game"] = new[] { ("/root/gameMgr", typeof(gameMgr)), ("/root/inputMgr", typeof(inputMgr)), ("/root/game Root/gameCamera", typeof(followCam)) },
+		// The title: startTouchBar's stone-breaking touch intro over "UI Root" (its fields are the
+		// root's children), with the camera it shakes; after a rebirth the game comes back to the
+		// same title under another name.
+		["mainTitle"] = new[] { ("/root/UI Root", typeof(startTouchBar)), ("/root/UI Root/mainCamera", typeof(shakeCam)) },
+		["formerTitle"] = new[] { ("/root/UI Root", typeof(startTouchBar)), ("/root/UI Root/mainCamera", typeof(shakeCam)) },
+		// The loading scene: the game's loading start sets up the store and loads the game scene.
+		["loading"] = new[] { ("/root/startScene", typeof(startScene)) },
 	};
 
 	static readonly Assembly game = typeof(CDTables).Assembly;
@@ -51,6 +58,7 @@ public static class Host
 		switch (words[0])
 		{
 			case "scene":
+				if (rest.Length == 0) return "scene " + SceneManager.GetActiveScene().name;
 				SceneManager.LoadScene(rest);
 				EngineLoop.EndOfFrame();
 				return "scene " + SceneManager.GetActiveScene().name;
@@ -73,6 +81,14 @@ public static class Host
 				var labelObject = EngineLoop.Find(rest, false);
 				var label = labelObject == null ? null : labelObject.GetComponent<UILabel>();
 				return label == null ? "no label at " + rest : label.text;
+			case "active":
+				var activeObject = EngineLoop.Find(rest, false);
+				return activeObject == null ? "no object at " + rest : activeObject.activeInHierarchy.ToString().ToLower();
+			case "anim":
+				var animObject = EngineLoop.Find(rest, false);
+				var skeleton = animObject == null ? null : animObject.GetComponent<Spine.Unity.SkeletonAnimation>();
+				var track = skeleton == null ? null : skeleton.state.GetCurrent(0);
+				return skeleton == null ? "no skeleton at " + rest : track == null ? "none" : track.ToString();
 			case "action":
 				return RunAction(words[1], words.Skip(2).ToArray());
 			case "server":

@@ -1,12 +1,13 @@
 using System;
 
-/// <summary>dotnet run --project example -- [scene]: loads the scene, then runs the commands read
-/// from standard input, one a line, printing what each shows.</summary>
+/// <summary>dotnet run --project example -- [scene]: loads the scene (the title "mainTitle" when none
+/// is named), then runs the commands read from standard input, one a line, printing what each shows.</summary>
 public static class Program
 {
 	public static void Main(string[] args)
 	{
-		if (args.Length > 0) Console.WriteLine(Host.Run("scene " + args[0]));
+		// As the player opens the app: on the title unless a scene is named.
+		Console.WriteLine(Host.Run("scene " + (args.Length > 0 ? args[0] : "mainTitle")));
 		string line;
 		while ((line = Console.ReadLine()) != null)
 		{

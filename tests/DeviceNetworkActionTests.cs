@@ -47,7 +47,7 @@ public class DeviceNetworkActionTests : GameTest
 			string output = p.StandardOutput.ReadToEnd();
 			Assert.True(p.WaitForExit(20000));
 			Assert.NotEqual(0, p.ExitCode);
-			Assert.StartsWith("DMGetSystemPlatform: events [] finished true", output);
+			Assert.StartsWith("scene mainTitle\nDMGetSystemPlatform: events [] finished true", output);
 			Assert.DoesNotContain("ApplicationQuit:", output);
 		}
 	}
