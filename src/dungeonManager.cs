@@ -31,13 +31,38 @@ public class dungeonManager : MonoBehaviour {
 		_instance = this;
 	}
 
-	// TODO(issue 9): leave the dungeon for the stage (the back key in a dungeon).
+	/// <summary>
+	/// Leaves the dungeon for the stage (its exit button, and the back key in a dungeon): the dungeon
+	/// flags are cleared, the saint's hp is kept, and the current stage is built again as going back
+	/// a stage does.
+	/// </summary>
 	public void dungeonExitBtn()
 	{
+		gameMgr mgr = gameMgr.instance;
+
+		mgr.stopWarningCoroutine();
+		mgr.stopCoroutineZen();
+		mgr.saintHpSave();
+
+		mgr.isDungeon = false;
+		dungeonType = EDUNGEONTYPE.none;
+		_isSaintDungeon = false;
+		_isPackageDungeon = false;
+		_isSaintLeage = false;
+		dungeonUIChange(false);
+
+		mgr.isStageClear = false;
+		mgr.stageInit();
+
+		followCam.instance.setStartPos();
 	}
 
-	// TODO(issue 9): lay the dungeon UI out again for the orientation (isDungeon as gameMgr has it).
+	/// <summary>
+	/// Lays the dungeon UI out again (after an orientation switch, or on leaving): inside a dungeon
+	/// the dungeon panel stays locked, as the revive popup leaves it.
+	/// </summary>
 	public void dungeonUIChange(bool isDungeon)
 	{
+		gameMgr.instance.dungeonPanelLock.SetActive(isDungeon);
 	}
 }

@@ -17,13 +17,11 @@ public class popupMgr : MonoBehaviour {
 		}
 	}
 
-	/// <summary>The names of the open popups in opening order; the last is on top.</summary>
+	/// <summary>The names of the open popups in opening order; the last is on top. A popup adds its
+	/// name when it opens and removes it when it is destroyed (noticePopup, nickNameCreateCheck).</summary>
 	public List<string> popoupNameList = new List<string>();
 
 	void Awake(){
 		_instance = this;
 	}
-
-	// TODO(issue 9): the popups register their names here when they open and leave the list when
-	// destroyed.
 }

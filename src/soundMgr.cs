@@ -16,13 +16,26 @@ public class soundMgr : MonoBehaviour {
 		}
 	}
 
+	private AudioSource _audioSource = null;
+
 	void Awake(){
 		_instance = this;
+		_audioSource = gameObject.AddComponent<AudioSource>();
 	}
 
-	// TODO(issue 9): play the sound of the name at the volume (with the sound option on); "" plays
-	// nothing.
+	/// <summary>
+	/// Plays the effect "Resources/sound/name" once at the volume, unless the sound option is off
+	/// (PlayerPrefs soundOpt 1; 0, the default, is on). An empty name plays nothing.
+	/// </summary>
 	public void PlaySound(string name, float volume)
 	{
+		if (string.IsNullOrEmpty(name))
+			return;
+
+		if (PlayerPrefs.GetInt(globalGameData.soundOption) != 0)
+			return;
+
+		AudioClip clip = Resources.Load<AudioClip>("sound/" + name);
+		_audioSource.PlayOneShot(clip, volume);
 	}
 }

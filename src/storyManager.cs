@@ -1,4 +1,5 @@
 using UnityEngine;
+using DMSimpleJSON;
 
 public class storyManager : MonoBehaviour {
 
@@ -20,16 +21,75 @@ public class storyManager : MonoBehaviour {
 		_instance = this;
 	}
 
-	// TODO(issue 9): show story page index; when it ends, save and start the stage (gameMgr.Start
-	// skips startStage when it opens the first page).
+	// Set while a page shown at a stage change holds back the rest of gameMgr.nextStage.
+	private bool _stageChange = false;
+
+	/// <summary>
+	/// Shows story page index (the prefab "prefab/story/story" + index) as a popup and records it in
+	/// history/storyStep as shown. When the page is closed, by its button or the back key, the game is
+	/// saved and the stage starts.
+	/// </summary>
 	public void sceneStart(int index)
 	{
+		CDTables.rootJson["tables"]["user"]["history"]["storyStep"].AsInt = index + 1;
+
+		string path = gameMgr.instance.resolutionelusPortrait ? "UI Root_width" : "UI Root";
+		GameObject popupPoision = GameObject.Find(string.Format("/root/{0}/popupPoision", path));
+
+		GameObject resource = Resources.Load("prefab/story/story" + index) as GameObject;
+
+		GameObject popup =
+			(GameObject)GameObject.Instantiate(resource, popupPoision.transform.position, Quaternion.identity);
+
+		popup.transform.name = resource.name;
+
+		noticePopup storyPopup = popup.GetComponent<noticePopup>();
+		storyPopup.setDelegate(sceneEnd);
 	}
 
-	// TODO(issue 9): true when a story page is due at the page, after starting it; the story then
-	// finishes the stage change that gameMgr.nextStage leaves to it.
+	/// <summary>
+	/// True when the next story page (history/storyStep) is due at the page: playData/storyPage
+	/// lists the page of each story page in order. The page is then shown, and when it ends the story
+	/// finishes the stage change that gameMgr.nextStage leaves to it.
+	/// </summary>
 	public bool checkSceneStart(int page)
 	{
-		return false;
+		int step = CDTables.rootJson["tables"]["user"]["history"]["storyStep"].AsInt;
+		JSONArray storyPage = CDTables.rootJson["playData"]["storyPage"].AsArray;
+
+		if (step >= storyPage.Count || storyPage[step].AsInt != page)
+		{
+			return false;
+		}
+
+		_stageChange = true;
+		sceneStart(step);
+		return true;
+	}
+
+	void sceneEnd()
+	{
+		gameMgr mgr = gameMgr.instance;
+
+		if (_stageChange)
+		{
+			_stageChange = false;
+
+			CDTables.instance.SetData("tables/user/currentMission", mgr.currentMission.ToString());
+			CDTables.instance.SetData("tables/user/currentStage", mgr.currentStage.ToString());
+			fileMgr.instance.fileSave();
+
+			soundMgr.instance.PlaySound("next", globalGameData.soundVolume);
+			mgr.startBrushAni();
+			mgr.userLevelUpdate();
+			mgr.isStageClear = false;
+			mgr.stageInit();
+			mgr.achievementBtnNewImgCheck();
+			followCam.instance.setStartPos();
+			return;
+		}
+
+		fileMgr.instance.fileSave();
+		mgr.stageInit();
 	}
 }

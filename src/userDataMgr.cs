@@ -1,4 +1,5 @@
 using UnityEngine;
+using DMSimpleJSON;
 
 public class userDataMgr : MonoBehaviour {
 
@@ -20,9 +21,27 @@ public class userDataMgr : MonoBehaviour {
 		_instance = this;
 	}
 
-	// TODO(issue 9): create the user's record of the relic under tables/user/relic/<relicIndex>,
-	// creating the relic object when absent.
+	/// <summary>
+	/// Creates the user's record of a newly gained relic, tables/user/relic/relicIndex at level 1 with
+	/// its table maxLevel, creating the relic object first when the user has none, and applies the
+	/// relic bonuses again.
+	/// </summary>
 	public void createRelic(string relicIndex)
 	{
+		JSONNode user = CDTables.rootJson["tables"]["user"];
+		JSONClass userRelic = user["relic"] as JSONClass;
+		if (userRelic == null)
+		{
+			userRelic = new JSONClass();
+			user.Add("relic", userRelic);
+		}
+
+		int index = int.Parse(relicIndex);
+		JSONNode relicInfo = CDTables.rootJson["relicInfo"]["relicArray"][index];
+
+		userRelic[relicIndex]["lv"] = "1";
+		userRelic[relicIndex]["maxLevel"].AsInt = relicInfo["maxLevel"].AsInt;
+
+		relicManager.instance.relicUpdate();
 	}
 }

@@ -18,6 +18,11 @@ public class GameServer
 	/// fills the answer. A method without a handler gets the common fields alone.</summary>
 	public static readonly Dictionary<string, Action<JsonObject, JsonObject>> handlers = new Dictionary<string, Action<JsonObject, JsonObject>>();
 
+	static GameServer()
+	{
+		GameServerUsers.Register(handlers);
+	}
+
 	HttpListener http;
 	UdpClient udp;
 
