@@ -36,7 +36,8 @@ public class nickNameCreateCheck : MonoBehaviour {
 			popupMgr.instance.popoupNameList.Remove(_popupName);
 		}
 
-		if (_delegateClosed != null)
+		// Closed by its button or the back key; leaving the scene closes nothing.
+		if (_delegateClosed != null && gameObject.scene.isLoaded)
 		{
 			nickNameCreateCheckClosed delegateClosed = _delegateClosed;
 			_delegateClosed = null;

@@ -38,7 +38,8 @@ public class noticePopup : MonoBehaviour {
 			popupMgr.instance.popoupNameList.Remove(_popupName);
 		}
 
-		if (_delegateClosed != null)
+		// Closed by its button or the back key; leaving the scene closes nothing.
+		if (_delegateClosed != null && gameObject.scene.isLoaded)
 		{
 			noticePopupClosed delegateClosed = _delegateClosed;
 			_delegateClosed = null;
