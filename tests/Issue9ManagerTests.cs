@@ -194,7 +194,7 @@ public class Issue9ManagerTests : GameTest
 	static void Tap()
 	{
 		Run("touch /root/game Root");
-		Run("frames 4");
+		Run("frames 6");
 	}
 
 	[Fact]
@@ -218,5 +218,143 @@ public class Issue9ManagerTests : GameTest
 		dungeonManager.instance.dungeonType = dungeonManager.EDUNGEONTYPE.stoneDefence;
 		Tap();
 		Assert.Equal(101, User["achievementTotalTouchCount"].AsInt);
+	}
+
+	[Fact]
+	public void Back_key_in_a_dungeon_leaves_it_for_the_stage()
+	{
+		GameScene();
+		gameMgr.instance.isDungeon = true;
+		dungeonManager.instance.dungeonType = dungeonManager.EDUNGEONTYPE.stoneDefence;
+		dungeonManager.instance._isSaintLeage = true;
+		gameMgr.instance.dungeonPanelLock.SetActive(true);
+
+		Run("key Escape");
+		Run("frames 1");
+		Assert.False(gameMgr.instance.isDungeon);
+		Assert.Equal(dungeonManager.EDUNGEONTYPE.none, dungeonManager.instance.dungeonType);
+		Assert.False(dungeonManager.instance._isSaintLeage);
+		Assert.False(gameMgr.instance.dungeonPanelLock.activeSelf);
+		Assert.Null(Live("applicationQuitPopup"));
+	}
+
+	[Fact]
+	public void A_story_page_due_at_the_next_page_holds_the_stage_change_until_it_ends()
+	{
+		GameScene();
+		// storyPage [0, 20, 50]: page 20 shows story 1 once the opening (story 0) is shown.
+		User["history"]["storyStep"].AsInt = 1;
+		Assert.False(storyManager.instance.checkSceneStart(19));
+		Assert.Null(Live("story1"));
+
+		gameMgr.instance.currentMission = 0;
+		gameMgr.instance.currentStage = 20;
+		Assert.True(storyManager.instance.checkSceneStart(20));
+		Run("frames 1");
+		Assert.Equal(2, User["history"]["storyStep"].AsInt);
+		Assert.Equal("0", User["currentStage"].Value);
+
+		Run("send story1 closeBtn");
+		Assert.Empty(popupMgr.instance.popoupNameList);
+		var saved = JSON.Parse(File.ReadAllText(Path.Combine(Application.persistentDataPath, "user.json")));
+		Assert.Equal("20", saved["user"]["currentStage"].Value);
+		Assert.Equal(2, saved["user"]["history"]["storyStep"].AsInt);
+		Assert.False(storyManager.instance.checkSceneStart(20));
+	}
+
+	[Fact]
+	public void A_random_relic_is_created_with_the_relic_object_when_there_is_none()
+	{
+		GameScene();
+		User["relic"] = "null";
+		Assert.True(gameMgr.instance.relicRandom(CDTables.rootJson["relicInfo"]["relicArray"].AsArray, null));
+		var relic = User["relic"] as JSONClass;
+		Assert.Equal(1, relic.Count);
+		string key = gameMgr.instance.getRelicIndex();
+		Assert.Equal(1, relic[key]["lv"].AsInt);
+		Assert.Equal(CDTables.rootJson["relicInfo"]["relicArray"][int.Parse(key)]["maxLevel"].AsInt, relic[key]["maxLevel"].AsInt);
+	}
+
+	[Fact]
+	public void Social_sends_go_to_game_center_on_ios_by_key_and_to_play_games_by_id()
+	{
+		achievementMgr.instance.levelAchievmentCheck(9);
+		Assert.True(User["achievement"]["level"][0]["complete"].AsBool);
+		Assert.True(User["achievement"]["level"][1]["complete"].AsBool);
+		Assert.False(User["achievement"]["level"][2]["complete"].AsBool);
+		Assert.Contains("achievement " + achievementMgr.instance.level[0] + " 100", ((MadSocial)MadGpg.instance).sent);
+		Assert.Contains("achievement " + achievementMgr.instance.level[1] + " 100", ((MadSocial)MadGpg.instance).sent);
+
+		CDsocial.instance.onSendLeaderboardLevel(7);
+		Assert.Equal("leaderboard " + CDsocial.instance.levelLeaderboardId + " 7", ((MadSocial)MadGpg.instance).sent.Last());
+		try
+		{
+			Application.platform = RuntimePlatform.IPhonePlayer;
+			achievementMgr.instance.pageAchievmentCheck(9);
+			CDsocial.instance.onSendLeaderboardBestStage(120);
+			var ios = ((MadSocial)MadIOSGC.instance).sent;
+			Assert.Equal(new[] { "achievement page10 100", "leaderboard " + CDsocial.instance.bestStageLeaderboardId + " 120" }, ios.Skip(ios.Count - 2));
+			Assert.True(User["achievement"]["page"][0]["complete"].AsBool);
+		}
+		finally
+		{
+			Application.platform = RuntimePlatform.Android;
+		}
+	}
+
+	[Fact]
+	public void Sound_plays_by_name_unless_the_name_is_empty_or_the_option_is_off()
+	{
+		var played = soundMgr.instance.GetComponent<AudioSource>().played;
+		played.Clear();
+		soundMgr.instance.PlaySound("next", 0.7f);
+		soundMgr.instance.PlaySound("", 0.7f);
+		PlayerPrefs.SetInt(globalGameData.soundOption, 1);
+		soundMgr.instance.PlaySound("levelup", 0.7f);
+		Assert.Equal(new[] { "next" }, played);
+	}
+
+	[Fact]
+	public void Event_steps_skip_one_and_light_the_new_icon()
+	{
+		GameScene();
+		gameMgr.instance.eventNewIcon.SetActive(false);
+		eventMgr.instance.eventStepUp();
+		Assert.Equal(2, User["eventInfo"]["eventStep"].AsInt);
+		Assert.Equal(eventMgr.EEVENTSTEP.eventStep3, eventMgr.instance.currentEventStep);
+		Assert.True(gameMgr.instance.eventNewIcon.activeSelf);
+		eventMgr.instance.eventStepUp();
+		Assert.Equal(eventMgr.EEVENTSTEP.eventStep2, eventMgr.instance.currentEventStep);
+
+		// Step one's missions: a stage reached marks every reward up to it as a gift, once only.
+		User["eventInfo"]["eventStep0"]["stage"]["state"][0].AsInt = 2;
+		eventMgr.instance.eventStep1CompleteCheck(eventMgr.EEVENTSTEP1_TYPE.stage, 30);
+		Assert.Equal("[2,1,0]", User["eventInfo"]["eventStep0"]["stage"]["state"].ToString().Replace(" ", "").Replace("\"", ""));
+	}
+
+	[Fact]
+	public void The_samples_load_and_show_a_video_and_sign_in_and_send()
+	{
+		var go = EngineLoop.Find("/mobvista", true);
+		go.SetActive(false);
+		var sample = go.AddComponent<SampleMobvista>();
+		sample._mobvistaInfo = new RalvarenService.MobvistaInfo();
+		go.SetActive(true);
+		Run("frames 1");
+		Run("send rewardwallBridge LoadAds");
+		Assert.True(sample._showButton.interactable);
+		Run("send rewardwallBridge ShowAds");
+		Assert.Equal("잘했어요! 이것저것 줄거에요", sample._resultText.text);
+		Assert.False(sample._showButton.interactable);
+
+		var panel = EngineLoop.Find("/social", true);
+		panel.AddComponent<MadSocialSample>();
+		Run("send /social/GpgPanel/GpgLogin OnClick");
+		Run("send /social/GpgPanel/GpgAchievementEvent OnClick");
+		Assert.Equal("achievement sssss 5", ((MadSocial)MadGpg.instance).sent.Last());
+		Run("send /social/IOSGCPanel/IOSGCLogin OnClick");
+		Run("send /social/IOSGCPanel/IOSGCLeaderboardEvent OnClick");
+		Assert.Equal("leaderboard LEADERBOARD_ID_PLACEHOLDER 1000", ((MadSocial)MadIOSGC.instance).sent.Last());
+		Assert.Same(MadIOSGC.instance, MadIOSGC.instance);
 	}
 }
