@@ -1,8 +1,8 @@
 using UnityEngine;
 
 /// <summary>
-/// The nickname popup: listed in popupMgr while open, so the back key closes it, and it calls the
-/// delegate set on it when it closes.
+/// The nickname popup: listed in popupMgr while open, so the back key closes it. Its OK button calls
+/// the delegate set on it and closes it; its close button and the back key close it alone.
 /// </summary>
 public class nickNameCreateCheck : MonoBehaviour {
 
@@ -23,9 +23,21 @@ public class nickNameCreateCheck : MonoBehaviour {
 		popupMgr.instance.popoupNameList.Add(_popupName);
 	}
 
-	// The popup's close button.
+	public void okBtn()
+	{
+		nickNameCreateCheckClosed delegateClosed = _delegateClosed;
+		_delegateClosed = null;
+		Destroy(gameObject);
+
+		if (delegateClosed != null)
+		{
+			delegateClosed();
+		}
+	}
+
 	public void closeBtn()
 	{
+		_delegateClosed = null;
 		Destroy(gameObject);
 	}
 
@@ -34,14 +46,6 @@ public class nickNameCreateCheck : MonoBehaviour {
 		if (_popupName != null)
 		{
 			popupMgr.instance.popoupNameList.Remove(_popupName);
-		}
-
-		// Closed by its button or the back key; leaving the scene closes nothing.
-		if (_delegateClosed != null && gameObject.scene.isLoaded)
-		{
-			nickNameCreateCheckClosed delegateClosed = _delegateClosed;
-			_delegateClosed = null;
-			delegateClosed();
 		}
 	}
 }

@@ -1,9 +1,11 @@
 using UnityEngine;
 
 /// <summary>
-/// A popup that can be closed (the notice, the fellow upgrade popup, a story page): it is listed in
-/// popupMgr while open, so the back key closes the top one, and it calls the delegate set on it when
-/// it closes, by its button or by the back key's Destroy.
+/// A popup with a comment and its buttons (the notice, the fellow upgrade popup, a story page). It is
+/// listed in popupMgr while open, so the back key closes the top one. Its OK button calls the
+/// delegate set on it and closes it: the notices with a delegate ask to confirm (gems to spend, a
+/// review, a share, the way back to the title), so closing without OK, by its close button or the
+/// back key, calls nothing.
 /// </summary>
 public class noticePopup : MonoBehaviour {
 
@@ -25,9 +27,21 @@ public class noticePopup : MonoBehaviour {
 		popupMgr.instance.popoupNameList.Add(_popupName);
 	}
 
-	// The popup's close button.
+	public void okBtn()
+	{
+		noticePopupClosed delegateClosed = _delegateClosed;
+		_delegateClosed = null;
+		Destroy(gameObject);
+
+		if (delegateClosed != null)
+		{
+			delegateClosed();
+		}
+	}
+
 	public void closeBtn()
 	{
+		_delegateClosed = null;
 		Destroy(gameObject);
 	}
 
@@ -36,14 +50,6 @@ public class noticePopup : MonoBehaviour {
 		if (_popupName != null)
 		{
 			popupMgr.instance.popoupNameList.Remove(_popupName);
-		}
-
-		// Closed by its button or the back key; leaving the scene closes nothing.
-		if (_delegateClosed != null && gameObject.scene.isLoaded)
-		{
-			noticePopupClosed delegateClosed = _delegateClosed;
-			_delegateClosed = null;
-			delegateClosed();
 		}
 	}
 }

@@ -24,10 +24,13 @@ public class storyManager : MonoBehaviour {
 	// Set while a page shown at a stage change holds back the rest of gameMgr.nextStage.
 	private bool _stageChange = false;
 
+	// The story page on screen.
+	private GameObject _storyPage = null;
+
 	/// <summary>
 	/// Shows story page index (the prefab "prefab/story/story" + index) as a popup and records it in
-	/// history/storyStep as shown. When the page is closed, by its button or the back key, the game is
-	/// saved and the stage starts.
+	/// history/storyStep as shown. When the page is closed, by its buttons or the back key, the game
+	/// is saved and the stage starts.
 	/// </summary>
 	public void sceneStart(int index)
 	{
@@ -43,8 +46,19 @@ public class storyManager : MonoBehaviour {
 
 		popup.transform.name = resource.name;
 
-		noticePopup storyPopup = popup.GetComponent<noticePopup>();
-		storyPopup.setDelegate(sceneEnd);
+		// The page is a popup: listed for the back key, with its buttons.
+		popup.GetComponent<noticePopup>();
+		_storyPage = popup;
+	}
+
+	void Update()
+	{
+		// A destroyed page compares equal to null.
+		if (!ReferenceEquals(_storyPage, null) && _storyPage == null)
+		{
+			_storyPage = null;
+			sceneEnd();
+		}
 	}
 
 	/// <summary>

@@ -37,7 +37,7 @@ public class Issue9ManagerTests : GameTest
 		Assert.Equal(new[] { "story0" }, popupMgr.instance.popoupNameList);
 
 		Run("key Escape");
-		Run("frames 1");
+		Run("frames 2");
 		Assert.Null(Live("story0"));
 		Assert.Empty(popupMgr.instance.popoupNameList);
 		// The page's end saved the game with the first start done.
@@ -51,28 +51,29 @@ public class Issue9ManagerTests : GameTest
 	}
 
 	[Fact]
-	public void Popups_close_top_first_and_call_back_once_and_the_network_notice_holds_the_back_key()
+	public void Popups_close_top_first_and_only_ok_calls_back()
 	{
 		GameScene();
-		int noticeClosed = 0, nickClosed = 0;
-		gameMgr.instance.loadNoticePopupPrefab("hello", () => noticeClosed++);
-		gameMgr.instance.loadNickNameCreatePopupPrefab("name?", () => nickClosed++);
+		int noticeOk = 0, nickOk = 0;
+		gameMgr.instance.loadNoticePopupPrefab("hello", () => noticeOk++);
+		gameMgr.instance.loadNickNameCreatePopupPrefab("name?", () => nickOk++);
 		Run("frames 1");
 		Assert.Equal("hello", Run("label noticePopup(Clone)/comment"));
 		Assert.Equal(new[] { "noticePopup(Clone)", "nickNameCreatePopup" }, popupMgr.instance.popoupNameList);
 
+		// The back key cancels the top popup.
 		Run("key Escape");
 		Run("frames 1");
 		Assert.Null(Live("nickNameCreatePopup"));
-		Assert.Equal((0, 1), (noticeClosed, nickClosed));
+		Assert.Equal(new[] { "noticePopup(Clone)" }, popupMgr.instance.popoupNameList);
 
-		Run("send noticePopup(Clone) closeBtn");
-		Run("frames 1");
-		Assert.Equal((1, 1), (noticeClosed, nickClosed));
+		Run("send noticePopup(Clone) okBtn");
+		Run("send noticePopup(Clone) okBtn");
+		Assert.Equal((1, 0), (noticeOk, nickOk));
 		Assert.Empty(popupMgr.instance.popoupNameList);
 
-		// The network error's notice keeps the back key from closing popups until it is closed,
-		// which goes back to the title.
+		// The network error's notice keeps the back key from closing popups; its OK goes back to
+		// the title.
 		try
 		{
 			gameMgr.instance.networkError();
@@ -80,7 +81,7 @@ public class Issue9ManagerTests : GameTest
 			Run("key Escape");
 			Run("frames 1");
 			Assert.NotNull(Live("noticePopup(Clone)"));
-			Run("send noticePopup(Clone) closeBtn");
+			Run("send noticePopup(Clone) okBtn");
 			Assert.False(globalGameData.endGame);
 			Assert.Equal("mainTitle", UnityEngine.SceneManagement.SceneManager.GetActiveScene().name);
 		}
@@ -159,6 +160,11 @@ public class Issue9ManagerTests : GameTest
 		Assert.Equal(1, User["history"]["cfViewCount"].AsInt);
 		Assert.Equal(1, User["eventInfo"]["eventStep0"]["cfView"]["state"][0].AsInt);
 		Assert.Equal(0, User["eventInfo"]["eventStep0"]["cfView"]["state"][1].AsInt);
+
+		// When the video fails, an interstitial closed pays the same reward.
+		gameMgr.instance.videoFialAndcfadmob(false);
+		Assert.Equal(cash + 20, User["cash"].AsInt);
+		Assert.Equal(2, User["history"]["cfViewCount"].AsInt);
 	}
 
 	[Fact]
@@ -254,7 +260,8 @@ public class Issue9ManagerTests : GameTest
 		Assert.Equal(2, User["history"]["storyStep"].AsInt);
 		Assert.Equal("0", User["currentStage"].Value);
 
-		Run("send story1 closeBtn");
+		Run("send story1 okBtn");
+		Run("frames 1");
 		Assert.Empty(popupMgr.instance.popoupNameList);
 		var saved = JSON.Parse(File.ReadAllText(Path.Combine(Application.persistentDataPath, "user.json")));
 		Assert.Equal("20", saved["user"]["currentStage"].Value);

@@ -260,9 +260,7 @@ namespace UnityEngine
 			if (pendingScene == null) return;
 			var name = pendingScene;
 			pendingScene = null;
-			SceneManagement.SceneManager.unloading = true;
 			foreach (var r in roots.ToArray()) if (!r.gameObject.keep) DestroyNow(r.gameObject);
-			SceneManagement.SceneManager.unloading = false;
 			SceneManagement.SceneManager.Unloaded();
 			SceneManagement.SceneManager.activeScene = name;
 			sceneBuilder?.Invoke(name);

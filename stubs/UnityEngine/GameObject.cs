@@ -182,12 +182,6 @@ namespace UnityEngine
 		/// <summary>"/a/b" is a path from a scene root; a plain name is looked for everywhere.</summary>
 		public static GameObject Find(string name) { return EngineLoop.Find(name, true); }
 
-		/// <summary>The active scene; isLoaded is false while it is being left.</summary>
-		public SceneManagement.Scene scene
-		{
-			get { return new SceneManagement.Scene { name = SceneManagement.SceneManager.activeScene, leaving = SceneManagement.SceneManager.unloading }; }
-		}
-
 		public static GameObject FindWithTag(string tag) { return FindGameObjectWithTag(tag); }
 
 		public static GameObject FindGameObjectWithTag(string tag)

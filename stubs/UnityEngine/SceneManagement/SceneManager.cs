@@ -14,18 +14,10 @@ namespace UnityEngine.SceneManagement
 		public static event System.Action<Scene> sceneUnloaded;
 
 		internal static void Unloaded() { sceneUnloaded?.Invoke(GetActiveScene()); }
-
-		/// <summary>Set while the objects of the scene being left are destroyed.</summary>
-		internal static bool unloading;
 	}
 
 	public struct Scene
 	{
 		public string name { get; internal set; }
-
-		internal bool leaving;
-
-		/// <summary>False while the scene is being left (as an object's OnDestroy sees it then).</summary>
-		public bool isLoaded { get { return !leaving; } }
 	}
 }
