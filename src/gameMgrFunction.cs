@@ -825,6 +825,7 @@ public partial class gameMgr : MonoBehaviour
 
         GameObject popup =
             (GameObject)GameObject.Instantiate(resource, popupPoision.transform.position, Quaternion.identity);
+        popup.transform.name = resource.name;
 
 
         Transform messageLabels = popup.transform.FindChild("comment");

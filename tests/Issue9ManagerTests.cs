@@ -55,20 +55,23 @@ public class Issue9ManagerTests : GameTest
 	{
 		GameScene();
 		int noticeOk = 0, nickOk = 0;
+		// A new notice replaces the one open, which calls nothing.
+		gameMgr.instance.loadNoticePopupPrefab("first", () => noticeOk += 10);
+		Run("frames 1");
 		gameMgr.instance.loadNoticePopupPrefab("hello", () => noticeOk++);
 		gameMgr.instance.loadNickNameCreatePopupPrefab("name?", () => nickOk++);
 		Run("frames 1");
-		Assert.Equal("hello", Run("label noticePopup(Clone)/comment"));
-		Assert.Equal(new[] { "noticePopup(Clone)", "nickNameCreatePopup" }, popupMgr.instance.popoupNameList);
+		Assert.Equal("hello", Run("label noticePopup/comment"));
+		Assert.Equal(new[] { "noticePopup", "nickNameCreatePopup" }, popupMgr.instance.popoupNameList);
 
 		// The back key cancels the top popup.
 		Run("key Escape");
 		Run("frames 1");
 		Assert.Null(Live("nickNameCreatePopup"));
-		Assert.Equal(new[] { "noticePopup(Clone)" }, popupMgr.instance.popoupNameList);
+		Assert.Equal(new[] { "noticePopup" }, popupMgr.instance.popoupNameList);
 
-		Run("send noticePopup(Clone) okBtn");
-		Run("send noticePopup(Clone) okBtn");
+		Run("send noticePopup okBtn");
+		Run("send noticePopup okBtn");
 		Assert.Equal((1, 0), (noticeOk, nickOk));
 		Assert.Empty(popupMgr.instance.popoupNameList);
 
@@ -80,8 +83,8 @@ public class Issue9ManagerTests : GameTest
 			Run("frames 1");
 			Run("key Escape");
 			Run("frames 1");
-			Assert.NotNull(Live("noticePopup(Clone)"));
-			Run("send noticePopup(Clone) okBtn");
+			Assert.NotNull(Live("noticePopup"));
+			Run("send noticePopup okBtn");
 			Assert.False(globalGameData.endGame);
 			Assert.Equal("mainTitle", UnityEngine.SceneManagement.SceneManager.GetActiveScene().name);
 		}
@@ -139,7 +142,7 @@ public class Issue9ManagerTests : GameTest
 			Run("server stop");
 			CDnetworkMgr.instance.requsetGetServerTime(true);
 			FramesUntil(() => globalGameData.endGame);
-			Assert.Equal(stringMgr.instance.getJsonToStringData("internetError"), Run("label noticePopup(Clone)/comment"));
+			Assert.Equal(stringMgr.instance.getJsonToStringData("internetError"), Run("label noticePopup/comment"));
 		}
 		finally
 		{
