@@ -288,6 +288,13 @@ public class Issue9ManagerTests : GameTest
 	[Fact]
 	public void Social_sends_go_to_game_center_on_ios_by_key_and_to_play_games_by_id()
 	{
+		GameScene();
+		// The catch-up check sends the touch tier reached.
+		User["achievementTotalTouchCount"].AsInt = 150;
+		achievementMgr.instance.completeCheck();
+		Assert.Contains("achievement " + achievementMgr.instance.touch[0] + " 100", ((MadSocial)MadGpg.instance).sent);
+		Assert.True(User["achievement"]["touch"][0]["complete"].AsBool);
+
 		achievementMgr.instance.levelAchievmentCheck(9);
 		Assert.True(User["achievement"]["level"][0]["complete"].AsBool);
 		Assert.True(User["achievement"]["level"][1]["complete"].AsBool);
@@ -362,6 +369,9 @@ public class Issue9ManagerTests : GameTest
 		Run("send /social/GpgPanel/GpgLogin OnClick");
 		Run("send /social/GpgPanel/GpgAchievementEvent OnClick");
 		Assert.Equal("achievement sssss 5", ((MadSocial)MadGpg.instance).sent.Last());
+		Run("send /social/FbPanel/FbLogin OnClick");
+		Run("send /social/FbPanel/FbShare OnClick");
+		Assert.Equal("share https://translate.google.co.kr", ((MadSocial)MadFb.instance).sent.Last());
 		Run("send /social/IOSGCPanel/IOSGCLogin OnClick");
 		Run("send /social/IOSGCPanel/IOSGCLeaderboardEvent OnClick");
 		Assert.Equal("leaderboard LEADERBOARD_ID_PLACEHOLDER 1000", ((MadSocial)MadIOSGC.instance).sent.Last());
