@@ -10,29 +10,60 @@ public class animationMgr : MonoBehaviour {
 		_skeletonAni = GetComponent<SkeletonAnimation>();
 	}
 
-	// TODO(issue 8): play the idle / walk loop on _skeletonAni.
+	/// <summary>Plays the animation on track 0 and returns its length in seconds.</summary>
+	public float playAni(string aniName, bool loop)
+	{
+		if(_skeletonAni == null)
+		{
+			return 0f;
+		}
+
+		Spine.TrackEntry entry = _skeletonAni.state.SetAnimation(0, aniName, loop);
+		return entry.endTime;
+	}
+
 	public void setIdleAni()
 	{
+		playAni("idle", true);
 	}
 
 	public void setWalkAni()
 	{
+		playAni("walk", true);
 	}
 
-	// TODO(issue 8): play the hero's entrance ("former") animation and return its length.
+	/// <summary>The hero's entrance after a rebirth; returns its length.</summary>
 	public float setFormerAni()
 	{
-		return 0f;
+		return playAni("former", false);
 	}
 
-	// TODO(issue 8): play the rebirth (former life) animation and return its length.
+	/// <summary>The rebirth (former life) animation; returns its length.</summary>
 	public float setformerLifeAni()
 	{
-		return 0f;
+		return playAni("formerLife", false);
 	}
 
-	// TODO(issue 8): show the level-up effect at pos (gameMgr passes 20 as value).
-	public void levelUpEffect(Vector3 pos, int value)
+	/// <summary>
+	/// The level-up effect at pos, drawn at sorting order order (gameMgr passes 20 to show it over
+	/// the saint); it is removed when its animation ends.
+	/// </summary>
+	public void levelUpEffect(Vector3 pos, int order)
 	{
+		GameObject uiEffect = resourceLoadMgr.instance.uiEffect;
+		if(uiEffect == null)
+		{
+			return;
+		}
+
+		GameObject effect = (GameObject)Instantiate(uiEffect, pos, Quaternion.identity);
+		effect.name = uiEffect.name;
+		effect.transform.parent = transform.parent;
+		SkeletonAnimation ani = effect.GetComponent<SkeletonAnimation>();
+		Renderer effectRenderer = ani.GetComponent<Renderer>();
+		effectRenderer.sortingOrder = order;
+
+		Spine.TrackEntry entry = ani.state.SetAnimation(0, "levelUp", false);
+		Destroy(effect, entry.endTime);
 	}
 }

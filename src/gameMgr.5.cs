@@ -366,7 +366,7 @@ public partial class gameMgr : MonoBehaviour
 				ctrl._hp = attackInfo;
 				ctrl._totalHp = attackInfo;
 
-				attackInfo.setStringToNum(dBDamageString);
+				attackInfo = new numUnitAlphabet(dBDamageString);
 				ctrl._damage = attackInfo;
 				ctrl._critical = dBCritical;
 				ctrl._skillChance = dBSkillChance;

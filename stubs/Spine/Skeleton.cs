@@ -15,7 +15,8 @@ namespace Spine
 		internal readonly List<Skin> skins = new List<Skin>();
 		internal readonly Dictionary<string, float> durations = new Dictionary<string, float>();
 
-		public Skin FindSkin(string skinName) { return skins.Find(s => s.name == skinName); }
+		/// <summary>A blank skeleton (given no skins) has every skin the code names, empty.</summary>
+		public Skin FindSkin(string skinName) { return skins.Count == 0 ? new Skin(skinName) : skins.Find(s => s.name == skinName); }
 
 		internal float Duration(string animationName)
 		{

@@ -54,6 +54,7 @@ namespace UnityEngine
 			var go = new GameObject(original.name, false)
 			{
 				placeholder = original.placeholder,
+				holdsScripts = original.holdsScripts,
 				tag = original.tag,
 				layer = original.layer,
 				selfActive = original.selfActive,

@@ -14,6 +14,10 @@ namespace UnityEngine
 		internal bool placeholder;
 		internal bool inScene;
 		internal bool keep;
+		// A placeholder prefab the game has given scripts of its own (AddComponent on a loaded asset,
+		// as its file would hold them) grows no more of the game's scripts: a presence test on it or
+		// its clones answers what it holds.
+		internal bool holdsScripts;
 		Transform m_transform;
 
 		public string tag = "Untagged";
@@ -79,9 +83,12 @@ namespace UnityEngine
 			c.Attach(this);
 			components.Add(c);
 			if (placeholder) EngineLoop.FillPlaceholderFields(c);
+			if (placeholder && !inScene && !growing && type.Assembly != typeof(Object).Assembly) holdsScripts = true;
 			EngineLoop.Added(c);
 			return c;
 		}
+
+		bool growing;
 
 		public T GetComponent<T>() { return (T)(object)GetComponent(typeof(T)); }
 
@@ -89,8 +96,12 @@ namespace UnityEngine
 		{
 			foreach (var c in components)
 				if (!c.destroyed && type.IsInstanceOfType(c)) return c;
-			if (placeholder && type.IsClass && !type.IsAbstract && typeof(Component).IsAssignableFrom(type))
-				return AddComponent(type);
+			if (placeholder && type.IsClass && !type.IsAbstract && typeof(Component).IsAssignableFrom(type)
+				&& !(holdsScripts && type.Assembly != typeof(Object).Assembly))
+			{
+				growing = true;
+				try { return AddComponent(type); } finally { growing = false; }
+			}
 			return null;
 		}
 

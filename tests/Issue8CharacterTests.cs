@@ -1,0 +1,207 @@
+using System;
+using System.Linq;
+using DMSimpleJSON;
+using UnityEngine;
+using Xunit;
+
+/// <summary>The characters on the battlefield, through the game scene as gameMgr spawns them.</summary>
+public class Issue8CharacterTests : GameTest
+{
+	/// <summary>
+	/// Starts the game scene on a player past the opening story with no quest running (so no
+	/// quest gold comes in), after the save changes given. The scene file's spawn points and the
+	/// title scene's analytics object are set up here, as those scenes would hold them.
+	/// </summary>
+	static gameMgr StartGame(Action<JSONNode> save = null)
+	{
+		JSONNode user = CDTables.rootJson["tables"]["user"];
+		user["history"]["firstStart"].AsInt = 1;
+		user["quest"][0]["lv"] = "0";
+		if (save != null) save(user);
+		Run("scene game");
+		foreach (var points in new[] { "SpawnPoint", "PlayerSpawnPoint", "PotalSpawnPoint" })
+			for (int i = 1; i <= 6; i++) EngineLoop.Find("/root/game Root/gameMap/" + points + "/" + i, true);
+		Run("send /root/gameMgr Awake");
+		googleAnalyticsMgr.instance._ga = new GameObject("ga").AddComponent<GoogleAnalyticsV4>();
+		Run("frames 1");
+		return gameMgr.instance;
+	}
+
+	static characterCtrl Ctrl(GameObject go) { return go.GetComponent<characterCtrl>(); }
+
+	static characterCtrl First(System.Collections.Generic.List<GameObject> pool, characterCtrl.ECHARACTERTYPE type)
+	{
+		return pool.Select(Ctrl).FirstOrDefault(c => c._cType == type);
+	}
+
+	[Fact]
+	public void ATapLowersEveryEnemysHpAndKillsItAtZero()
+	{
+		var game = StartGame();
+		game.isGamePause = true;
+		var enemy = First(game.monsterPool, characterCtrl.ECHARACTERTYPE.enemy);
+		// enemy1 (100 hp) or enemy2 (120 hp) at the first stage's level.
+		string full = enemy._totalHp.getNumToString();
+		Assert.Contains(full, new[] { "100", "120" });
+		Assert.Equal(full, enemy._hp.getNumToString());
+		var portal = game.enemyPotalObj;
+		string portalHp = portal._hp.getNumToString();
+
+		// The hero's tap deals a hundredth of its damage (500 at level 0) to every enemy but the portal.
+		Run("touch /root/game Root");
+		Run("frames 1");
+		Assert.Equal((int.Parse(full) - 5).ToString(), enemy._hp.getNumToString());
+		Assert.Equal(portalHp, portal._hp.getNumToString());
+		Assert.Equal(enemy._hp / enemy._totalHp, enemy._hpSlider.value, 3);
+
+		// A hit past its hp leaves it at zero; it leaves the pool and the field on its next frame.
+		enemy.userClieckUnderAttack(new numUnitAlphabet("1000"));
+		Assert.True(enemy._hp.IsZero());
+		Assert.Contains(enemy.gameObject, game.monsterPool);
+		Run("frames 1");
+		Assert.DoesNotContain(enemy.gameObject, game.monsterPool);
+		Assert.False(enemy);
+		// The portal's area hit takes damagePer times the portal's damage.
+		var hero = game.playerCharacterObj._characterCtrl;
+		string heroHp = hero._hp.getNumToString();
+		hero.gargoyleUnderAttack(2f, portal);
+		Assert.Equal((int.Parse(heroHp) - 2 * int.Parse(portal._damage.getNumToString())).ToString(), hero._hp.getNumToString());
+	}
+
+	[Fact]
+	public void AFellowsDeathCountsDownAndTheHerosBringsUpTheRevivePopup()
+	{
+		var game = StartGame(user => user["fellowInfo"]["fellowList"].Add(JSON.Parse("{\"prefab\":\"enemy3\",\"level\":\"2\",\"upgradeValue\":\"0\",\"grade\":\"2\",\"combat\":\"1\"}")));
+		game.isGamePause = true;
+		var fellow = First(game.playerPool, characterCtrl.ECHARACTERTYPE.fellow);
+		Assert.Equal("enemy3", fellow.name);
+		Assert.Equal(1, game.fellowZenCount);
+		// A fellow stands at its own level: hp 200 + 10 * 2, and its table attribute.
+		Assert.Equal("220", fellow._totalHp.getNumToString());
+		Assert.Equal(characterCtrl.EATTRIBUTETYPE.fire, fellow._attribute);
+
+		// gameMgr kills by setting hp to "0", as stageClearPlayerAllDie does.
+		fellow._hp = new numUnitAlphabet("0");
+		Run("frames 1");
+		Assert.Equal(0, game.fellowZenCount);
+		Assert.DoesNotContain(fellow.gameObject, game.playerPool);
+
+		var revive = GameObject.Find("/root/UI Root/uiCamera/main/playerRevive");
+		revive.SetActive(false);
+		var hero = game.playerCharacterObj._characterCtrl;
+		hero.userClieckUnderAttack(hero._totalHp);
+		Run("frames 1");
+		Assert.True(revive.activeSelf);
+		Assert.DoesNotContain(hero.gameObject, game.playerPool);
+	}
+
+	[Fact]
+	public void TheStagesLastBossDownMovesToTheNextStageAndPaysTheClearGold()
+	{
+		var game = StartGame();
+		// The stage's one boss comes after bossZenTime (10 game seconds).
+		characterCtrl boss = null;
+		for (int i = 0; i < 200 && boss == null; i++)
+		{
+			Run("frames 1");
+			boss = First(game.monsterPool, characterCtrl.ECHARACTERTYPE.boss);
+		}
+		Assert.NotNull(boss);
+		Assert.Equal("boss1", boss.name);
+		game.isGamePause = true;
+		// An enemy down does not clear the stage.
+		var enemy = First(game.monsterPool, characterCtrl.ECHARACTERTYPE.enemy);
+		enemy._hp = new numUnitAlphabet("0");
+		Run("frames 1");
+		Assert.False(game.isStageClear);
+
+		string gold = CDTables.rootJson["tables"]["user"]["gold"].Value;
+		boss.userClieckUnderAttack(boss._totalHp);
+		Run("frames 1");
+		Assert.True(game.isStageClear);
+		// clearGold 100 of the first stage, times stageClearGoldUpAdd 1, and clearExp 150.
+		Assert.Equal((int.Parse(gold) + 100).ToString(), CDTables.rootJson["tables"]["user"]["gold"].Value);
+		Assert.Equal(150, CDTables.rootJson["tables"]["user"]["player"]["exp"].AsInt);
+		var shown = resourceLoadMgr.instance.GetComponentsInChildren<UILabel>().Select(l => l.text).ToList();
+		Assert.Contains("+100", shown);
+
+		game.isGamePause = false;
+		Run("frames 12");
+		Assert.Equal(1, game.currentStage);
+		Assert.Equal("1", CDTables.rootJson["tables"]["user"]["currentStage"].Value);
+		Assert.False(game.isStageClear);
+		Assert.NotNull(game.playerCharacterObj);
+	}
+
+	[Fact]
+	public void ARelicBonusChangesTheStatItNames()
+	{
+		var game = StartGame();
+		Assert.Equal(1f, relicManager.instance.expPlusPer);
+		// Relic 0 raises exp: initValue 5 per cent at level 1.
+		game.relicAddAndLevelup(0);
+		Assert.Equal(1.05f, relicManager.instance.expPlusPer, 4);
+		Assert.Equal("1", CDTables.rootJson["tables"]["user"]["relic"]["0"]["lv"].Value);
+
+		// Level 3 adds upgradeValue twice; relic 7 adds seconds to the saint's summon.
+		CDTables.rootJson["tables"]["user"]["relic"]["0"]["lv"] = "3";
+		CDTables.rootJson["tables"]["user"]["relic"]["7"]["lv"] = "2";
+		relicManager.instance.relicUpdate();
+		Assert.Equal(1.07f, relicManager.instance.expPlusPer, 4);
+		Assert.Equal(6, relicManager.instance.summonSecAdd);
+		Assert.Equal(1f, relicManager.instance.mapaePlusPer);
+
+		// The next stage clear pays clearExp 150 * 1.07.
+		game.nextStageClear();
+		Assert.Equal(160, CDTables.rootJson["tables"]["user"]["player"]["exp"].AsInt);
+	}
+
+	[Fact]
+	public void ASaintsStatsComeFromItsTable()
+	{
+		var game = StartGame();
+		game.isGamePause = true;
+		var node = JSON.Parse("{\"saint\":\"driftingDungeon\",\"cartoonSaintDungeon\":{\"driftingDungeon\":{\"statHp\":3,\"statDamage\":2,\"statCritical\":4,\"statSkillChance\":1}}}");
+		game.createEnemySaintLeage(node);
+		var saint = Ctrl(game.monsterPool.Last());
+		Assert.Equal("boss1003", saint.name);
+		// boss1003's row grown by the dungeon's upgrades: hp 5000 + 100 * 3, damage 100 + 2 * 2,
+		// critical 5 + 0.5 * 4, skill chance 10 + 0.5.
+		Assert.Equal("5300", saint._hp.getNumToString());
+		Assert.Equal("5300", saint._totalHp.getNumToString());
+		Assert.Equal("104", saint._damage.getNumToString());
+		Assert.Equal(7f, saint._critical);
+		Assert.Equal(10.5f, saint._skillChance);
+	}
+
+	[Fact]
+	public void TheEquippedSaintIsSparedWhenThePlayersFallAndLeavesWhenItsTimeIsUp()
+	{
+		var game = StartGame(user =>
+		{
+			user["player"]["saintEquip"] = "animalDungeon";
+			user["player"]["saintHp"] = "4000";
+			// summonCoolTime 300 + summonTime 30 less 310 saved: 20 seconds of saint left.
+			user["player"]["skillSummonEndCollTime"] = "320";
+			user["cartoonSaintDungeon"]["animalDungeon"] = JSON.Parse("{\"prefab\":\"boss1000\",\"statHp\":0,\"statDamage\":0,\"statCritical\":0,\"statSkillChance\":0}");
+		});
+		var saint = game.playerPool.FirstOrDefault(p => p.name == "boss1000");
+		Assert.NotNull(saint);
+		Assert.True(saint.GetComponent<bossExtend>());
+		Assert.False(game.playerCharacterObj.GetComponent<bossExtend>());
+		Assert.Equal("4000", Ctrl(saint)._hp.getNumToString());
+		Assert.Equal(gameMgr.ESAINTBUFF.animal, game._saintBuff);
+
+		// Going back a page kills the players but not the saint.
+		var hero = game.playerCharacterObj.gameObject;
+		game.stageClearPlayerAllDie();
+		Run("frames 1");
+		Assert.DoesNotContain(hero, game.playerPool);
+		Assert.Contains(saint, game.playerPool);
+
+		// 20 game seconds at gameSpeed 2 are 300 frames.
+		Run("frames 310");
+		Assert.DoesNotContain(saint, game.playerPool);
+		Assert.Equal(gameMgr.ESAINTBUFF.none, game._saintBuff);
+	}
+}
