@@ -204,4 +204,64 @@ public class Issue8CharacterTests : GameTest
 		Assert.DoesNotContain(saint, game.playerPool);
 		Assert.Equal(gameMgr.ESAINTBUFF.none, game._saintBuff);
 	}
+
+	[Fact]
+	public void TheHerosFeverDamageCostumeAndSpeech()
+	{
+		var game = StartGame();
+		game.isGamePause = true;
+		var hero = game.playerCharacterObj;
+		int rate = globalGameData.speechBubbleRate;
+		try
+		{
+			// Fever step 2 adds twoStepAttackPer (15 per cent) to the hero's 500 damage; the tap
+			// damage is a hundredth of it.
+			globalGameData.feverCurrentStep = 2;
+			hero.damageUpdate();
+			Assert.Equal("575", hero._characterCtrl._damage.getNumToString());
+			Assert.Equal("5", game.playerDamage.getNumToString());
+			Assert.Equal("575", game.playerDamageText.text);
+
+			game.playerCosUpdate(101);
+			Assert.Equal(101, hero.GetComponent<MadSpineAttachmentControl>().ArmorSkinIndex);
+			game.playerCosUpdate(0);
+			Assert.Equal(1, hero.GetComponent<MadSpineAttachmentControl>().WeaponSkinIndex);
+
+			// Every speechBubbleZenTime (10 game seconds, 150 frames) a line may show.
+			globalGameData.speechBubbleRate = 100;
+			Run("frames 151");
+			var speech = hero.transform.FindChild("speech");
+			Assert.True(speech.gameObject.activeSelf);
+			Assert.Contains(speech.GetComponentInChildren<UILabel>(true).text, new[] { "간다!", "받아라!" });
+			game.speechOn(false);
+			Assert.False(speech.gameObject.activeSelf);
+		}
+		finally
+		{
+			globalGameData.speechBubbleRate = rate;
+			globalGameData.feverCurrentStep = 0;
+		}
+	}
+
+	[Fact]
+	public void ThePoolsLendEffectsAndTakeThemBackAfterTheirTime()
+	{
+		StartGame();
+		var pool = resourceLoadMgr.instance;
+		var taken = Enumerable.Range(0, 5).Select(i => pool.getDamageEffectItem()).ToList();
+		Assert.All(taken, item => Assert.True(item.activeSelf));
+		Assert.Null(pool.getDamageEffectItem());
+		pool.setDamageEffectItem(taken[0], 1f);
+		Run("frames 29");
+		Assert.Null(pool.getDamageEffectItem());
+		Run("frames 2");
+		Assert.Same(taken[0], pool.getDamageEffectItem());
+
+		// The level-up effect shows over the saint (order 20) for its animation's length.
+		var hero = gameMgr.instance.playerCharacterObj._characterCtrl;
+		hero._aniMgr.levelUpEffect(hero.transform.position, 20);
+		var effect = hero.transform.parent.GetComponentsInChildren<Renderer>().Single(r => r.sortingOrder == 20).gameObject;
+		Run("frames 31");
+		Assert.False(effect);
+	}
 }
