@@ -83,12 +83,34 @@ public class characterCtrl : MonoBehaviour {
 		}
 	}
 
-	/// <summary>The side it fights for and its spawn slot; its stats follow the side.</summary>
+	/// <summary>The side it fights for and its spawn slot; its stats and its tag (what enemyCtrl
+	/// of the other side lets in) follow the side.</summary>
 	public void characterType(ECHARACTERTYPE type, int slot)
 	{
 		_cType = type;
 		_slot = slot;
 		loadState(null);
+	}
+
+	void setSideTag()
+	{
+		switch(_cType)
+		{
+		case ECHARACTERTYPE.player:
+		case ECHARACTERTYPE.fellow:
+			gameObject.tag = "PLAYER";
+			break;
+		case ECHARACTERTYPE.playerPotal:
+			gameObject.tag = "PLAYERPOTAL";
+			break;
+		case ECHARACTERTYPE.boss:
+		case ECHARACTERTYPE.enemy:
+			gameObject.tag = "ENEMY";
+			break;
+		case ECHARACTERTYPE.enemyPotal:
+			gameObject.tag = "ENEMYPOTAL";
+			break;
+		}
 	}
 
 	/// <summary>The render order: a higher slot draws in front.</summary>
@@ -114,6 +136,7 @@ public class characterCtrl : MonoBehaviour {
 	// 테이블 능력치 : 영웅은 영웅 행, 적 편은 스테이지 강화 단계만큼 성장
 	void loadState(JSONNode state)
 	{
+		setSideTag();
 		string prefabName = gameObject.name.Replace("(Clone)", string.Empty);
 		if(_cType == ECHARACTERTYPE.player)
 		{

@@ -229,10 +229,11 @@ public class Issue8CharacterTests : GameTest
 
 			// Every speechBubbleZenTime (10 game seconds, 150 frames) a line may show.
 			globalGameData.speechBubbleRate = 100;
+			game.speechOn(true);
 			Run("frames 151");
 			var speech = hero.transform.FindChild("speech");
+			Assert.Contains(speech.GetComponent<UILabel>().text, new[] { "간다!", "받아라!" });
 			Assert.True(speech.gameObject.activeSelf);
-			Assert.Contains(speech.GetComponentInChildren<UILabel>(true).text, new[] { "간다!", "받아라!" });
 			game.speechOn(false);
 			Assert.False(speech.gameObject.activeSelf);
 		}
@@ -263,5 +264,38 @@ public class Issue8CharacterTests : GameTest
 		var effect = hero.transform.parent.GetComponentsInChildren<Renderer>().Single(r => r.sortingOrder == 20).gameObject;
 		Run("frames 31");
 		Assert.False(effect);
+	}
+
+	[Fact]
+	public void AnEnemyEnteringTheHerosRangeBecomesItsTarget()
+	{
+		var game = StartGame();
+		var enemies = game.monsterPool.Select(Ctrl).Where(c => c._cType == characterCtrl.ECHARACTERTYPE.enemy).ToList();
+		Assert.Equal("ENEMY", enemies[0].tag);
+		Assert.Equal("PLAYER", game.playerCharacterObj.tag);
+		Assert.Equal("ENEMYPOTAL", game.enemyPotalObj.tag);
+		// enemyCtrl lets an enemy in: the hero strikes it first (500 damage, one hit).
+		var last = enemies.Last();
+		game.playerCharacterObj.SendMessage("OnTriggerEnter2D", last.GetComponent<Collider2D>());
+		// The player's portal lets nothing of its own side in.
+		game.playerPotalObj.SendMessage("OnTriggerEnter2D", game.playerCharacterObj.GetComponent<Collider2D>());
+		Run("frames 2");
+		Assert.False(last);
+		Assert.True(enemies[0]);
+	}
+
+	[Fact]
+	public void TheIntroCameraShakesForTheTimeGivenThenComesBack()
+	{
+		var cam = new GameObject("introCamera").transform;
+		cam.gameObject.AddComponent<shakeCam>();
+		cam.localPosition = new Vector3(1, 2, 3);
+		shakeCam.instance.setCameraShake(0.2f);
+		Run("frames 2");
+		Assert.Equal(1f, cam.localPosition.x);
+		Assert.NotEqual(new Vector3(1, 2, 3), cam.localPosition);
+		// 0.2 seconds are six frames.
+		Run("frames 6");
+		Assert.Equal(new Vector3(1, 2, 3), cam.localPosition);
 	}
 }
