@@ -181,7 +181,7 @@ public class Issue8CharacterTests : GameTest
 		{
 			user["player"]["saintEquip"] = "animalDungeon";
 			user["player"]["saintHp"] = "4000";
-			// summonCoolTime 300 + summonTime 30 less 310 saved: 20 seconds of saint left.
+			// summonTime 30 less (summonCoolTime 300 + 30 - 320 saved): 20 seconds of saint left.
 			user["player"]["skillSummonEndCollTime"] = "320";
 			user["cartoonSaintDungeon"]["animalDungeon"] = JSON.Parse("{\"prefab\":\"boss1000\",\"statHp\":0,\"statDamage\":0,\"statCritical\":0,\"statSkillChance\":0}");
 		});
