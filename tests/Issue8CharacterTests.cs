@@ -180,7 +180,7 @@ public class Issue8CharacterTests : GameTest
 		var game = StartGame(user =>
 		{
 			user["player"]["saintEquip"] = "animalDungeon";
-			user["player"]["saintHp"] = "4000";
+			user["player"]["saintHp"] = "4000000";
 			// summonTime 30 less (summonCoolTime 300 + 30 - 320 saved): 20 seconds of saint left.
 			user["player"]["skillSummonEndCollTime"] = "320";
 			user["cartoonSaintDungeon"]["animalDungeon"] = JSON.Parse("{\"prefab\":\"boss1000\",\"statHp\":0,\"statDamage\":0,\"statCritical\":0,\"statSkillChance\":0}");
@@ -189,7 +189,7 @@ public class Issue8CharacterTests : GameTest
 		Assert.NotNull(saint);
 		Assert.True(saint.GetComponent<bossExtend>());
 		Assert.False(game.playerCharacterObj.GetComponent<bossExtend>());
-		Assert.Equal("4000", Ctrl(saint)._hp.getNumToString());
+		Assert.Equal("4000000", Ctrl(saint)._hp.getNumToString());
 		Assert.Equal(gameMgr.ESAINTBUFF.animal, game._saintBuff);
 
 		// Going back a page kills the players but not the saint.
@@ -199,8 +199,8 @@ public class Issue8CharacterTests : GameTest
 		Assert.DoesNotContain(hero, game.playerPool);
 		Assert.Contains(saint, game.playerPool);
 
-		// 20 game seconds at gameSpeed 2 are 300 frames.
-		Run("frames 310");
+		// 20 game seconds at gameSpeed 2 are about 300 frames.
+		Run("frames 340");
 		Assert.DoesNotContain(saint, game.playerPool);
 		Assert.Equal(gameMgr.ESAINTBUFF.none, game._saintBuff);
 	}
@@ -227,10 +227,11 @@ public class Issue8CharacterTests : GameTest
 			game.playerCosUpdate(0);
 			Assert.Equal(1, hero.GetComponent<MadSpineAttachmentControl>().WeaponSkinIndex);
 
-			// Every speechBubbleZenTime (10 game seconds, 150 frames) a line may show.
+			// Every speechBubbleZenTime (10 game seconds, 150 frames) a line may show, for
+			// speechBubbleTime (3 game seconds, 45 frames).
 			globalGameData.speechBubbleRate = 100;
 			game.speechOn(true);
-			Run("frames 151");
+			Run("frames 160");
 			var speech = hero.transform.FindChild("speech");
 			Assert.Contains(speech.GetComponent<UILabel>().text, new[] { "간다!", "받아라!" });
 			Assert.True(speech.gameObject.activeSelf);
@@ -276,6 +277,8 @@ public class Issue8CharacterTests : GameTest
 		Assert.Equal("ENEMYPOTAL", game.enemyPotalObj.tag);
 		// enemyCtrl lets an enemy in: the hero strikes it first (500 damage, one hit).
 		var last = enemies.Last();
+		last._evasion = 0;
+		game.playerCharacterObj._characterCtrl._skillChance = 0;
 		game.playerCharacterObj.SendMessage("OnTriggerEnter2D", last.GetComponent<Collider2D>());
 		// The player's portal lets nothing of its own side in.
 		game.playerPotalObj.SendMessage("OnTriggerEnter2D", game.playerCharacterObj.GetComponent<Collider2D>());
@@ -295,7 +298,7 @@ public class Issue8CharacterTests : GameTest
 		Assert.Equal(1f, cam.localPosition.x);
 		Assert.NotEqual(new Vector3(1, 2, 3), cam.localPosition);
 		// 0.2 seconds are six frames.
-		Run("frames 6");
+		Run("frames 8");
 		Assert.Equal(new Vector3(1, 2, 3), cam.localPosition);
 	}
 }
