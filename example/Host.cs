@@ -22,6 +22,29 @@ public static class Host
 		["game"] = new[] { ("/root/gameMgr", typeof(gameMgr)), ("/root/inputMgr", typeof(inputMgr)), ("/root/game Root/gameCamera", typeof(followCam)) },
 	};
 
+	/// <summary>Objects a scene holds that keep themselves across scenes (DontDestroyOnLoad), so a
+	/// scene builds them only when none is left from before: the analytics object with its tracker.</summary>
+	static readonly Dictionary<string, (string path, Type component)[]> keptParts = new Dictionary<string, (string, Type)[]>
+	{
+		["game"] = new[] { ("/googleAnalyticsMgr", typeof(googleAnalyticsMgr)) },
+	};
+
+	/// <summary>The marks a scene places before its scripts wake: the battlefield's spawn points
+	/// (gameMgr takes each point's children, the point itself first and never used).</summary>
+	static readonly Dictionary<string, (string path, Vector3 position)[]> marks = new Dictionary<string, (string, Vector3)[]>
+	{
+		["game"] = new[]
+		{
+			("/root/game Root/gameMap/PlayerSpawnPoint/1", new Vector3(-1.2f, -0.3f, 0f)), ("/root/game Root/gameMap/PlayerSpawnPoint/2", new Vector3(-1.0f, -0.2f, 0f)),
+			("/root/game Root/gameMap/PlayerSpawnPoint/3", new Vector3(-0.8f, -0.4f, 0f)), ("/root/game Root/gameMap/PlayerSpawnPoint/4", new Vector3(-0.6f, -0.3f, 0f)),
+			("/root/game Root/gameMap/PlayerSpawnPoint/5", new Vector3(-0.4f, -0.3f, 0f)),
+			("/root/game Root/gameMap/SpawnPoint/1", new Vector3(1.2f, -0.3f, 0f)), ("/root/game Root/gameMap/SpawnPoint/2", new Vector3(1.0f, -0.2f, 0f)),
+			("/root/game Root/gameMap/SpawnPoint/3", new Vector3(0.8f, -0.4f, 0f)), ("/root/game Root/gameMap/SpawnPoint/4", new Vector3(0.6f, -0.3f, 0f)),
+			("/root/game Root/gameMap/SpawnPoint/5", new Vector3(0.4f, -0.3f, 0f)),
+			("/root/game Root/gameMap/PotalSpawnPoint/player", new Vector3(-1.6f, -0.2f, 0f)), ("/root/game Root/gameMap/PotalSpawnPoint/enemy", new Vector3(1.6f, -0.2f, 0f)),
+		},
+	};
+
 	static readonly Assembly game = typeof(CDTables).Assembly;
 
 	static Host()
@@ -39,6 +62,8 @@ public static class Host
 			Debug.LogWarning("no scene named " + name);
 			return;
 		}
+		if (marks.TryGetValue(name, out var points)) foreach (var (path, position) in points) EngineLoop.Find(path, true).transform.position = position;
+		if (keptParts.TryGetValue(name, out var kept)) foreach (var (path, component) in kept) if (EngineLoop.Find(path, false) == null) EngineLoop.Find(path, true).AddComponent(component);
 		foreach (var (path, component) in parts) EngineLoop.Find(path, true).AddComponent(component);
 	}
 

@@ -54,6 +54,8 @@ public class characterCtrl : MonoBehaviour {
 	void Awake()
 	{
 		_aniMgr = GetComponent<animationMgr>();
+		// bring-up (c10): numbers to show until issue 8 sets the stats.
+		if (_hp == null) { _hp = new numUnitAlphabet(); _totalHp = new numUnitAlphabet(); _damage = new numUnitAlphabet(); }
 	}
 
 	// TODO(issue 8): fight its targets while alive; show _hp on _hpSlider; when _hp reaches zero

@@ -33,12 +33,18 @@ public class resourceLoadMgr : MonoBehaviour {
 	// effects, get-up texts).
 	public void initPool()
 	{
+		// bring-up (c10): the prefabs as blank Resources loads until issue 8 writes the pools.
+		player = Resources.Load("prefab/player") as GameObject;
+		gargoyle = Resources.Load("prefab/gargoyle") as GameObject;
+		playerPastLife = Resources.Load("prefab/playerPastLife") as GameObject;
+		fellowUpgrade = Resources.Load("prefab/fellowUpgrade") as GameObject;
+		uiEffect = Resources.Load("prefab/uiEffect") as GameObject;
 	}
 
 	// TODO(issue 8): the character prefab of the name from Resources "prefab/...", null if none.
 	public GameObject getPrefab(string name)
 	{
-		return null;
+		return Resources.Load("prefab/" + name) as GameObject; // bring-up (c10)
 	}
 
 	// TODO(issue 8): a pooled damage effect (Spine "summon"/"release"), null when the pool is empty;

@@ -24,6 +24,9 @@ public class storyManager : MonoBehaviour {
 	// skips startStage when it opens the first page).
 	public void sceneStart(int index)
 	{
+		// bring-up (c10): the story ends at once, saves and starts the stage.
+		fileMgr.instance.fileSave();
+		gameMgr.instance.stageInit();
 	}
 
 	// TODO(issue 9): true when a story page is due at the page, after starting it; the story then

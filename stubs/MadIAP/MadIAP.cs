@@ -69,11 +69,13 @@ public class MadIAP
 
 	public void setErrorDelegate(ErrorDelegate onError) { }
 
-	/// <summary>The metadata of a registered product, null for a name the store does not sell.</summary>
+	/// <summary>The metadata of a registered product; blank (no price, no title) for a name the store
+	/// does not sell or before it is set up, as the shop rows of the cash upgrades (autoGameUp) that
+	/// gameMgr fills at every start need.</summary>
 	public ProductMetadata getProductInfo(string name)
 	{
 		string id;
-		return storeIds.TryGetValue(name, out id) ? new ProductMetadata("", name) : null;
+		return storeIds.TryGetValue(name, out id) ? new ProductMetadata("", name) : new ProductMetadata("", "");
 	}
 
 	public void buyProduct(string name, BuyDelegate buyDelegate)
