@@ -95,7 +95,7 @@ public partial class gameMgr : MonoBehaviour
 
                 if (intKey < 0)
                 {
-                    myRelicClass.Remove(i);
+                    myRelicClass.Remove(i--);
                 }
                 else if (relicDBArray.Count <= intKey)
                 {

@@ -249,8 +249,8 @@ public partial class gameMgr : MonoBehaviour
 
 			if (_saintBuff == ESAINTBUFF.drifting)
 			{
-				pc._hp = pc._hp * _finalStatValue;
-				pc._totalHp = pc._totalHp * _finalStatValue;
+				pc._hp = pc._hp * (_finalStatValue + 1);
+				pc._totalHp = pc._totalHp * (_finalStatValue + 1);
 			}
 		}
 	}
@@ -366,6 +366,7 @@ public partial class gameMgr : MonoBehaviour
 				ctrl._hp = attackInfo;
 				ctrl._totalHp = attackInfo;
 
+				attackInfo = new numUnitAlphabet();
 				attackInfo.setStringToNum(dBDamageString);
 				ctrl._damage = attackInfo;
 				ctrl._critical = dBCritical;

@@ -146,4 +146,27 @@ public class Issue10StartTests : GameTest
 		Assert.Equal("5", Run("db tables/user/eventInfo/eventStep"));
 		Assert.Equal(eventMgr.EEVENTSTEP.endEvent, eventMgr.instance.currentEventStep);
 	}
+
+	[Fact]
+	public void TheStartDropsEveryRelicKeyOutsideTheTable()
+	{
+		Returning(0);
+		User["relic"] = JSON.Parse("{\"-1\": {\"lv\": 1}, \"-2\": {\"lv\": 1}, \"3\": {\"lv\": 2}, \"9999\": {\"lv\": 1}}");
+		StartGame();
+		Assert.Equal(new[] { "3" }, System.Linq.Enumerable.Select(((JSONClass)User["relic"]).Dict, d => d.Key));
+	}
+
+	[Fact]
+	public void TheDungeonEntriesResetAtMidnightDuringPlay()
+	{
+		Returning(0);
+		User["lastConnectTime"].AsInt = 2 * 86400 - 3;
+		User["dungeon"]["currentEnterCount"].AsInt = 2;
+		User["dungeon"]["lastInitTimeDay"].AsInt = 99991231;
+		StartGame();
+		Run("frames 30");
+		Assert.Equal("2", Run("db tables/user/dungeon/currentEnterCount"));
+		Run("frames 120");
+		Assert.Equal("0", Run("db tables/user/dungeon/currentEnterCount"));
+	}
 }
