@@ -62,6 +62,9 @@ public static class Host
 			Debug.LogWarning("no scene named " + name);
 			return;
 		}
+		// Entered directly rather than through the loading scene, the game finds the store set up as
+		// the loading start leaves it.
+		if (name == "game" && !MadIAP.instance.available) IAPMgr.instance.initProductList(null);
 		if (marks.TryGetValue(name, out var points)) foreach (var (path, position) in points) EngineLoop.Find(path, true).transform.position = position;
 		if (keptParts.TryGetValue(name, out var kept)) foreach (var (path, component) in kept) if (EngineLoop.Find(path, false) == null) EngineLoop.Find(path, true).AddComponent(component);
 		foreach (var (path, component) in parts) EngineLoop.Find(path, true).AddComponent(component);

@@ -169,4 +169,15 @@ public class Issue10StartTests : GameTest
 		Run("frames 120");
 		Assert.Equal("0", Run("db tables/user/dungeon/currentEnterCount"));
 	}
+
+	[Fact]
+	public void AShopPurchaseEndsUnpaid()
+	{
+		Returning(0);
+		StartGame();
+		Run("send /root/gameMgr IAPgameSpeedBtn");
+		Assert.Equal("0", Run("db tables/user/speedTime"));
+		Assert.Equal(stringMgr.instance.getJsonToStringData("iapFail"), Run("label /root/UI Root/uiCamera/systemMessage/systemMsgLabel"));
+		Assert.False(Active("/root/loading"));
+	}
 }
