@@ -66,7 +66,7 @@ public class Issue11TitleTests : GameTest, IDisposable
 			Run("scene loading");
 			Run("frames 2");
 			Assert.Equal("scene loading", Run("scene"));
-			Assert.Null(IAPMgr.instance.getIAPProductMetadata("cash1"));
+			Assert.Equal("", IAPMgr.instance.getIAPProductMetadata("cash1").localizedTitle);
 		}
 		finally
 		{
@@ -77,8 +77,8 @@ public class Issue11TitleTests : GameTest, IDisposable
 		Assert.Equal("scene game", Run("scene"));
 		// The products of the chosen store (Google): OneStore's cfRewardUp is not among them.
 		Assert.True(MadIAP.instance.available);
-		Assert.NotNull(IAPMgr.instance.getIAPProductMetadata("cash1"));
-		Assert.Null(IAPMgr.instance.getIAPProductMetadata("cfRewardUp"));
+		Assert.Equal("cash1", IAPMgr.instance.getIAPProductMetadata("cash1").localizedTitle);
+		Assert.Equal("", IAPMgr.instance.getIAPProductMetadata("cfRewardUp").localizedTitle);
 	}
 
 	[Fact]

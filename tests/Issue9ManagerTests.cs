@@ -119,9 +119,11 @@ public class Issue9ManagerTests : GameTest
 	public void Server_time_sets_the_connect_time_and_the_offline_time_and_a_dead_server_is_a_network_error()
 	{
 		GameScene();
+		// The start's own sync with the server is answered first.
+		FramesUntil(() => User["lastConnectTime"].AsInt >= Now - 5);
 		User["noConnectTime"].AsInt = (int)Now - 3600;
 		CDnetworkMgr.instance.requsetGetServerTime(true);
-		FramesUntil(() => User["lastConnectTime"].AsInt >= Now - 5);
+		FramesUntil(() => User["resultTime"].AsInt >= 3599);
 		Assert.InRange(User["resultTime"].AsInt, 3599, 3610);
 
 		// At the start the offline time runs from the saved connect time, and the server keeps the
