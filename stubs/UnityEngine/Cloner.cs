@@ -89,7 +89,7 @@ namespace UnityEngine
 				foreach (var f in t.GetFields(BindingFlags.Instance | BindingFlags.Public | BindingFlags.NonPublic | BindingFlags.DeclaredOnly))
 				{
 					if (f.IsInitOnly || !engine && !f.IsPublic && f.GetCustomAttribute<SerializeField>() == null) continue;
-					if (f.IsNotSerialized) continue;
+					if (f.GetCustomAttribute<NonSerializedAttribute>() != null) continue;
 					f.SetValue(to, Map(f.GetValue(from), map));
 				}
 			}
