@@ -22,6 +22,7 @@ public class Issue10RelicRewardTests : GameSceneTest
 		string file = System.IO.Path.Combine(GameServerUsers.folder, "users.json");
 		try { return System.Linq.Enumerable.FirstOrDefault(JSON.Parse(System.IO.File.ReadAllText(file)).Childs) ?? new JSONClass(); }
 		catch (System.Exception) { return new JSONClass(); }
+		Assert.Null(EngineLoop.lastException);
 	}
 
 	[Fact]
@@ -48,6 +49,7 @@ public class Issue10RelicRewardTests : GameSceneTest
 		Run("send /root/gameMgr relicAddAndLevelup 51");
 		Assert.Equal("100", Run("db tables/user/relic/51/maxLevel"));
 		Assert.Equal("5", Run("db tables/user/cash"));
+		Assert.Null(EngineLoop.lastException);
 	}
 
 	[Fact]
@@ -83,6 +85,7 @@ public class Issue10RelicRewardTests : GameSceneTest
 		{
 			globalGameData.gameEventType = globalGameData.eventType.none;
 		}
+		Assert.Null(EngineLoop.lastException);
 	}
 
 	[Fact]
@@ -95,6 +98,7 @@ public class Issue10RelicRewardTests : GameSceneTest
 		for (int i = 0; i < 20; i++) Assert.Equal(50, gameMgr.instance.relicDrop());
 		CDTables.rootJson["playData"]["relicDropRate"]["normal"].AsInt = 0;
 		for (int i = 0; i < 20; i++) Assert.InRange(gameMgr.instance.relicDrop(), 40, 49);
+		Assert.Null(EngineLoop.lastException);
 	}
 
 	[Fact]
@@ -129,6 +133,7 @@ public class Issue10RelicRewardTests : GameSceneTest
 		Assert.Equal("10", Run("db tables/user/relic/10/maxLevel"));
 		// Sort: index + rare * 1000, + 10000 at the cap.
 		Assert.Equal(new[] { 10000, 2051, 1060, 9, 10 }, System.Linq.Enumerable.Select(gameMgr.instance.relicSortList, s => s.index));
+		Assert.Null(EngineLoop.lastException);
 	}
 
 	[Fact]
@@ -143,6 +148,7 @@ public class Issue10RelicRewardTests : GameSceneTest
 		Assert.Equal("relic3", EngineLoop.Find("relicInfoPopup/relicIcon", false).GetComponent<UISprite>().spriteName);
 		Assert.Equal("Lv.1 " + stringMgr.instance.getJsonToStringData("relic_name_str4"), Run("label relicInfoPopup/name"));
 		Assert.Equal(string.Format(stringMgr.instance.getJsonToStringData("relic_text_str4"), 5), Run("label relicInfoPopup/spec1"));
+		Assert.Null(EngineLoop.lastException);
 	}
 
 	[Fact]
@@ -175,6 +181,7 @@ public class Issue10RelicRewardTests : GameSceneTest
 		Assert.EndsWith("1%", Run("label " + view + "2/obj/fellow/text"));
 		Assert.Equal("4", Run("label " + view + "3/obj/pay/reward"));
 		Assert.Equal("false", Run("active " + view + "3/obj/fellow"));
+		Assert.Null(EngineLoop.lastException);
 	}
 
 	[Fact]
@@ -197,5 +204,6 @@ public class Issue10RelicRewardTests : GameSceneTest
 		Assert.True(gameMgr.instance.doorObj.activeSelf);
 		Run("frames 10");
 		Assert.False(gameMgr.instance.doorObj.activeSelf);
+		Assert.Null(EngineLoop.lastException);
 	}
 }

@@ -59,6 +59,7 @@ public class Issue10StoneSkillTests : GameSceneTest
 		Run("send /root/gameMgr stoneSummonBtn");
 		Assert.Equal(5, Stone["currentStoneSlot"].AsInt);
 		Assert.Equal(Text("stoneHelp9"), Message);
+		Assert.Null(EngineLoop.lastException);
 	}
 
 	[Fact]
@@ -103,6 +104,7 @@ public class Issue10StoneSkillTests : GameSceneTest
 		Assert.Equal("0,3,0,2,5,5", Grid());
 		Assert.Equal(Text("stoneHelp8"), Message);
 		Assert.Equal(4, gameMgr.instance.stoneSelectCompoment);
+		Assert.Null(EngineLoop.lastException);
 	}
 
 	[Fact]
@@ -133,6 +135,7 @@ public class Issue10StoneSkillTests : GameSceneTest
 		Assert.Equal(2, Stone["stoneList"][1]["lv"].AsInt);
 		Assert.Equal("5", Run("db tables/user/soulStone"));
 		Assert.Equal(Text("soulStoneFail"), Message);
+		Assert.Null(EngineLoop.lastException);
 	}
 
 	[Fact]
@@ -161,6 +164,7 @@ public class Issue10StoneSkillTests : GameSceneTest
 		Assert.False(EngineLoop.Find(card + "btn", false).GetComponent<UIButton>().isEnabled);
 		Assert.Equal("true", Run("active " + card + "btn/maxLabel"));
 		Assert.Equal("false", Run("active " + card + "btn/mapae"));
+		Assert.Null(EngineLoop.lastException);
 	}
 
 	[Fact]
@@ -183,7 +187,8 @@ public class Issue10StoneSkillTests : GameSceneTest
 		Assert.True(minus > 0);
 		Assert.Equal((29 - minus).ToString(), Run("label " + skills + "skillFire/timeLabel"));
 		Assert.Equal("true", Run("active " + skills + "skillFire/coolTime"));
-		Run("frames 30");
+		// One tick each 1 / gameSpeed (2) seconds.
+		Run("frames 20");
 		Assert.Equal((28 - minus).ToString(), Run("db tables/user/player/skillFireEndCollTime"));
 
 		Run("send /root/gameMgr startSkillBtn skillSummon");
@@ -198,5 +203,6 @@ public class Issue10StoneSkillTests : GameSceneTest
 		Run("frames 300");
 		Assert.Equal("0", Run("db tables/user/player/skillIceEndCollTime"));
 		Assert.Equal("false", Run("active " + skills + "skillIce/timeLabel"));
+		Assert.Null(EngineLoop.lastException);
 	}
 }
