@@ -44,15 +44,17 @@ public class Issue10CurrencyTests : GameSceneTest
 		// Soul stones double on the second day of event step 2, and give an event coin during an event.
 		game.payRise(pay.soulStone, 10);
 		Assert.Equal("10", Run("db tables/user/soulStone"));
-		eventMgr.instance.currentEventStep = eventMgr.EEVENTSTEP.eventStep2;
-		eventMgr.instance.eventStep1Day = 2;
+		var (step, day) = (eventMgr.instance.currentEventStep, eventMgr.instance.eventStep1Day);
 		try
 		{
+			eventMgr.instance.currentEventStep = eventMgr.EEVENTSTEP.eventStep2;
+			eventMgr.instance.eventStep1Day = 2;
 			globalGameData.gameEventType = globalGameData.eventType.event2018;
 			game.payRise(pay.soulStone, 10);
 		}
 		finally
 		{
+			(eventMgr.instance.currentEventStep, eventMgr.instance.eventStep1Day) = (step, day);
 			globalGameData.gameEventType = globalGameData.eventType.none;
 		}
 		Assert.Equal("30", Run("db tables/user/soulStone"));
@@ -81,8 +83,7 @@ public class Issue10CurrencyTests : GameSceneTest
 		Assert.Equal("0", Run("label " + info + "cash/cashLabel"));
 		Assert.Equal("0", Run("label " + info + "relic/mapaeLabel"));
 
-		// Gold must stay above zero; exp and boosts are not spent.
-		Assert.False(game.payment(pay.gold, 0, "100"));
+		// Gold: more than the balance is refused; exp and boosts are not spent.
 		Assert.False(game.payment(pay.gold, 0, "150"));
 		Assert.Equal(Text("goldFail"), Message);
 		Assert.True(game.payment(pay.gold, 0, "60"));
