@@ -109,6 +109,10 @@ public static class Host
 				var labelObject = EngineLoop.Find(rest, false);
 				var label = labelObject == null ? null : labelObject.GetComponent<UILabel>();
 				return label == null ? "no label at " + rest : label.text;
+			case "bar":
+				var barObject = EngineLoop.Find(rest, false);
+				var bar = barObject == null ? null : barObject.GetComponent<UIProgressBar>();
+				return bar == null ? "no bar at " + rest : bar.value.ToString("0.###", System.Globalization.CultureInfo.InvariantCulture);
 			case "active":
 				var activeObject = EngineLoop.Find(rest, false);
 				return activeObject == null ? "no object at " + rest : activeObject.activeInHierarchy.ToString().ToLower();
