@@ -19,6 +19,7 @@ public class Issue10StageTests : GameSceneTest
 	static gameMgr Play(int mission, int stage, int best = 0)
 	{
 		Returning(0);
+		globalGameData.feverValue = 0;
 		User["quest"][0]["lv"] = "0";
 		User["history"]["storyStep"].AsInt = 3;
 		User["currentMission"] = mission.ToString();
