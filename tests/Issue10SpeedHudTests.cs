@@ -1,4 +1,5 @@
 using System;
+using System.Linq;
 using DMSimpleJSON;
 using UnityEngine;
 using Xunit;
@@ -187,5 +188,17 @@ public class Issue10SpeedHudTests : GameSceneTest, IDisposable
 		Run("send /root/gameMgr fellowSortBtn");
 		Assert.Equal(stringMgr.instance.getJsonToStringData("descending"), Run("label " + list + "sortBtn/text"));
 		Assert.Equal(0, PlayerPrefs.GetInt(globalGameData.fellowSort));
+	}
+
+	[Fact]
+	public void TheRelicListIsLaidOutByItsSortKeyLowestFirst()
+	{
+		Returning(0);
+		// Keys: index plus 1000 a rarity, plus 10000 at the top level (relic 3 at level 10).
+		User["relic"] = JSON.Parse("{\"5\":{\"lv\":2},\"3\":{\"lv\":10},\"0\":{\"lv\":1}}");
+		gameMgr m = StartGame();
+		Run("send /root/gameMgr relicUserListPopupInitializeInit");
+		Run("send /root/gameMgr relicSort");
+		Assert.Equal(new[] { "10003:-240", "5:-120", "0:0" }, m.relicSortList.Select(r => r.index + ":" + r.tr.localPosition.y));
 	}
 }

@@ -201,8 +201,14 @@ public class Issue10StageTests : GameSceneTest
 	[Fact]
 	public void DungeonSaintsSpawnFromTheirNodesAndTheDeadStayAway()
 	{
+		User["fellowInfo"]["fellowList"] = JSON.Parse("[{\"prefab\":\"enemy3\",\"grade\":\"2\",\"combat\":\"0\"}, {\"prefab\":\"boss17\",\"grade\":\"3\",\"combat\":\"0\"}]");
 		gameMgr m = Play(0, 0);
 		m.isGamePause = true;
+		// The saint league's side: only fellows of grade 3 (legendary) and up fight.
+		Assert.Empty(Of(m.playerPool, characterCtrl.ECHARACTERTYPE.fellow));
+		m.createFellow_Saint();
+		Assert.Equal("boss17", Of(m.playerPool, characterCtrl.ECHARACTERTYPE.fellow).Single().name);
+
 		User["player"]["saintEquip"] = "indieDungeon";
 		Run("send /root/gameMgr createMySaintLeage");
 		Assert.Equal("boss1002", m.playerPool.Last().name);
