@@ -31,6 +31,8 @@ public class Issue10RelicRewardTests : GameSceneTest
 		Returning(0);
 		Own(2, 4, 10);
 		StartGame();
+		// The start's own upload of the save lands first.
+		FramesUntil(() => ServerUser()["lastConnectTime"].AsInt >= Now - 5);
 		Run("send /root/gameMgr relicAddAndLevelup 5");
 		Assert.Equal("1", Run("db tables/user/relic/5/lv"));
 		Assert.Equal("10", Run("db tables/user/relic/5/maxLevel"));
