@@ -73,4 +73,115 @@ public class Issue10SessionTests : GameSceneTest
 		StartGame();
 		Assert.Equal(9, history["stoneDefence"]["stoneCompomentList"][2].AsInt);
 	}
+
+	[Fact]
+	public void TheDailyResetAndTheHotTimeGift()
+	{
+		int today = System.DateTime.Now.Year * 10000 + System.DateTime.Now.Month * 100 + System.DateTime.Now.Day;
+		Returning(0);
+		User["dayConnect"].AsInt = 2;
+		User["dayConnectCoolTime"].AsInt = 30;
+		User["dayConnectLastInitTimeDay"].AsInt = 20000101;
+		User["hotTime2"].AsInt = 1;
+		User["hotTimeLastInitTimeDay"].AsInt = 20000101;
+		// Connected at 12:05 (UTC) of a day: the first hot time's gift.
+		User["lastConnectTime"].AsInt = 20000 * 86400 + 43500;
+		StartGame();
+		Assert.Equal(new[] { 0, 0, today }, new[] { User["dayConnect"].AsInt, User["dayConnectCoolTime"].AsInt, User["dayConnectLastInitTimeDay"].AsInt });
+		Assert.Equal(new[] { 1, 0, 0 }, new[] { User["hotTime1"].AsInt, User["hotTime2"].AsInt, User["hotTime3"].AsInt });
+		Assert.Equal(10, User["cash"].AsInt);
+		Assert.Equal(string.Format(stringMgr.instance.getJsonToStringData("hotTimeRewardStr"), 10), Notice());
+		// Taken once a day: the check every 180 s pays again only in another hot time.
+		Run("send /root/gameMgr hotTimeCheck");
+		Assert.Equal(10, User["cash"].AsInt);
+		User["lastConnectTime"].AsInt = 20000 * 86400 + 79200;
+		Run("send /root/gameMgr hotTimeCheck");
+		Assert.Equal(20, User["cash"].AsInt);
+		Assert.Equal(1, User["hotTime3"].AsInt);
+
+		// Later the same day nothing is reset.
+		User["dayConnect"].AsInt = 1;
+		User["lastConnectTime"].AsInt = 20000 * 86400;
+		StartGame();
+		Assert.Equal(new[] { 1, 1 }, new[] { User["dayConnect"].AsInt, User["hotTime1"].AsInt });
+	}
+
+	[Fact]
+	public void TheOfflineResultOpensOncePerResume()
+	{
+		Returning(0);
+		User["bestStage"] = "5";
+		User["resultTime"].AsInt = 3600;
+		User["lastConnectTime"].AsInt = 12345678;
+		StartGame();
+		Assert.NotNull(EngineLoop.Find("notConnectResultPopup", false));
+		Object.DestroyImmediate(EngineLoop.Find("notConnectResultPopup", false));
+		Run("send /root/gameMgr noConnectResult");
+		Assert.Null(EngineLoop.Find("notConnectResultPopup", false));
+		// A pause keeps the time it began; the resume asks the server, which opens the result again.
+		Run("send /root/gameMgr OnApplicationPause true");
+		Assert.Equal(12345678, User["noConnectTime"].AsInt);
+		Run("send /root/gameMgr OnApplicationPause false");
+		FramesUntil(() => EngineLoop.Find("notConnectResultPopup", false) != null);
+		Assert.True(User["resultTime"].AsInt > 1000000000);
+
+		// Ten minutes or less offline shows nothing.
+		Returning(0);
+		User["resultTime"].AsInt = 600;
+		StartGame();
+		Assert.Null(EngineLoop.Find("notConnectResultPopup", false));
+		// A passed event window greys the event pay icon.
+		Assert.Equal(globalGameData.eventType.none, globalGameData.gameEventType);
+		Assert.Equal(Color.gray, GameObject.Find("/root/UI Root/uiCamera/main/ui/relicPanel/eventPay/icon").GetComponent<UISprite>().color);
+	}
+
+	[Fact]
+	public void TheMailboxIsFetchedTwoSecondsIntoTheStartAndEachItemPays()
+	{
+		Returning(0);
+		System.IO.Directory.CreateDirectory(GameServerUsers.folder);
+		System.IO.File.WriteAllText(GameServerUsers.mailboxFile, "{\"\": ["
+			+ "{\"message\": \"gift\", \"coupon\": false, \"item\": {\"payType\": 3, \"payValue\": 40, \"statPoint\": 2, \"relic\": 3, \"cfBoost\": 5, \"fellowName\": \"enemy2\"}},"
+			+ "{\"message\": \"saintLeageReward\", \"coupon\": false, \"item\": {\"cash\": 50, \"relic\": [4]}}]}");
+		int boosts = User["cfBoostCount"].AsInt;
+		StartGame();
+		Run("frames 50");
+		Assert.Equal(0, User["cash"].AsInt);
+		FramesUntil(() => User["cash"].AsInt == 50);
+		Assert.Equal(new[] { 40, 2, boosts + 5 }, new[] { User["mileage"].AsInt, User["player"]["currentStatPoint"].AsInt, User["cfBoostCount"].AsInt });
+		// The mail's relic number counts from 1; the league's from 0.
+		Assert.Equal(new[] { "2", "4" }, ((JSONClass)User["relic"]).Dict.Select(d => d.Key).OrderBy(k => k));
+		Assert.Equal("enemy2", User["fellowInfo"]["fellowList"][0]["prefab"].Value);
+		Assert.Equal("4", CDTables.rootJson["SaintLeageSeasonReward"]["relic"][0].Value);
+		Assert.Equal("gift", Run("label mailPopup(Clone)/comment"));
+	}
+
+	static string Str(string key) { return stringMgr.instance.getJsonToStringData(key); }
+
+	[Fact]
+	public void TheShopRowsShowTheirOffersAndTheirButtonsBuy()
+	{
+		Returning(0);
+		User["iapBuy"]["package1"].AsInt = 1;
+		User["iapTotalPrice"].AsInt = 5000;
+		User["player"]["autoTimeLv"].AsInt = 2;
+		StartGame();
+		// The auto-time upgrade: level 3 next, 60 s a level over 300, for 50 gems.
+		Assert.Equal(string.Format(Str("autoGameTitle"), 3, 60), Run("label " + shop + "shop3/title"));
+		Assert.Equal(Str("autoGameComment") + "420" + Str("sec"), Run("label " + shop + "shop3/comment"));
+		Assert.Equal("50", Run("label " + shop + "shop3/btn/value"));
+		Assert.Equal(Str("viewBtn"), Run("label " + shop + "shop4/btn/value"));
+		Assert.Equal("00_Beginner", GameObject.Find(shop + "shop5/shopIcon").GetComponent<UISprite>().spriteName);
+		// A pack bought once is sold out; a buyer no longer sees the gem rows' first-buy comment.
+		Assert.Equal(new[] { "true", "false", "false" }, new[] { Run("active " + shop + "shop5/soltBtn"), Run("active " + shop + "shop6/soltBtn"), Run("active " + shop + "shop8/comment") });
+		Run("send " + shop + "shop8/btn OnClick");
+		Assert.Equal(Str("iapFail"), Run("label /root/UI Root/uiCamera/systemMessage/systemMsgLabel"));
+
+		// The server's store failure turns every row off.
+		CDTables.rootJson["IAPFail"].AsBool = true;
+		Run("send /root/gameMgr iapInitialize");
+		Assert.False(GameObject.Find(shop + "shop8/btn").GetComponent<UIButton>().isEnabled);
+		Assert.Equal(Str("iapFail1"), Run("label " + shop + "shop8/btn/value"));
+		Assert.Equal(Str("iapFail2"), Run("label " + shop + "shop13/comment"));
+	}
 }
