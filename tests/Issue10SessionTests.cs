@@ -184,4 +184,59 @@ public class Issue10SessionTests : GameSceneTest
 		Assert.Equal(Str("iapFail1"), Run("label " + shop + "shop8/btn/value"));
 		Assert.Equal(Str("iapFail2"), Run("label " + shop + "shop13/comment"));
 	}
+
+	[Fact]
+	public void TheScreenTurnsBothWaysAndTheCameraZooms()
+	{
+		Returning(0);
+		PlayerPrefs.SetInt(globalGameData.cameraSizeOption, 3);
+		gameMgr mgr = StartGame();
+		Assert.Equal(1.2f, mgr.cameraSize.orthographicSize, 3);
+		Assert.Equal(0f, mgr.cameraSlider.value, 3);
+		mgr.cameraSlider.value = 0.5f;
+		Run("send /root/gameMgr changeCameraSize");
+		Assert.Equal(0.7f, mgr.cameraSize.orthographicSize, 3);
+
+		Run("send /root/gameMgr setResolutionelusPortraitBtn");
+		Run("frames 1");
+		Assert.False(mgr.uiCamera.activeSelf);
+		Assert.True(mgr.widthUi.activeSelf);
+		Assert.Equal(new[] { 1280, 720 }, new[] { Screen.width, Screen.height });
+		Assert.Equal(ScreenOrientation.LandscapeLeft, Screen.orientation);
+		Assert.Equal(1280, GameObject.Find("/root/game Root").GetComponent<UIRoot>().manualWidth);
+		Assert.Equal(257f, mgr.offsetY);
+		Assert.Equal("UI Root_width", mgr.feverBar.transform.parent.name);
+		Assert.Same(GameObject.Find("/root/UI Root_width/uiCamera/main/ui/autoGameBtn/timeLabel"), mgr.autoTimeLabel.gameObject);
+		Assert.Equal(Str("auto"), mgr.autoTimeLabel.text);
+		Assert.Equal(Str("speed"), Run("label /root/UI Root_width/uiCamera/main/ui/speedBtn/speedLabel"));
+
+		Run("send /root/gameMgr setResolutionelusPortraitBtn");
+		Run("frames 1");
+		Assert.True(mgr.uiCamera.activeSelf);
+		Assert.False(mgr.widthUi.activeSelf);
+		Assert.Equal(new[] { 720, 1280 }, new[] { Screen.width, Screen.height });
+		Assert.Equal(ScreenOrientation.Portrait, Screen.orientation);
+		Assert.Equal(720, GameObject.Find("/root/game Root").GetComponent<UIRoot>().manualWidth);
+		Assert.Equal("UI Root", mgr.feverBar.transform.parent.name);
+		Assert.Same(GameObject.Find("/root/UI Root/uiCamera/main/ui/autoGameBtn/timeLabel"), mgr.autoTimeLabel.gameObject);
+	}
+
+	[Fact]
+	public void ChangingTheLanguageKeepsItAndGoesBackToTheTitle()
+	{
+		Returning(0);
+		StartGame();
+		try
+		{
+			Run("send /root/gameMgr changeLanguage en");
+			Assert.Equal((int)globalGameData.languageType.en, PlayerPrefs.GetInt(globalGameData.language));
+			Assert.Equal("Speed", Str("speed"));
+			Run("frames 1");
+			Assert.Equal("scene mainTitle", Run("scene"));
+		}
+		finally
+		{
+			globalGameData.gameLanguageType = globalGameData.languageType.kr;
+		}
+	}
 }
