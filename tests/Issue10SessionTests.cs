@@ -239,4 +239,70 @@ public class Issue10SessionTests : GameSceneTest
 			globalGameData.gameLanguageType = globalGameData.languageType.kr;
 		}
 	}
+
+	static float Bar(string path) { return GameObject.Find(shop + path).GetComponent<UISlider>().value; }
+
+	[Fact]
+	public void TheConnectRewardCoolsDownAndMovesOnUntilTheLastIsTaken()
+	{
+		Returning(0);
+		User["cfBoostCount"].AsInt = 2;
+		gameMgr mgr = StartGame();
+		Assert.Equal(2, mgr.gameCfBuf);
+		Run("send /root/gameMgr connectRewardBtn");
+		// A boost doubles the first reward's 10 gems and is used up by it.
+		Assert.Equal(new[] { 20, 1 }, new[] { User["cash"].AsInt, User["cfBoostCount"].AsInt });
+		Assert.Equal(Str("connectRewardBtn4"), Run("label " + shop + "shop1/btn/value"));
+		Assert.Equal(Str("cfBoostCountText") + "1", mgr.cfBoostCountLabel.text);
+		FramesUntil(() => User["dayConnectCoolTime"].AsInt == 30, 1000);
+		Assert.Equal(0.5f, Bar("shop1/barBg"), 3);
+		Assert.Equal("00:00:30", Run("label " + shop + "shop1/time"));
+		// The count shows 0 for a second before the next reward comes.
+		FramesUntil(() => User["dayConnectCoolTime"].AsInt == 0, 1000);
+		Run("frames 25");
+		Assert.Equal(0, User["dayConnect"].AsInt);
+		FramesUntil(() => User["dayConnect"].AsInt == 1, 40);
+		Assert.Equal(new[] { "2", "100", Str("connectRewardBtn1"), Str("connectRewardBtn2") },
+			new[] { "valueText", "rewardValue", "btn/value", "time" }.Select(l => Run("label " + shop + "shop1/" + l)));
+
+		// The last boost doubles the 100 mapae; then the buff is back to 1.
+		JSONNode rewards = CDTables.rootJson["connectReward"]["connectReward"];
+		rewards[1]["secTime"].AsInt = rewards[2]["secTime"].AsInt = 2;
+		Run("send /root/gameMgr connectRewardBtn");
+		Assert.Equal(200, User["mapae"].AsInt);
+		Assert.Equal(new[] { 0, 1 }, new[] { User["cfBoostCount"].AsInt, mgr.gameCfBuf });
+		FramesUntil(() => User["dayConnect"].AsInt == 2, 100);
+		// A boost reward is not multiplied; after the last reward the button is done.
+		mgr.gameCfBuf = 2;
+		Run("send /root/gameMgr connectRewardBtn");
+		Assert.Equal(5, User["cfBoostCount"].AsInt);
+		FramesUntil(() => User["dayConnect"].AsInt == 3, 100);
+		Assert.False(GameObject.Find(shop + "shop1/btn").GetComponent<UIButton>().isEnabled);
+		Assert.Equal(new[] { "3", Str("connectRewardBtn3"), Str("connectRewardBtn3") },
+			new[] { "valueText", "btn/value", "time" }.Select(l => Run("label " + shop + "shop1/" + l)));
+
+		// A cool time saved running resumes at the start.
+		Returning(0);
+		User["dayConnect"].AsInt = 0;
+		User["dayConnectCoolTime"].AsInt = 45;
+		StartGame();
+		Assert.Equal(0.75f, Bar("shop1/barBg"), 3);
+		Assert.Equal(Str("connectRewardBtn4"), Run("label " + shop + "shop1/btn/value"));
+		FramesUntil(() => User["dayConnect"].AsInt == 1, 1500);
+	}
+
+	[Fact]
+	public void TheBoostIsBoughtForAHundredGemsOnlyWhenConfirmed()
+	{
+		Returning(150);
+		StartGame();
+		Run("send /root/gameMgr connectRewardBuyBtn");
+		Assert.Equal(string.Format(Str("cashUseMessageBox"), 100), Notice());
+		Run("send noticePopup closeBtn");
+		Assert.Equal(150, User["cash"].AsInt);
+		Run("send /root/gameMgr connectRewardBuyBtn");
+		Run("send noticePopup okBtn");
+		Assert.Equal(50, User["cash"].AsInt);
+		Assert.Equal(globalGameData.cfBoostCount, User["cfBoostCount"].AsInt);
+	}
 }
