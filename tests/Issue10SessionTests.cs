@@ -305,4 +305,38 @@ public class Issue10SessionTests : GameSceneTest
 		Assert.Equal(50, User["cash"].AsInt);
 		Assert.Equal(globalGameData.cfBoostCount, User["cfBoostCount"].AsInt);
 	}
+
+	[Fact]
+	public void TheSpeedAndAutoTimersRunOutIntoTheirCoolDowns()
+	{
+		Returning(0);
+		User["speedTime"].AsInt = 2;
+		User["autoTime"].AsInt = 10;
+		JSONNode times = CDTables.rootJson["playData"]["time"];
+		times["speedTimeDelay"].AsInt = times["autoTimeDelay"].AsInt = 2;
+		gameMgr mgr = StartGame();
+		Assert.Equal(new[] { "00:02", "00:10" }, new[] { mgr.gameSpeedLabel.text, mgr.autoTimeLabel.text });
+		Assert.Equal(2f, mgr.gameSpeed);
+		Assert.True(mgr.isAutoGame);
+		// The auto time runs down at the game's speed: two a second at double speed.
+		Run("frames 32");
+		Assert.Equal(8, User["autoTime"].AsInt);
+		// Run out: the speed is back to 1 and the cool time counts down in red, then both clear.
+		FramesUntil(() => User["speedTimeDelay"].AsInt == 2, 200);
+		Assert.Equal(1f, mgr.gameSpeed);
+		Assert.Equal(Color.red, mgr.gameSpeedLabel.color);
+		FramesUntil(() => User["speedTimeDelay"].AsInt == 0 && User["speedTime"].AsInt == 0 && mgr.gameSpeedLabel.color == Color.white, 200);
+		Assert.Equal(Str("speed"), mgr.gameSpeedLabel.text);
+		FramesUntil(() => User["autoTimeDelay"].AsInt == 2, 400);
+		Assert.False(mgr.isAutoGame);
+		Assert.Equal(Color.red, mgr.autoTimeLabel.color);
+		FramesUntil(() => mgr.autoTimeLabel.text == Str("auto") && User["autoTimeDelay"].AsInt == 0, 200);
+		Assert.Equal(0, User["autoTime"].AsInt);
+
+		// A cool time saved running resumes at the start.
+		User["speedTimeDelay"].AsInt = 5;
+		mgr = StartGame();
+		Assert.Equal("00:05", mgr.gameSpeedLabel.text);
+		Assert.Equal(Color.red, mgr.gameSpeedLabel.color);
+	}
 }
