@@ -339,4 +339,40 @@ public class Issue10SessionTests : GameSceneTest
 		Assert.Equal("00:05", mgr.gameSpeedLabel.text);
 		Assert.Equal(Color.red, mgr.gameSpeedLabel.color);
 	}
+
+	static bool InPlay(string name) { return gameMgr.instance.playerPool.Any(g => g != null && g.name == name); }
+
+	[Fact]
+	public void FellowsAreTakenUpgradedAndSentToTheFight()
+	{
+		Returning(0);
+		User["fellowInfo"]["fellowList"] = JSON.Parse("[{\"prefab\": \"enemy1\", \"level\": \"1\", \"upgradeValue\": \"0\", \"grade\": \"1\", \"combat\": \"1\"}]");
+		User["fellowBook"] = JSON.Parse("[\"enemy1\"]");
+		gameMgr mgr = StartGame();
+		FramesUntil(() => InPlay("enemy1"), 100);
+
+		// One already held is upgraded, which counts for the first event's mission.
+		Run("send /root/gameMgr addTakeFellow enemy1");
+		Assert.Equal(1, User["fellowInfo"]["fellowList"][0]["upgradeValue"].AsInt);
+		Assert.Equal(1, User["eventInfo"]["eventStep0"]["fellowUpgrade"]["state"][0].AsInt);
+		// A new one takes a slot, its table grade and a row 120 below the last.
+		Run("send /root/gameMgr addTakeFellow enemy2");
+		Run("send /root/gameMgr addTakeFellow ab");
+		JSONNode info = User["fellowInfo"];
+		Assert.Equal(new[] { 2, 3, 2 }, new[] { info["openSlot"].AsInt, info["openMaxSlot"].AsInt, info["fellowList"].Count });
+		Assert.Equal("{\"prefab\":\"enemy2\",\"level\":\"0\",\"upgradeValue\":\"0\",\"grade\":\"1\",\"combat\":\"0\"}", info["fellowList"][1].ToString().Replace(" ", ""));
+		Assert.Equal("[\"enemy1\",\"enemy2\"]", User["fellowBook"].ToString().Replace(" ", ""));
+		GameObject dummy = GameObject.Find("/root/UI Root/uiCamera/main/ui/fellowPanel/fellowList/fellowScroll/fellowDummy");
+		Transform row = dummy.transform.parent.Find("2");
+		Assert.True(row.gameObject.activeSelf);
+		Assert.Equal(dummy.transform.localPosition + new Vector3(0, -240, 0), row.localPosition);
+
+		// Spawning stops, and starts again with the fellows reloaded.
+		Run("send /root/gameMgr stopCoroutineZen");
+		info["fellowList"][1]["combat"] = "1";
+		Run("frames 150");
+		Assert.False(InPlay("enemy2"));
+		Run("send /root/gameMgr setFellowInfo");
+		FramesUntil(() => InPlay("enemy2"), 100);
+	}
 }
