@@ -375,4 +375,61 @@ public class Issue10SessionTests : GameSceneTest
 		Run("send /root/gameMgr setFellowInfo");
 		FramesUntil(() => InPlay("enemy2"), 100);
 	}
+
+	const string dungeons = "/root/UI Root/uiCamera/main/ui/dungeonPanel/dungeonTab/dungeonScorll/";
+
+	[Fact]
+	public void PackageDungeonsOpenWithTheirSaintAndTheFirstIsEquipped()
+	{
+		Returning(0);
+		User["bestStage"] = "31";
+		User["cartoonNormalDungeon"]["religiousBodyDungeon"]["thisPackageBuy"].AsBool = true;
+		StartGame();
+		// Past stage 30 the animal dungeon opens free: its saint, with the hp of its table's first row.
+		JSONNode normal = User["cartoonNormalDungeon"], saint = User["cartoonSaintDungeon"];
+		Assert.True(normal["animalDungeon"]["thisPackageBuy"].AsBool);
+		Assert.Equal(new[] { 3, 3 }, new[] { normal["animalDungeon"]["freeEnterCount"].AsInt, normal["animalDungeon"]["hardFreeEnterCount"].AsInt });
+		Assert.Equal(new[] { "boss1000", "10000", "3" }, new[] { saint["animalDungeon"]["prefab"].Value, saint["animalDungeon"]["currentHp"].Value, saint["animalDungeon"]["freeEnterCount"].Value });
+		Assert.Equal("animalDungeon", User["player"]["saintEquip"].Value);
+		Assert.Contains("boss1000", User["fellowBook"].ToString());
+		Assert.Contains("dungeon_bar", Run("anim /root/UI Root/uiEffect"));
+		Assert.Equal(new[] { "true", "false", "true", "false", "false", "true" }, new[] { "animalDungeon/openBg", "animalDungeon/closeBg", "religiousBodyDungeon/openBg", "religiousBodyDungeon/closeBg", "indieDungeon/openBg", "indieDungeon/closeBg" }.Select(p => Run("active " + dungeons + p)));
+		Run("frames 40");
+		Assert.Equal("no object at /root/UI Root/uiEffect", Run("active /root/UI Root/uiEffect"));
+
+		// A second opened dungeon leaves the equipped saint as it is.
+		Run("send /root/gameMgr packageDungeonOpenComplete indieDungeon");
+		Assert.Equal("boss1002", saint["indieDungeon"]["prefab"].Value);
+		Assert.Equal("animalDungeon", User["player"]["saintEquip"].Value);
+		Assert.Equal("true", Run("active " + dungeons + "indieDungeon/openBg"));
+		Run("frames 40");
+		Run("send /root/gameMgr costumOpenComplete indieDungeon");
+		Assert.Contains("Costume_open", Run("anim /root/UI Root/uiEffect"));
+		// A dungeon entered before its pack is bought: one free entry a mode.
+		Run("send /root/gameMgr packageDungeonEnterJson hsiYuChiDungeon");
+		Assert.Equal(new[] { "false", "1", "1" }, new[] { normal["hsiYuChiDungeon"]["thisPackageBuy"].Value, normal["hsiYuChiDungeon"]["freeEnterCount"].Value, normal["hsiYuChiDungeon"]["hardFreeEnterCount"].Value });
+	}
+
+	[Fact]
+	public void ASaintsStatsAreRaisedWithJungsuAndShown()
+	{
+		Returning(0);
+		User["jungsu"].AsInt = 6;
+		User["cartoonSaintDungeon"]["animalDungeon"]["statCritical"].AsInt = 4;
+		CDTables.rootJson["selectDungeonInfo"]["name"] = "animalDungeon";
+		gameMgr mgr = StartGame();
+		JSONNode saint = User["cartoonSaintDungeon"]["animalDungeon"];
+		mgr.upgradeSaintStat(1, false);
+		mgr.upgradeSaintStat(2, true);
+		Assert.Equal(new[] { 1, 5, 0 }, new[] { saint["statHp"].AsInt, saint["statDamage"].AsInt, User["jungsu"].AsInt });
+		// Too little jungsu: refused with its message.
+		mgr.upgradeSaintStat(3, false);
+		Assert.Equal(4, saint["statCritical"].AsInt);
+		Assert.Equal(Str("jungsuFail"), Run("label /root/UI Root/uiCamera/systemMessage/systemMsgLabel"));
+
+		// Each stat is the table's base and its growth for every upgrade.
+		Transform[] labels = new[] { "hp", "damage", "critical", "skill" }.Select(n => GameObject.Find("/saintStat/" + n).transform).ToArray();
+		mgr.updateSaintStat("boss1000", labels[0], labels[1], labels[2], labels[3]);
+		Assert.Equal(new[] { new numUnitAlphabet("5100").getAlphabetStr(), "110", "7(%)", "10(%)" }, labels.Select(t => t.GetComponent<UILabel>().text));
+	}
 }
