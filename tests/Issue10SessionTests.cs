@@ -84,10 +84,13 @@ public class Issue10SessionTests : GameSceneTest
 		User["dayConnectLastInitTimeDay"].AsInt = 20000101;
 		User["hotTime2"].AsInt = 1;
 		User["hotTimeLastInitTimeDay"].AsInt = 20000101;
+		User["dungeon"]["currentEnterCount"].AsInt = 2;
+		User["dungeon"]["lastInitTimeDay"].AsInt = 20000101;
 		// Connected at 12:05 (UTC) of a day: the first hot time's gift.
 		User["lastConnectTime"].AsInt = 20000 * 86400 + 43500;
 		StartGame();
 		Assert.Equal(new[] { 0, 0, today }, new[] { User["dayConnect"].AsInt, User["dayConnectCoolTime"].AsInt, User["dayConnectLastInitTimeDay"].AsInt });
+		Assert.Equal(new[] { 0, today }, new[] { User["dungeon"]["currentEnterCount"].AsInt, User["dungeon"]["lastInitTimeDay"].AsInt });
 		Assert.Equal(new[] { 1, 0, 0 }, new[] { User["hotTime1"].AsInt, User["hotTime2"].AsInt, User["hotTime3"].AsInt });
 		Assert.Equal(10, User["cash"].AsInt);
 		Assert.Equal(string.Format(stringMgr.instance.getJsonToStringData("hotTimeRewardStr"), 10), Notice());
@@ -101,9 +104,10 @@ public class Issue10SessionTests : GameSceneTest
 
 		// Later the same day nothing is reset.
 		User["dayConnect"].AsInt = 1;
-		User["lastConnectTime"].AsInt = 20000 * 86400;
+		User["dungeon"]["currentEnterCount"].AsInt = 1;
+		User["lastConnectTime"].AsInt = 20000 * 86400 + 100;
 		StartGame();
-		Assert.Equal(new[] { 1, 1 }, new[] { User["dayConnect"].AsInt, User["hotTime1"].AsInt });
+		Assert.Equal(new[] { 1, 1, 1 }, new[] { User["dayConnect"].AsInt, User["hotTime1"].AsInt, User["dungeon"]["currentEnterCount"].AsInt });
 	}
 
 	[Fact]
@@ -222,12 +226,18 @@ public class Issue10SessionTests : GameSceneTest
 	}
 
 	[Fact]
-	public void ChangingTheLanguageKeepsItAndGoesBackToTheTitle()
+	public void ChangingTheLanguageOrAnUncheckedUserGoesBackToTheTitle()
 	{
 		Returning(0);
-		StartGame();
 		try
 		{
+			// A build that checks its users sends one not yet checked back to the title.
+			globalGameData.oneCheck = true;
+			StartGame();
+			Assert.Equal("scene mainTitle", Run("scene"));
+			globalGameData.oneCheck = false;
+			StartGame();
+
 			Run("send /root/gameMgr changeLanguage en");
 			Assert.Equal((int)globalGameData.languageType.en, PlayerPrefs.GetInt(globalGameData.language));
 			Assert.Equal("Speed", Str("speed"));
@@ -237,6 +247,7 @@ public class Issue10SessionTests : GameSceneTest
 		finally
 		{
 			globalGameData.gameLanguageType = globalGameData.languageType.kr;
+			globalGameData.oneCheck = false;
 		}
 	}
 
@@ -431,5 +442,55 @@ public class Issue10SessionTests : GameSceneTest
 		Transform[] labels = new[] { "hp", "damage", "critical", "skill" }.Select(n => GameObject.Find("/saintStat/" + n).transform).ToArray();
 		mgr.updateSaintStat("boss1000", labels[0], labels[1], labels[2], labels[3]);
 		Assert.Equal(new[] { new numUnitAlphabet("5100").getAlphabetStr(), "110", "7(%)", "10(%)" }, labels.Select(t => t.GetComponent<UILabel>().text));
+	}
+
+	[Fact]
+	public void TheLoadingOverlayTimesOutAndAPausePausesTheGame()
+	{
+		Returning(0);
+		StartGame();
+		try
+		{
+			Run("send /root/gameMgr networkLoading true");
+			Assert.Equal("true", Run("active /root/loading"));
+			Run("frames 170");
+			Assert.Equal("true", Run("active /root/loading"));
+			Run("frames 30");
+			Assert.Equal("false", Run("active /root/loading"));
+
+			// A popup or the store pauses the game and lifts the overlay.
+			Run("send /root/gameMgr networkLoading true");
+			IAPMgr.instance.iapPause = true;
+			Run("send /root/gameMgr pauseUnity true");
+			Assert.Equal(0f, Time.timeScale);
+			Assert.Equal("false", Run("active /root/loading"));
+			Assert.False(IAPMgr.instance.iapPause);
+			Run("send /root/gameMgr pauseUnity false");
+			Assert.Equal(1f, Time.timeScale);
+
+			// Quitting keeps the loading start and the resource manager from coming back.
+			Run("send /root/gameMgr OnApplicationQuit");
+			Assert.True(startScene.notStart && resourceLoadMgr.notCreate);
+		}
+		finally
+		{
+			Time.timeScale = 1f;
+			startScene.notStart = resourceLoadMgr.notCreate = false;
+		}
+	}
+
+	[Fact]
+	public void TheStageIsStartedAgainWithItsCharacters()
+	{
+		Returning(0);
+		gameMgr mgr = StartGame();
+		Run("frames 5");
+		GameObject oldHero = mgr.playerPool[0];
+		Assert.NotEmpty(mgr.monsterPool);
+		User["currentStage"] = "2";
+		Run("send /root/gameMgr stageInit");
+		Assert.True(oldHero == null);
+		Assert.Equal("3" + Str("zzog"), Run("label /root/UI Root/uiCamera/main/topUi/topTextBg/stageLabel"));
+		FramesUntil(() => mgr.playerPool.Count > 0 && mgr.playerPool[0] != null && mgr.monsterPool.Count > 0, 100);
 	}
 }
