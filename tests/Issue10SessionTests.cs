@@ -72,6 +72,25 @@ public class Issue10SessionTests : GameSceneTest
 		history["stoneDefence"]["stoneCompomentList"][2].AsInt = 9;
 		StartGame();
 		Assert.Equal(9, history["stoneDefence"]["stoneCompomentList"][2].AsInt);
+		Assert.Equal("true", Run("active /root/UI Root/uiCamera/main/topUi/cashFaceBook"));
+		Assert.Equal(globalGameData.clientType + "ver " + globalGameData.clientVer + "(" + globalGameData.clientVerNum + ")", history["clientVer"].Value);
+
+		// On ONESTORE the store's timers are moved back 9 hours, once; a linked player has no
+		// facebook gift to see.
+		history["faceBookLink"].AsBool = true;
+		history["stoneDefence"]["stoneSummonTime"].AsInt = history["smugglerShop"]["shopUpdateEndTime"].AsInt = User["fellowInfo"]["shopUpdateEndTime"].AsInt = 100000;
+		try
+		{
+			globalGameData.madIapStoreType = MadIAP.StoreType.ONESTORE;
+			StartGame();
+			StartGame();
+		}
+		finally
+		{
+			globalGameData.madIapStoreType = MadIAP.StoreType.GOOGLE;
+		}
+		Assert.Equal(new[] { 67600, 67600, 67600 }, new[] { history["stoneDefence"]["stoneSummonTime"].AsInt, history["smugglerShop"]["shopUpdateEndTime"].AsInt, User["fellowInfo"]["shopUpdateEndTime"].AsInt });
+		Assert.Equal("false", Run("active /root/UI Root/uiCamera/main/topUi/cashFaceBook"));
 	}
 
 	[Fact]
@@ -146,7 +165,8 @@ public class Issue10SessionTests : GameSceneTest
 		System.IO.Directory.CreateDirectory(GameServerUsers.folder);
 		System.IO.File.WriteAllText(GameServerUsers.mailboxFile, "{\"\": ["
 			+ "{\"message\": \"gift\", \"coupon\": false, \"item\": {\"payType\": 3, \"payValue\": 40, \"statPoint\": 2, \"relic\": 3, \"cfBoost\": 5, \"fellowName\": \"enemy2\"}},"
-			+ "{\"message\": \"saintLeageReward\", \"coupon\": false, \"item\": {\"cash\": 50, \"relic\": [4]}}]}");
+			+ "{\"message\": \"saintLeageReward\", \"coupon\": false, \"item\": {\"cash\": 50, \"relic\": [4]}},"
+			+ "{\"message\": \"coupon\", \"coupon\": true, \"item\": {\"gameSpeed\": 100, \"fellowName\": \"enemy3\"}}]}");
 		int boosts = User["cfBoostCount"].AsInt;
 		StartGame();
 		Run("frames 50");
@@ -156,6 +176,10 @@ public class Issue10SessionTests : GameSceneTest
 		// The mail's relic number counts from 1; the league's from 0.
 		Assert.Equal(new[] { "2", "4" }, ((JSONClass)User["relic"]).Dict.Select(d => d.Key).OrderBy(k => k));
 		Assert.Equal("enemy2", User["fellowInfo"]["fellowList"][0]["prefab"].Value);
+		// A coupon's fellow is announced by name instead of a mail popup; its speed-up runs.
+		Assert.Equal("해골 병사" + Str("fellowTakeMsg"), Run("label /root/UI Root/uiCamera/fellowTakeMessage/msgLabel"));
+		Assert.Equal("enemy3", User["fellowInfo"]["fellowList"][1]["prefab"].Value);
+		Assert.Equal(100, User["speedTime"].AsInt);
 		Assert.Equal("4", CDTables.rootJson["SaintLeageSeasonReward"]["relic"][0].Value);
 		Assert.Equal("gift", Run("label mailPopup(Clone)/comment"));
 	}
@@ -265,6 +289,10 @@ public class Issue10SessionTests : GameSceneTest
 		Assert.Equal(new[] { 20, 1 }, new[] { User["cash"].AsInt, User["cfBoostCount"].AsInt });
 		Assert.Equal(Str("connectRewardBtn4"), Run("label " + shop + "shop1/btn/value"));
 		Assert.Equal(Str("cfBoostCountText") + "1", mgr.cfBoostCountLabel.text);
+		// An ad not watched to the end pays nothing.
+		Run("send /root/gameMgr onShowVideoAds false");
+		Assert.Equal(20, User["cash"].AsInt);
+		Assert.Equal(Str("cfViewFail"), Run("label /root/UI Root/uiCamera/systemMessage/systemMsgLabel"));
 		FramesUntil(() => User["dayConnectCoolTime"].AsInt == 30, 1000);
 		Assert.Equal(0.5f, Bar("shop1/barBg"), 3);
 		Assert.Equal("00:00:30", Run("label " + shop + "shop1/time"));
