@@ -84,10 +84,11 @@ public class MadIAP
 			buyDelegate(paid && storeIds.ContainsKey(name));
 	}
 
-	/// <summary>The stand-in store holds no purchase waiting to be consumed.</summary>
+	/// <summary>A purchase left waiting (the ids the game keeps) is consumed as a purchase is
+	/// answered: unpaid unless a test sets paid.</summary>
 	public void notYetConsumeProduct(string name, ConsumeDelegate consumeDelegate)
 	{
 		if (consumeDelegate != null)
-			consumeDelegate(false, name);
+			consumeDelegate(paid && storeIds.ContainsKey(name), name);
 	}
 }
