@@ -294,7 +294,7 @@ public partial class gameMgr : MonoBehaviour {
 			case 400 : achievementNumber = 12; break;
 			case 500 : achievementNumber = 13; break;
 			}
-			if (achievementNumber > 0) {
+			if (achievementNumber >= 0) {
 				achievementMgr.instance.pageAchievmentCheck(i);
 			}
 		}
