@@ -568,7 +568,7 @@ public class characterCtrl : MonoBehaviour {
 			}
 			if(label != null)
 			{
-				label.text = stringMgr.instance.getJsonToStringData(texts[Random.Range(0, texts.Count)].Value);
+				label.text = gameMgr.instance.getSpeechBubbleString(isPlayerSide());
 			}
 			_speechObj.SetActive(true);
 
