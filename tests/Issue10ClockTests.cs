@@ -6,8 +6,11 @@ using Xunit;
 
 /// <summary>Issue 10: gameMgr's clocks: the game clock and what it runs, the quest income, the skill
 /// cooldowns, the costume and rebirth events' days and the low-battery quit (gameMgr.10, gameMgr.11).</summary>
-public class Issue10ClockTests : GameSceneTest
+public class Issue10ClockTests : GameSceneTest, System.IDisposable
 {
+	/// <summary>The event manager outlives the scene: the event day set here is not left to others.</summary>
+	public void Dispose() { eventMgr.instance.eventStep1Day = 0; }
+
 	static JSONNode Saved { get { return JSON.Parse(File.ReadAllText(Path.Combine(Application.persistentDataPath, "user.json")))["user"]; } }
 
 	/// <summary>The game scene with its start's server sync answered: the clock counts from now.</summary>
@@ -135,6 +138,7 @@ public class Issue10ClockTests : GameSceneTest
 		Returning(0);
 		StartGame();
 		int quits = 0;
+		System.Action host = Application.quitHandler;
 		Application.quitHandler = () => quits++;
 		try
 		{
@@ -148,7 +152,7 @@ public class Issue10ClockTests : GameSceneTest
 		}
 		finally
 		{
-			Application.quitHandler = null;
+			Application.quitHandler = host;
 		}
 	}
 }

@@ -5,8 +5,11 @@ using Xunit;
 
 /// <summary>Issue 10: the costume, dungeon, fellow-shop and achievement panels gameMgr fills
 /// (gameMgr.10, gameMgr_cs).</summary>
-public class Issue10PanelTests : GameSceneTest
+public class Issue10PanelTests : GameSceneTest, System.IDisposable
 {
+	/// <summary>The event manager outlives the scene: the event day set here is not left to others.</summary>
+	public void Dispose() { eventMgr.instance.eventStep1Day = 0; }
+
 	const string cos = "/root/UI Root/uiCamera/main/ui/dungeonPanel/cosPanel/";
 
 	static string Msg(string key) { return stringMgr.instance.getJsonToStringData(key); }

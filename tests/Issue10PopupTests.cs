@@ -5,8 +5,11 @@ using UnityEngine;
 using Xunit;
 
 /// <summary>Issue 10: gameMgr's popups, models and messages (gameMgrFunction, gameMgr.10, gameMgr.12).</summary>
-public class Issue10PopupTests : GameSceneTest
+public class Issue10PopupTests : GameSceneTest, System.IDisposable
 {
+	/// <summary>The event manager outlives the scene: the event day set here is not left to others.</summary>
+	public void Dispose() { eventMgr.instance.eventStep1Day = 0; }
+
 	static string Msg(string key) { return stringMgr.instance.getJsonToStringData(key); }
 
 	static GameObject Live(string path) { return EngineLoop.Find(path, false); }

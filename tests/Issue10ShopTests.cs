@@ -65,7 +65,7 @@ public class Issue10ShopTests : GameSceneTest
 	}
 
 	[Fact]
-	public void SpeedUpBuysAddTwoDaysOrSevenAndRunFast()
+	public void SpeedUpBuysAddTwoDaysOrSevenAndTheBoostBuyDoublesTheIncome()
 	{
 		Returning(0);
 		StartGame();
@@ -75,6 +75,13 @@ public class Issue10ShopTests : GameSceneTest
 		Paid(() => Run("send /root/gameMgr IAPgameSpeedExtendBtn"));
 		Assert.InRange(Int("speedTime"), 172800 + 604800 - 2, 172800 + 604800);
 		Assert.Equal(5000 + 9000, Int("iapTotalPrice"));
+
+		// The audience-income boost (sold by the one store): doubled income and a hundred boosts.
+		int boosts = Int("cfBoostCount");
+		gameMgr.instance.iapCfBuf(true);
+		Assert.Equal(globalGameData.cfBufValue, gameMgr.instance.gameCfBuf);
+		Assert.Equal(boosts + 100, Int("cfBoostCount"));
+		Assert.Equal(5000 + 9000 + 5000, Int("iapTotalPrice"));
 	}
 
 	[Fact]
