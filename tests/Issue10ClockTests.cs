@@ -1,5 +1,6 @@
 using System;
 using System.IO;
+using System.Linq;
 using DMSimpleJSON;
 using UnityEngine;
 using Xunit;
@@ -130,6 +131,18 @@ public class Issue10ClockTests : GameSceneTest, System.IDisposable
 		Assert.Equal((int)eventMgr.EEVENTSTEP.eventStep2, User["eventInfo"]["eventStep"].AsInt);
 		Run("send /root/gameMgr eventPopStep2Reward");
 		Assert.Equal(0, step2["dayCount3"].AsInt);
+	}
+
+	[Fact]
+	public void TimeTextsShowTheirLargestUnitsAndNeverANegative()
+	{
+		Returning(0);
+		gameMgr game = StartGame();
+		Assert.Equal(new[] { "1d1h", "1h2m", "2m5s", "0s" }, new[] { 90061, 3725, 125, -5 }.Select(game.getStringTime5));
+		Assert.Equal(new[] { "25:01:01", "00:00:00" }, new[] { 90061, -5 }.Select(game.getStringTime3));
+		Assert.Equal(new[] { "62m", "02:05" }, new[] { 3725, 125 }.Select(game.getStringTime2));
+		string hour = stringMgr.instance.getJsonToStringData("hour"), min = stringMgr.instance.getJsonToStringData("min");
+		Assert.Equal("1" + hour + "2" + min, game.getStringTime4(3725));
 	}
 
 	[Fact]
