@@ -12,6 +12,8 @@ public abstract class GameTest
 		var dir = Path.Combine(Path.GetTempPath(), "game-test-" + Guid.NewGuid().ToString("N"));
 		Environment.SetEnvironmentVariable("GAME_DATA_DIR", dir);
 		CDTables.Load();
+		// As at a new start of the app: a pause a test left (a popup open) is not carried over.
+		UnityEngine.Time.timeScale = 1f;
 	}
 
 	/// <summary>One line of the example, as a player types it.</summary>

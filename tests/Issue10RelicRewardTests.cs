@@ -40,6 +40,7 @@ public class Issue10RelicRewardTests : GameSceneTest
 		var dummy = EngineLoop.Find(panel + "relicDummy", false).transform;
 		Assert.Equal(dummy.localPosition.y - 120, EngineLoop.Find(panel + "5", false).transform.localPosition.y, 3);
 		Assert.Equal("Lv 1/10", Run("label " + panel + "5/lv"));
+		FramesUntil(() => ServerUser()["relic"]["5"]["maxLevel"].Value == "10");
 
 		Run("send /root/gameMgr relicAddAndLevelup 5");
 		Assert.Equal("1", Run("db tables/user/relic/5/lv"));

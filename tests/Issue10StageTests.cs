@@ -115,6 +115,8 @@ public class Issue10StageTests : GameSceneTest
 		// Step 2: bosses boss1 then boss2 every 10 game seconds (150 frames), two enemies every 3
 		// game seconds (45 frames).
 		gameMgr m = Play(0, 2);
+		// The hero holds, so no boss falls (a critical hit is random) and the stage stays.
+		m.playerCharacterObj._characterCtrl._playerStartAni = true;
 		var seen = new HashSet<GameObject>(m.monsterPool);
 		var bosses = new List<(int frame, string name)>();
 		for (int i = 1; i <= 310; i++)
