@@ -133,7 +133,7 @@ public class characterCtrl : MonoBehaviour {
 		loadState(state);
 	}
 
-	// 테이블 능력치 : 영웅은 영웅 행, 적 편은 스테이지 강화 단계만큼 성장
+	// 테이블 능력치 : 영웅은 영웅 행을 영웅 레벨만큼, 적 편은 스테이지 강화 단계만큼 성장
 	void loadState(JSONNode state)
 	{
 		setSideTag();
@@ -148,6 +148,10 @@ public class characterCtrl : MonoBehaviour {
 		if(enemySide && gameMgr.instance != null)
 		{
 			level = gameMgr.instance.getStageUpgradeStep();
+		}
+		else if(_cType == ECHARACTERTYPE.player)
+		{
+			level = CDTables.instance.GetData("tables/user/player/lv").AsInt;
 		}
 		bool saint = _cType == ECHARACTERTYPE.fellow && GetComponent<bossExtend>() != null;
 

@@ -786,6 +786,7 @@ public partial class gameMgr : MonoBehaviour {
 		GameObject itemObj = (GameObject)Instantiate(tempObj, position, Quaternion.identity);
 		itemObj.transform.parent = GameObject.Find("/root").transform;
 		itemObj.transform.name = prefabName;
+		eventRemainTimeTr = itemObj.transform.FindChild("remainTime");
 		eventNewIcon.SetActive(false);
 	}
 }

@@ -500,6 +500,7 @@ public partial class gameMgr : MonoBehaviour {
         if (userRelicMaxLevel < node["maxLevel"].AsInt)
         {
             userRelicNode["maxLevel"].AsInt = node["maxLevel"].AsInt;
+            userRelicMaxLevel = node["maxLevel"].AsInt;
         }
 
         string payValue = node["payValue"].Value;

@@ -107,9 +107,17 @@ namespace HutongGames.PlayMaker.Actions{
             SetLabel();
         }
 		
+		// "exp / max" of the new total within its level: {"0":100,"1":250} and 180 give "80 / 150";
+		// at the top level, as the full bar, the exp past the last threshold over itself.
 		private void SetLabel(){
 			if(label == null)
 				return;
+			int t = DMData.toInt( JsonPlaymaker.GetStringFromKey( toJs.Value, Fsm ) );
+			var table = (DMSimpleJSON.JSONClass)JsonPlaymaker.GetJsonFromKey( tableJs.Value, Fsm );
+			int lv = Tables.GetLv(table, t);
+			int start = Tables.GetExp(table, lv);
+			var next = Tables.GetExpNode(table, lv);
+			label.text = string.Format("{0} / {1}", t - start, next == null ? t - start : next.AsInt - start);
         }
 		
 		private void FinishEvent(){
