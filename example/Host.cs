@@ -96,6 +96,10 @@ public static class Host
 				return "time " + Time.time.ToString("F2");
 			case "send":
 				return Send(words.Skip(1).ToArray());
+			case "call":
+				return CallMember(words.Skip(1).ToArray());
+			case "fsm":
+				return FsmVariable(rest);
 			case "db":
 				var node = CDTables.instance.GetData(rest);
 				return node == null ? "null" : node is DMSimpleJSON.JSONData ? node.Value : node.ToString();
@@ -132,19 +136,87 @@ public static class Host
 		}
 	}
 
+	/// <summary>The object named by the longest leading words, and the index of the word after its
+	/// path. A manager the game has not made yet (e.g. /dungeonManager) is made through its
+	/// instance, as the game makes it.</summary>
+	static GameObject Target(string[] words, out int i)
+	{
+		if (words.Length > 0 && words[0].Length > 1) game.GetType(words[0].TrimStart('/').Split('/')[0])?.GetProperty("instance", BindingFlags.Public | BindingFlags.Static)?.GetValue(null);
+		for (i = words.Length - 1; i >= 1; i--)
+		{
+			var go = EngineLoop.Find(string.Join(" ", words.Take(i)), false);
+			if (go != null) return go;
+		}
+		return null;
+	}
+
 	/// <summary>send PATH METHOD [ARG]: the longest leading words that name an object are its path.</summary>
 	static string Send(string[] words)
 	{
-		for (int i = words.Length - 1; i >= 1; i--)
+		var go = Target(words, out int i);
+		if (go == null) return "no object at " + (words.Length > 0 ? words[0] : "");
+		var arg = words.Length > i + 1 ? string.Join(" ", words.Skip(i + 1)) : null;
+		go.SendMessage(words[i], Arg(go, words[i], arg), SendMessageOptions.RequireReceiver);
+		EngineLoop.EndOfFrame();
+		return "sent " + words[i] + " to " + go.name;
+	}
+
+	const BindingFlags all = BindingFlags.Public | BindingFlags.NonPublic | BindingFlags.Instance | BindingFlags.Static | BindingFlags.FlattenHierarchy;
+
+	/// <summary>call PATH MEMBER [ARG ...]: as a state machine's call-method action does, calls
+	/// MEMBER on the first component (the Transform first) with a method of that name taking that
+	/// many arguments, by each parameter's type; prints what it returns and its out values, and runs
+	/// a returned IEnumerator as the component's coroutine. As the set-property action does, a field
+	/// or property is set from one value or, with none, printed (a dotted member reads through).
+	/// An argument path with spaces takes a following word that holds a '/' or still names an object.</summary>
+	static string CallMember(string[] words)
+	{
+		var go = Target(words, out int i);
+		if (go == null) return "no object at " + (words.Length > 0 ? words[0] : "");
+		var args = new List<string>();
+		foreach (var w in words.Skip(i + 1))
+			if (args.Count > 0 && args[args.Count - 1].StartsWith("/") && (w.IndexOf('/') > 0 || EngineLoop.Find(args[args.Count - 1] + " " + w, false) != null)) args[args.Count - 1] += " " + w;
+			else args.Add(w);
+		var names = words[i].Split('.');
+		foreach (var c in go.GetComponents<Component>())
 		{
-			var go = EngineLoop.Find(string.Join(" ", words.Take(i)), false);
-			if (go == null) continue;
-			var arg = words.Length > i + 1 ? string.Join(" ", words.Skip(i + 1)) : null;
-			go.SendMessage(words[i], Arg(go, words[i], arg), SendMessageOptions.RequireReceiver);
-			EngineLoop.EndOfFrame();
-			return "sent " + words[i] + " to " + go.name;
+			var method = names.Length > 1 ? null : c.GetType().GetMethods(all).FirstOrDefault(m => m.Name == names[0]
+				&& m.GetParameters().Count(p => !p.IsOut) >= args.Count && m.GetParameters().Where(p => !p.IsOut).Skip(args.Count).All(p => p.IsOptional));
+			if (method != null)
+			{
+				int k = 0;
+				var ps = method.GetParameters();
+				var values = ps.Select(p => p.IsOut ? null : k < args.Count ? Value(p.ParameterType, p.Name, args[k++]) : p.DefaultValue).ToArray();
+				var result = method.Invoke(method.IsStatic ? null : c, values);
+				if (result is System.Collections.IEnumerator routine) ((MonoBehaviour)c).StartCoroutine(routine);
+				EngineLoop.EndOfFrame();
+				var shown = result is System.Collections.IEnumerator ? "coroutine started" : method.ReturnType == typeof(void) ? "done" : "returned " + (result ?? "null");
+				return shown + string.Concat(ps.Where(p => p.IsOut).Select(p => ", " + p.Name + " = " + (values[p.Position] ?? "null")));
+			}
+			var member = c.GetType().GetMember(names[0], MemberTypes.Field | MemberTypes.Property, all).FirstOrDefault();
+			if (member == null) continue;
+			if (args.Count == 1 && names.Length == 1)
+			{
+				if (member is FieldInfo f) f.SetValue(c, Value(f.FieldType, f.Name, args[0]));
+				else ((PropertyInfo)member).SetValue(c, Value(((PropertyInfo)member).PropertyType, member.Name, args[0]));
+			}
+			object value = c;
+			foreach (var name in names)
+			{
+				var m = value?.GetType().GetMember(name, MemberTypes.Field | MemberTypes.Property, all).FirstOrDefault();
+				value = m is FieldInfo field ? field.GetValue(value) : m is PropertyInfo property ? property.GetValue(value) : null;
+			}
+			return words[i] + " = " + (value ?? "null");
 		}
-		return "no object at " + (words.Length > 0 ? words[0] : "");
+		return "no " + words[i] + " taking " + args.Count + " arguments on " + go.name;
+	}
+
+	/// <summary>An argument by its parameter's type: `null`, a /DB/ key for JSON, else as Make.</summary>
+	static object Value(Type type, string name, string text)
+	{
+		if (text == "null") return null;
+		if (typeof(DMSimpleJSON.JSONNode).IsAssignableFrom(type) && text.StartsWith("/DB/")) return CDTables.instance.GetData(text.Substring(4));
+		return Make(type, name, text);
 	}
 
 	/// <summary>A method that takes a JSON node is handed the node at the /DB/ key given, as the
@@ -169,6 +241,9 @@ public static class Host
 		return "added " + type.Name + " to " + go.name;
 	}
 
+	/// <summary>The action the last `action` ran, whose state is the next machine's previous state.</summary>
+	static string lastAction;
+
 	/// <summary>
 	/// Runs one action on a new Fsm owned by a new object: Reset, the fields given, OnEnter, then
 	/// OnUpdate a frame at a time until it finishes, sends an event or 300 frames pass, OnExit.
@@ -179,7 +254,9 @@ public static class Host
 		if (type == null) return "no action " + name;
 		var owner = new GameObject(name);
 		Services.Fit(name, owner);
-		var fsm = new Fsm(owner);
+		// The machine's state is named after the action; the state the last action ran is its previous one.
+		var fsm = new Fsm(owner) { ActiveState = new FsmState(name), PreviousActiveState = lastAction == null ? null : new FsmState(lastAction) };
+		lastAction = name;
 		var action = (FsmStateAction)Activator.CreateInstance(type);
 		action.Fsm = fsm;
 		action.Reset();
@@ -221,6 +298,7 @@ public static class Host
 		var sb = new StringBuilder();
 		sb.Append(name).Append(": events [").Append(string.Join(", ", fsm.SentEvents)).Append("] finished ").Append(action.Finished.ToString().ToLower());
 		if (thrown != null) sb.Append(" threw ").Append(thrown.GetType().Name);
+		sb.Append(" state ").Append(fsm.ActiveStateName);
 		foreach (var field in type.GetFields(BindingFlags.Public | BindingFlags.NonPublic | BindingFlags.Instance))
 		{
 			if (!IsFsmValue(field.FieldType)) continue;
@@ -260,11 +338,13 @@ public static class Host
 		if (type == typeof(FsmOwnerDefault))
 			return new FsmOwnerDefault { OwnerOption = OwnerDefaultOption.SpecifyGameObject, GameObject = EngineLoop.Find(text, true) };
 		if (type == typeof(FsmVar)) return MakeVar(text);
-		if (type == typeof(Vector3) || type == typeof(Color) || type == typeof(Rect))
+		if (type == typeof(Vector3) || type == typeof(Vector2) || type == typeof(Color) || type == typeof(Rect) || type == typeof(Quaternion))
 		{
 			var n = text.Split(',').Select(x => float.Parse(x, System.Globalization.CultureInfo.InvariantCulture)).ToArray();
 			if (type == typeof(Color)) return new Color(n[0], n[1], n[2], n.Length > 3 ? n[3] : 1f);
 			if (type == typeof(Rect)) return new Rect(n[0], n[1], n[2], n[3]);
+			if (type == typeof(Vector2)) return new Vector2(n[0], n[1]);
+			if (type == typeof(Quaternion)) return new Quaternion(n[0], n[1], n[2], n[3]);
 			return new Vector3(n[0], n[1], n.Length > 2 ? n[2] : 0f);
 		}
 		if (type == typeof(string)) return text;
@@ -282,8 +362,38 @@ public static class Host
 		if (!Enum.TryParse(colon < 0 ? text : text.Substring(0, colon), out vt) || !Enum.IsDefined(typeof(VariableType), vt) || char.IsDigit(text[0]))
 			return new FsmVar { Type = VariableType.String, stringValue = text };
 		var v = new FsmVar { Type = vt };
-		if (colon >= 0) v.SetValue(text.Substring(colon + 1));
+		// The value by the variable's type (an object by path); a texture, material or object stays unset.
+		var type = vt == VariableType.GameObject ? typeof(GameObject) : v.GetValue()?.GetType() ?? typeof(string);
+		if (colon >= 0) v.SetValue(Make(type, "", text.Substring(colon + 1)));
 		return v;
+	}
+
+	/// <summary>fsm PATH NAME=VALUE declares (or sets) a variable of the value's type, given as an
+	/// FsmVar is, on the state machine of the object at PATH (one is added if it has none);
+	/// fsm PATH NAME prints it.</summary>
+	static string FsmVariable(string rest)
+	{
+		int eq = rest.IndexOf('=');
+		var head = eq < 0 ? rest : rest.Substring(0, eq);
+		int space = head.LastIndexOf(' ');
+		if (space < 0) return "fsm PATH NAME[=VALUE]";
+		var go = EngineLoop.Find(head.Substring(0, space), true);
+		var name = head.Substring(space + 1);
+		var variables = (ActionHelpers.GetGameObjectFsm(go, null) ?? go.AddComponent<PlayMakerFSM>()).FsmVariables;
+		var variable = variables.GetVariable(name);
+		if (eq >= 0)
+		{
+			var value = MakeVar(rest.Substring(eq + 1));
+			var type = typeof(Fsm).Assembly.GetType("HutongGames.PlayMaker.Fsm" + value.Type);
+			if (variable?.GetType() != type)
+			{
+				variable = (NamedVariable)Activator.CreateInstance(type);
+				variable.Name = name;
+				variables.Add(variable);
+			}
+			variable.RawValue = value.GetValue();
+		}
+		return variable == null ? "no variable " + name : name + " = " + Show(variable);
 	}
 
 	static Exception Call(Action step)

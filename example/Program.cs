@@ -6,6 +6,13 @@ public static class Program
 {
 	public static void Main(string[] args)
 	{
+		// As the player does, Application.Quit ends the program.
+		UnityEngine.Application.quitHandler = () =>
+		{
+			Console.WriteLine("quit");
+			Console.Out.Flush();
+			Environment.Exit(0);
+		};
 		// As the player opens the app: on the title unless a scene is named.
 		Console.WriteLine(Host.Run("scene " + (args.Length > 0 ? args[0] : "mainTitle")));
 		string line;

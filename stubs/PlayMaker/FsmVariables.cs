@@ -131,6 +131,8 @@ namespace HutongGames.PlayMaker
 
 		public void Add(NamedVariable variable) { variables[variable.Name] = variable; }
 
+		public NamedVariable GetVariable(string name) { return Find<NamedVariable>(name); }
+
 		T Find<T>(string name) where T : NamedVariable { return variables.TryGetValue(name, out var v) ? v as T : null; }
 
 		public FsmString FindFsmString(string name) { return Find<FsmString>(name); }
