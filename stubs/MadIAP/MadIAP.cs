@@ -1,6 +1,7 @@
 // Stand-in for the studio's billing wrapper MadIAP (over Unity IAP and the OneStore SDK). It
-// registers the products it is given for the chosen store, tells their metadata, and answers every
-// purchase unpaid: no store is reached from here. Only a test may set paid.
+// registers the products it is given for the chosen store, tells their metadata, reports the products
+// named in the environment variable IAP_WAITING (names joined by commas) as purchases left waiting,
+// and answers every purchase unpaid: no store is reached from here. Only a test may set paid.
 using System;
 using System.Collections.Generic;
 using UnityEngine.Purchasing;
@@ -50,13 +51,16 @@ public class MadIAP
 
 	public bool available { get; private set; }
 
-	/// <summary>Registers the products of the given store and reports the store ready.</summary>
+	/// <summary>Registers the products of the given store, reports the purchases named in IAP_WAITING
+	/// as waiting, and reports the store ready.</summary>
 	public void initProducts(StoreType store, IDictionary<ProductType, PurchaseProductInfo> products, InitDelegate initDelegate, Action<string> notYetConsume)
 	{
 		foreach (var info in products.Values)
 			foreach (var p in info.products)
 				if (p.store == store)
 					storeIds[p.name] = p.storeProductId;
+		foreach (var name in (Environment.GetEnvironmentVariable("IAP_WAITING") ?? "").Split(',', StringSplitOptions.RemoveEmptyEntries))
+			notYetConsume(name);
 		available = true;
 		if (initDelegate != null)
 			initDelegate(true);
