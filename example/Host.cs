@@ -75,6 +75,8 @@ public static class Host
 		if (marks.TryGetValue(name, out var points)) foreach (var (path, position) in points) EngineLoop.Find(path, true).transform.position = position;
 		if (keptParts.TryGetValue(name, out var kept)) foreach (var (path, component) in kept) if (EngineLoop.Find(path, false) == null) EngineLoop.Find(path, true).AddComponent(component);
 		foreach (var (path, component) in parts) EngineLoop.Find(path, true).AddComponent(component);
+		// The game scene leaves followCam's camTransform empty, so the camera moves itself (followCam.Awake).
+		if (name == "game") followCam.instance.camTransform = followCam.instance.transform;
 	}
 
 	/// <summary>Runs one command line and returns what it shows.</summary>
