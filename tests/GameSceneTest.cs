@@ -15,9 +15,6 @@ public abstract class GameSceneTest : GameTest
 	{
 		User["history"]["firstStart"].AsInt = 1;
 		User["history"]["googlePlus"].AsBool = true;
-		// Today's hot-time gems already taken, whatever the hour the tests run at.
-		foreach (string key in new[] { "hotTime1", "hotTime2", "hotTime3" }) User[key].AsInt = 1;
-		User["hotTimeLastInitTimeDay"].AsInt = 99991231;
 		User["cash"] = cash.ToString();
 	}
 

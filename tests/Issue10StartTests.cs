@@ -14,9 +14,6 @@ public class Issue10StartTests : GameTest
 	{
 		User["history"]["firstStart"].AsInt = 1;
 		User["history"]["googlePlus"].AsBool = true;
-		// Today's hot-time gems already taken, whatever the hour the tests run at.
-		foreach (string key in new[] { "hotTime1", "hotTime2", "hotTime3" }) User[key].AsInt = 1;
-		User["hotTimeLastInitTimeDay"].AsInt = 99991231;
 		User["cash"] = cash.ToString();
 		User["gold"] = "1234567";
 	}
