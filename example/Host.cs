@@ -75,7 +75,8 @@ public static class Host
 		if (marks.TryGetValue(name, out var points)) foreach (var (path, position) in points) EngineLoop.Find(path, true).transform.position = position;
 		if (keptParts.TryGetValue(name, out var kept)) foreach (var (path, component) in kept) if (EngineLoop.Find(path, false) == null) EngineLoop.Find(path, true).AddComponent(component);
 		foreach (var (path, component) in parts) EngineLoop.Find(path, true).AddComponent(component);
-		// The game scene leaves followCam's camTransform empty, so the camera moves itself (followCam.Awake).
+		// The game scene leaves followCam's camTransform empty; the host points it at the camera's own
+		// transform, so the camera object itself takes the moves.
 		if (name == "game") followCam.instance.camTransform = followCam.instance.transform;
 	}
 
@@ -152,11 +153,14 @@ public static class Host
 		return null;
 	}
 
+	/// <summary>The path a line starts with: its first word and the following words that hold a '/'.</summary>
+	static string PathOf(string[] words) { return string.Join(" ", words.Take(1).Concat(words.Skip(1).TakeWhile(w => w.IndexOf('/') > 0))); }
+
 	/// <summary>send PATH METHOD [ARG]: the longest leading words that name an object are its path.</summary>
 	static string Send(string[] words)
 	{
 		var go = Target(words, out int i);
-		if (go == null) return "no object at " + (words.Length > 0 ? words[0] : "");
+		if (go == null) return "no object at " + PathOf(words);
 		var arg = words.Length > i + 1 ? string.Join(" ", words.Skip(i + 1)) : null;
 		go.SendMessage(words[i], Arg(go, words[i], arg), SendMessageOptions.RequireReceiver);
 		EngineLoop.EndOfFrame();
@@ -174,7 +178,7 @@ public static class Host
 	static string CallMember(string[] words)
 	{
 		var go = Target(words, out int i);
-		if (go == null) return "no object at " + (words.Length > 0 ? words[0] : "");
+		if (go == null) return "no object at " + PathOf(words);
 		var args = new List<string>();
 		foreach (var w in words.Skip(i + 1))
 			if (args.Count > 0 && args[args.Count - 1].StartsWith("/") && (w.IndexOf('/') > 0 || EngineLoop.Find(args[args.Count - 1] + " " + w, false) != null)) args[args.Count - 1] += " " + w;
@@ -213,10 +217,11 @@ public static class Host
 		return "no " + words[i] + " taking " + args.Count + " arguments on " + go.name;
 	}
 
-	/// <summary>An argument by its parameter's type: `null`, a /DB/ key for JSON, else as Make.</summary>
+	/// <summary>An argument by its parameter's type: `null`, `""` for an empty text, a /DB/ key for JSON, else as Make.</summary>
 	static object Value(Type type, string name, string text)
 	{
 		if (text == "null") return null;
+		if (text == "\"\"" && type == typeof(string)) return "";
 		if (typeof(DMSimpleJSON.JSONNode).IsAssignableFrom(type) && text.StartsWith("/DB/")) return CDTables.instance.GetData(text.Substring(4));
 		return Make(type, name, text);
 	}

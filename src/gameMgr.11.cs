@@ -1020,6 +1020,9 @@ public partial class gameMgr : MonoBehaviour
 			case "driftingBook":	//유랑검 코믹북 정액제
 				iapDriftingBook( true );
 				break;
+			case "fixedCharge":
+				iapFixedCharge( true );
+				break;
 		}
 	}
 

@@ -841,6 +841,7 @@ public partial class gameMgr : MonoBehaviour
 
         this.StopCoroutine("speedGame");
         this.StopCoroutine("speedGameDelay");
+        speedGameApply();
     }
 
 	public void speedGameStart(bool start = true, bool checkSpeedGame = false,bool beginUser = false)

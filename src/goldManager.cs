@@ -284,17 +284,16 @@ public class goldManager : MonoBehaviour {
 			if (goldList.Count <= index+1)
 				return false;
 			
-			if (resultNum < 0) {
-				num = 1000 - (val / 1000);
+			// Below zero, the group above was empty and has lent 1000 of this group through the step above.
+			if (resultLast < 0) {
+				num = (resultLast + 1000000) / 1000;
 				goldList [index] = num;
 			} else {
 				goldList [index] = resultNum % 1000;
 				
-				if (goldList.Count - 1 == index + 1) {
-					goldList [index + 1] = goldList [index + 1] - 1;
-					if (goldList [index + 1] <= 0) {
-						goldList.RemoveAt (index + 1);
-					}
+				goldList [index + 1] = goldList [index + 1] - 1;
+				if (goldList.Count - 1 == index + 1 && goldList [index + 1] <= 0) {
+					goldList.RemoveAt (index + 1);
 				}
 			}
 		}
@@ -339,12 +338,16 @@ public class goldManager : MonoBehaviour {
 		int preIndex = resultNum / 1000 % 1000; //index
 		int score = resultNum % 1000; //score
 		
-		// Without a borrow both groups take the result; goldMinusCheck has written a borrow.
+		// goldMinusCheck has written a borrow's groups from this one up; the group below takes the
+		// result's last three digits, and emptied top groups are dropped.
 		if (resultNum >= 0) {
 			goldList [findUnitIndex] = preIndex;
-			if (findUnitIndex > 0) {
-				goldList [findUnitIndex - 1] = score;
-			}
+		}
+		if (findUnitIndex > 0) {
+			goldList [findUnitIndex - 1] = (score + 1000) % 1000;
+		}
+		while (goldList.Count > 1 && goldList [goldList.Count - 1] <= 0) {
+			goldList.RemoveAt (goldList.Count - 1);
 		}
 		
 		string userGStr = getUserGoldStr ();

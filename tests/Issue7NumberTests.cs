@@ -85,6 +85,25 @@ public class Issue7NumberTests : GameTest
 	}
 
 	[Fact]
+	public void GoldManagerBorrowsThroughGroupsAndDropsAnEmptiedTop()
+	{
+		var gold = Gold("2005500");
+		gold.goldMinus("5.6B");
+		Assert.Equal("001999900", gold.getDBSaveGold());
+		gold = Gold("1000005500");
+		gold.goldMinus("6B");
+		Assert.Equal("999999500", gold.getDBSaveGold());
+		Assert.Equal("34.5B", Gold("1234567").goldMinus("1.2C"));
+		gold = Gold("1239072");
+		gold.goldMinus("1B");
+		Assert.Equal("001238072", gold.getDBSaveGold());
+		Assert.Equal("1.9B", Gold("2003").goldMinus("5A"));
+		gold = Gold("1234567");
+		Assert.Equal("", gold.goldMinus("9C"));
+		Assert.Equal("001234567", gold.getDBSaveGold());
+	}
+
+	[Fact]
 	public void DMTimeTruncatesAndSmoothTimeCaps()
 	{
 		// Truncated, not rounded: wait for a time whose milliseconds have a fraction above a half.

@@ -291,13 +291,16 @@ public class Issue9ManagerTests : GameTest
 	public void Social_sends_go_to_game_center_on_ios_by_key_and_to_play_games_by_id()
 	{
 		GameScene();
+		// The platforms answer the sign-in on the next frame, and the send follows it.
 		// The catch-up check sends the touch tier reached.
 		User["achievementTotalTouchCount"].AsInt = 150;
 		achievementMgr.instance.completeCheck();
+		Run("frames 1");
 		Assert.Contains("achievement " + achievementMgr.instance.touch[0] + " 100", ((MadSocial)MadGpg.instance).sent);
 		Assert.True(User["achievement"]["touch"][0]["complete"].AsBool);
 
 		achievementMgr.instance.levelAchievmentCheck(9);
+		Run("frames 1");
 		Assert.True(User["achievement"]["level"][0]["complete"].AsBool);
 		Assert.True(User["achievement"]["level"][1]["complete"].AsBool);
 		Assert.False(User["achievement"]["level"][2]["complete"].AsBool);
@@ -305,12 +308,14 @@ public class Issue9ManagerTests : GameTest
 		Assert.Contains("achievement " + achievementMgr.instance.level[1] + " 100", ((MadSocial)MadGpg.instance).sent);
 
 		CDsocial.instance.onSendLeaderboardLevel(7);
+		Run("frames 1");
 		Assert.Equal("leaderboard " + CDsocial.instance.levelLeaderboardId + " 7", ((MadSocial)MadGpg.instance).sent.Last());
 		try
 		{
 			Application.platform = RuntimePlatform.IPhonePlayer;
 			achievementMgr.instance.pageAchievmentCheck(9);
 			CDsocial.instance.onSendLeaderboardBestStage(120);
+			Run("frames 1");
 			var ios = ((MadSocial)MadIOSGC.instance).sent;
 			Assert.Equal(new[] { "achievement page10 100", "leaderboard " + CDsocial.instance.bestStageLeaderboardId + " 120" }, ios.Skip(ios.Count - 2));
 			Assert.True(User["achievement"]["page"][0]["complete"].AsBool);
@@ -368,6 +373,7 @@ public class Issue9ManagerTests : GameTest
 
 		var panel = EngineLoop.Find("/social", true);
 		panel.AddComponent<MadSocialSample>();
+		Run("frames 2");
 		Run("send /social/GpgPanel/GpgLogin OnClick");
 		Run("send /social/GpgPanel/GpgAchievementEvent OnClick");
 		Assert.Equal("achievement sssss 5", ((MadSocial)MadGpg.instance).sent.Last());

@@ -1,7 +1,8 @@
 // Stand-in for the studio's social sign-in layer (namespace Mad: MadSocialInterface and its base
 // MadSocial, over Facebook, Google Play Games and Game Center). Sign-in answers signed in as a local
 // player; what is sent (achievements, scores, events, shares) is kept in memory in `sent` and
-// answered through the callbacks. Nothing leaves the machine.
+// answered through the callbacks on the next frame. Nothing leaves the machine.
+using System.Collections;
 using System.Collections.Generic;
 using UnityEngine;
 
@@ -70,9 +71,16 @@ namespace Mad
 			return true;
 		}
 
-		static void Answer(MadSocialCallback callback, bool success)
+		/// <summary>Answers on the next frame, as the platforms answer after the request returns.</summary>
+		void Answer(MadSocialCallback callback, bool success)
 		{
-			if (callback != null) callback(success);
+			if (callback != null) StartCoroutine(AnswerNextFrame(callback, success));
+		}
+
+		static IEnumerator AnswerNextFrame(MadSocialCallback callback, bool success)
+		{
+			yield return null;
+			callback(success);
 		}
 	}
 }
