@@ -13,6 +13,9 @@ public class Issue15DeviceStoreTests : GameSceneTest
 	{
 		Returning(0);
 		User["history"]["startGameMent"].AsBool = true;
+		// The store's manager stays from an earlier start, as it does once the game has loaded.
+		Run("scene loading");
+		Run("frames 3");
 		Environment.SetEnvironmentVariable("IAP_WAITING", "cash2");
 		try
 		{
