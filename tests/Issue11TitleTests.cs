@@ -73,7 +73,7 @@ public class Issue11TitleTests : GameTest, IDisposable
 			startScene.notStart = false;
 		}
 		Run("scene loading");
-		Run("frames 1");
+		Run("frames 2");
 		Assert.Equal("scene game", Run("scene"));
 		// The products of the chosen store (Google): OneStore's cfRewardUp is not among them.
 		Assert.True(MadIAP.instance.available);

@@ -13,15 +13,14 @@ public class Issue15DeviceStoreTests : GameSceneTest
 	{
 		Returning(0);
 		User["history"]["startGameMent"].AsBool = true;
-		// The store's manager stays from an earlier start, as it does once the game has loaded.
-		Run("scene loading");
-		Run("frames 3");
+		// A first start: no store manager kept from an earlier test.
+		UnityEngine.Object.DestroyImmediate(IAPMgr.instance.gameObject);
 		Environment.SetEnvironmentVariable("IAP_WAITING", "cash2");
 		try
 		{
 			// Unpaid: the loading image is taken down, the id dropped, nothing granted, no notice.
 			Run("scene loading");
-			Run("frames 2");
+			Run("frames 3");
 			Assert.Equal("scene game", Run("scene"));
 			Assert.Equal("false", Run("active /root/loading"));
 			Assert.Empty(IAPMgr.instance._notYetConsumeIdList);
@@ -30,7 +29,7 @@ public class Issue15DeviceStoreTests : GameSceneTest
 
 			MadIAP.paid = true;
 			Run("scene loading");
-			Run("frames 2");
+			Run("frames 3");
 			Assert.Empty(IAPMgr.instance._notYetConsumeIdList);
 			Assert.Equal(150, User["cash"].AsInt);
 			Assert.Equal(stringMgr.instance.getJsonToStringData("notYetConsume"), Run("label noticePopup/comment"));

@@ -27,15 +27,12 @@ public class Issue18MendTests : GameSceneTest
 	{
 		Returning(0);
 		User["history"]["startGameMent"].AsBool = true;
-		// The store's manager stays from an earlier start, as it does once the game has loaded.
-		Run("scene loading");
-		Run("frames 3");
 		Environment.SetEnvironmentVariable("IAP_WAITING", "fixedCharge");
 		MadIAP.paid = true;
 		try
 		{
 			Run("scene loading");
-			Run("frames 2");
+			Run("frames 3");
 			Assert.Equal(new[] { 100, 291, 1000 }, new[] { User["cash"].AsInt, User["history"]["iapFixedChargeReward"].AsInt, User["iapTotalPrice"].AsInt });
 		}
 		finally

@@ -1,9 +1,11 @@
 // Stand-in for the studio's billing wrapper MadIAP (over Unity IAP and the OneStore SDK). It
 // registers the products it is given for the chosen store, tells their metadata, reports the products
 // named in the environment variable IAP_WAITING (names joined by commas) as purchases left waiting,
-// and answers every purchase unpaid: no store is reached from here. Only a test may set paid.
+// answering its setup on the next frame, and answers every purchase unpaid: no store is reached from
+// here. Only a test may set paid.
 using System;
 using System.Collections.Generic;
+using UnityEngine;
 using UnityEngine.Purchasing;
 
 public class MadIAP
@@ -51,19 +53,23 @@ public class MadIAP
 
 	public bool available { get; private set; }
 
-	/// <summary>Registers the products of the given store, reports the purchases named in IAP_WAITING
-	/// as waiting, and reports the store ready.</summary>
+	/// <summary>Registers the products of the given store; on the next frame, as a store answers after
+	/// the request returns, reports the purchases named in IAP_WAITING as waiting and the store ready.</summary>
 	public void initProducts(StoreType store, IDictionary<ProductType, PurchaseProductInfo> products, InitDelegate initDelegate, Action<string> notYetConsume)
 	{
 		foreach (var info in products.Values)
 			foreach (var p in info.products)
 				if (p.store == store)
 					storeIds[p.name] = p.storeProductId;
-		foreach (var name in (Environment.GetEnvironmentVariable("IAP_WAITING") ?? "").Split(',', StringSplitOptions.RemoveEmptyEntries))
-			notYetConsume(name);
 		available = true;
-		if (initDelegate != null)
-			initDelegate(true);
+		string[] waiting = (Environment.GetEnvironmentVariable("IAP_WAITING") ?? "").Split(',', StringSplitOptions.RemoveEmptyEntries);
+		new GameObject("MadIAP").AddComponent<MadIAPSetupAnswer>().answer = () =>
+		{
+			foreach (var name in waiting)
+				notYetConsume(name);
+			if (initDelegate != null)
+				initDelegate(true);
+		};
 	}
 
 	// The receipt server is not reached from the stand-in, so it never reports an error.
@@ -94,5 +100,18 @@ public class MadIAP
 	{
 		if (consumeDelegate != null)
 			consumeDelegate(paid && storeIds.ContainsKey(name), name);
+	}
+}
+
+/// <summary>Gives the store's setup answer in its Start, on the next frame, before the scripts added
+/// after it start, and then goes.</summary>
+public class MadIAPSetupAnswer : MonoBehaviour
+{
+	internal Action answer;
+
+	void Start()
+	{
+		answer();
+		Destroy(gameObject);
 	}
 }
