@@ -218,8 +218,8 @@ public class Issue4NguiAssetActionTests : GameTest
 	public void A_missing_target_takes_the_actions_own_branch_and_the_example_goes_on()
 	{
 		Assert.Contains("finished true", Run("action NguiSpriteSetColor gameObject= color=1,0,0"));
-		Assert.Contains("finished false", Run("action NguiTweenPlay gameObject= behaviour=TweenAlpha"));
-		Assert.Contains("finished false", Run("action SetTrailTime gameObject= time=2"));
+		Assert.Contains("finished true", Run("action NguiTweenPlay gameObject= behaviour=TweenAlpha"));
+		Assert.Contains("finished true", Run("action SetTrailTime gameObject= time=2"));
 		Assert.Contains("threw NullReferenceException", Run("action NguiSlidersFromExp progress= expJs=/DB/x maxJs=/DB/y"));
 		Assert.Contains("finished true", Run("action NguiSoundSetVolume volume=1"));
 	}

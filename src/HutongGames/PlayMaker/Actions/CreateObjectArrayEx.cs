@@ -95,7 +95,7 @@ namespace HutongGames.PlayMaker.Actions
 			var node = JsonPlaymaker.GetJsonFromKey(nameMatchKeyJS.Value,Fsm);
 			var json = node as DMSimpleJSON.JSONClass;
 			var in_createCount = createCount.Value;
-			int _maxLine  = maxLine.Value==0?in_createCount:maxLine.Value;
+			int _maxLine  = maxLine.Value==0?Mathf.Max(in_createCount,1):maxLine.Value;
 			int count=0;
 			// Example: startPos 5 with maxLine 3 gives row 1 and column 2, so the title lands at 2
 			// line offsets plus 2 local offsets from its prefab position.
@@ -104,8 +104,9 @@ namespace HutongGames.PlayMaker.Actions
 			Vector3 loff = lineOffset.Value * line;
 			Vector3 off =  loff+localOffset.Value * offsetline;
 			
+			if( titlePrefab != null )
 			{
-				// The title is always created from titleObject, before the zero-count check below.
+				// The title, when given, is created from titleObject before the zero-count check below.
 				Transform t = DMScene.InstantiateOnScene( titlePrefab, titlePrefab.transform.localPosition
 				                                         ,Quaternion.Euler( titlePrefab.transform.eulerAngles) ).transform;
 
@@ -114,9 +115,9 @@ namespace HutongGames.PlayMaker.Actions
 				t.localScale=titlePrefab.transform.localScale;
 				t.name = titlePrefab.name;
 			}
-			// Items start one line below the title row.
+			// Items start one line below the title row, from the start column.
 			loff += lineOffset.Value;
-			off = loff;
+			off = loff+localOffset.Value * offsetline;
 			if(in_createCount==0){
 				Finish();
 				return;

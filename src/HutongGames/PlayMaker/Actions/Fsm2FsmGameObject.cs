@@ -101,6 +101,11 @@ namespace HutongGames.PlayMaker.Actions
 			FsmGameObject to = toFsm.FindFsmGameObject(toVariableName.Value);
 			FsmGameObject from = fromFsm.FindFsmGameObject(fromVariableName.Value);
 
+			if (to == null || from == null)
+			{
+				return;
+			}
+
 			// The object reference itself is copied, including null, so the target variable can be
 			// cleared.
 			to.Value = from.Value;

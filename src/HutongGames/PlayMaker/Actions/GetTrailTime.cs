@@ -29,6 +29,7 @@ namespace HutongGames.PlayMaker.Actions
             GameObject go = Fsm.GetOwnerDefaultTarget(this.gameObject);
             if (go == null)
             {
+                Finish();
                 return;
             }
             // The TrailRenderer is looked up once here; with everyFrame set, later frames keep
@@ -43,7 +44,8 @@ namespace HutongGames.PlayMaker.Actions
         public override void OnUpdate()
         {
             // TrailRenderer.time is the trail lifetime in seconds, copied as is.
-            store.Value = tr.time;
+            if (tr != null)
+                store.Value = tr.time;
         }
 	}
 }

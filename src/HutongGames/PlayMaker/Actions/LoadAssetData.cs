@@ -80,13 +80,13 @@ namespace HutongGames.PlayMaker.Actions
 					obj = FB2Resources.assetMng.LoadAsset<string>( strPath );
 					break;
 				case VariableType.Material:
-					obj = FB2Resources.assetMng.LoadAsset<DMMaterial>( strPath ).material;
+					obj = FB2Resources.assetMng.LoadAsset<DMMaterial>( strPath )?.material;
 					break;
 				case VariableType.Texture:
-					obj = FB2Resources.assetMng.LoadAsset<DMTexture>( strPath ).texture;
+					obj = FB2Resources.assetMng.LoadAsset<DMTexture>( strPath )?.texture;
 					break;
 				case VariableType.Object:
-					obj = FB2Resources.assetMng.LoadAsset<DMObject>( strPath ).mainObj;
+					obj = FB2Resources.assetMng.LoadAsset<DMObject>( strPath )?.mainObj;
 					break;
 				}
 			}

@@ -103,9 +103,14 @@ namespace HutongGames.PlayMaker.Actions
 				strLoadPath = lastDot == -1 ? strLoadPath : strLoadPath.Substring( 0, lastDot ); 
 
 				GameObject obj = Resources.Load<GameObject>( strLoadPath ) as GameObject;
-				// The placement overload is used only when a spawn point, position or rotation is
-				// given. A spawnRotation alone does not select it.
-				if ( spawnPoint.Value != null || !position.IsNone || !rotation.IsNone )
+				if ( obj == null )
+				{
+					Finish();
+					return;
+				}
+				// The placement overload is used only when a spawn point, spawn rotation, position or
+				// rotation is given.
+				if ( spawnPoint.Value != null || spawnRotation.Value != null || !position.IsNone || !rotation.IsNone )
 				{
 					storeObject.Value = DMScene.InstantiateOnScene( obj, GetSpawnPoint(obj), GetSpawnAngle(obj) );
 				}
@@ -125,7 +130,7 @@ namespace HutongGames.PlayMaker.Actions
 					return;
 				}
 				
-				if ( spawnPoint.Value != null || !position.IsNone || !rotation.IsNone )
+				if ( spawnPoint.Value != null || spawnRotation.Value != null || !position.IsNone || !rotation.IsNone )
 				{
 					storeObject.Value = obj.Instantiate( GetSpawnPoint( obj.gameObject ), GetSpawnAngle( obj.gameObject ) ).gameObject;
 				}

@@ -90,6 +90,11 @@ namespace HutongGames.PlayMaker.Actions
 				strLoadPath = lastDot == -1 ? strLoadPath : strLoadPath.Substring(0, lastDot);
 
 				obj = Resources.Load<GameObject>(strLoadPath) as GameObject;
+				if (obj == null)
+				{
+					Finish();
+					return;
+				}
 				obj = DMScene.InstantiateOnScene(obj);
 				obj.name = obj.name;
 			}

@@ -78,26 +78,26 @@ namespace HutongGames.PlayMaker.Actions
         {
             for (int i = 0; i < activeCount; i++)
             {
+                this.uiSliders[i].value = 1f;
                 if (this.maxWidget[i].IsNone || this.maxWidget[i].Value == null)
                 {
                     continue;
                 }
                 this.maxWidget[i].Value.SetActive(true);
-                this.uiSliders[i].value = 1f;
             }
             for (int i = activeCount; i < this.maxWidget.Length; i++)
             {
-                if (this.maxWidget[i].IsNone || this.maxWidget[i].Value == null)
-                {
-                    continue;
-                }
-                this.maxWidget[i].Value.SetActive(false);
                 // The slider at activeCount is left alone because ValueUpdate sets its fractional
                 // fill right after this call.
                 if (i != activeCount)
                 {
                     this.uiSliders[i].value = 0f;
                 }
+                if (this.maxWidget[i].IsNone || this.maxWidget[i].Value == null)
+                {
+                    continue;
+                }
+                this.maxWidget[i].Value.SetActive(false);
             }
         }
     }

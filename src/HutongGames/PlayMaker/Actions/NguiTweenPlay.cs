@@ -48,8 +48,10 @@ namespace HutongGames.PlayMaker.Actions{
 			IsFinish = false;
 			
             GameObject targetObj = Fsm.GetOwnerDefaultTarget(gameObject);
-            if(targetObj == null)
+            if(targetObj == null){
+                Finish();
                 return;
+            }
             
             // The type is resolved from its name at run time, and only the first component of that
             // type in the matching group is used.
@@ -65,8 +67,10 @@ namespace HutongGames.PlayMaker.Actions{
 				break;
 			}
 			
-			if( tw == null )
+			if( tw == null ){
+				Finish();
 				return;
+			}
 				
 			if( resetToBeginning.Value )
 				tw.ResetToBeginning();

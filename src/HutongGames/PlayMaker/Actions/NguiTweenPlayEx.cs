@@ -107,6 +107,7 @@ namespace HutongGames.PlayMaker.Actions {
             GameObject go = Fsm.GetOwnerDefaultTarget(gameObject);
             if (go == null)
             {
+                Finish();
                 return;
             }
             UITweener tw = null;

@@ -24,7 +24,10 @@ namespace HutongGames.PlayMaker.Actions {
         public override void OnEnter() {
             GameObject go = Fsm.GetOwnerDefaultTarget(gameObject);
             if (!go)
+            {
+                Finish();
                 return;
+            }
 
             ParticleSystem _go = go.GetComponent<ParticleSystem>();
             // An object without a ParticleSystem finishes with no change.

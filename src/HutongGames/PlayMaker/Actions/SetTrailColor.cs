@@ -25,8 +25,10 @@ namespace HutongGames.PlayMaker.Actions {
 
         public override void OnEnter() {
             GameObject go = Fsm.GetOwnerDefaultTarget(gameObject);
-            if (!go)
+            if (!go) {
+                Finish();
                 return;
+            }
             tr = go.GetComponent<TrailRenderer>();
 
             OnUpdate();
@@ -38,7 +40,8 @@ namespace HutongGames.PlayMaker.Actions {
         public override void OnUpdate() {
             // Going through material rather than sharedMaterial gives this renderer its own
             // material copy, so other trails sharing the material keep their colour.
-            tr.material.color = color.Value;
+            if (tr)
+                tr.material.color = color.Value;
         }
     }
 }

@@ -23,12 +23,15 @@ namespace HutongGames.PlayMaker.Actions {
 
         public override void OnEnter() {
             GameObject go = Fsm.GetOwnerDefaultTarget(gameObject);
-            if (!go)
+            if (!go) {
+                Finish();
                 return;
+            }
             // The renderer is looked up again on every entry, so the target may change between
             // visits.
             tr = go.GetComponent<TrailRenderer>();
-            tr.enabled = enable.Value;
+            if (tr)
+                tr.enabled = enable.Value;
             Finish();
         }
     }

@@ -26,8 +26,10 @@ namespace HutongGames.PlayMaker.Actions {
 
         public override void OnEnter() {
             GameObject go = Fsm.GetOwnerDefaultTarget(gameObject);
-            if (!go)
+            if (!go) {
+                Finish();
                 return;
+            }
             tr = go.GetComponent<TrailRenderer>();
 
             OnUpdate();
@@ -39,7 +41,8 @@ namespace HutongGames.PlayMaker.Actions {
         public override void OnUpdate() {
             // Applied again each frame in everyFrame mode, so a changing float variable is
             // followed live.
-            tr.time = time.Value;
+            if (tr)
+                tr.time = time.Value;
         }
 
     }

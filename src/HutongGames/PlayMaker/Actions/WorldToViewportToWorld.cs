@@ -45,8 +45,10 @@ namespace HutongGames.PlayMaker.Actions {
 		
 		public override void OnEnter () {
 			// Both cameras are found once on entry and reused by every OnUpdate call.
-			toViewport = Fsm.GetOwnerDefaultTarget (cameraToViewport).GetComponent<Camera> ();
-			toWorld = Fsm.GetOwnerDefaultTarget (cameraToWrold).GetComponent<Camera> ();
+			GameObject goViewport = Fsm.GetOwnerDefaultTarget (cameraToViewport);
+			GameObject goWorld = Fsm.GetOwnerDefaultTarget (cameraToWrold);
+			toViewport = goViewport == null ? null : goViewport.GetComponent<Camera> ();
+			toWorld = goWorld == null ? null : goWorld.GetComponent<Camera> ();
 			DoGetCameraFOV();
 			
 			if (!everyFrame) {

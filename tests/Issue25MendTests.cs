@@ -1,0 +1,48 @@
+using UnityEngine;
+using Xunit;
+
+/// <summary>Issue 25: the trail, tween and object-array actions finish on a missing target, trail or
+/// title, the array's first row keeps its start column, and a segment slider fills without its max widget.</summary>
+public class Issue25MendTests : GameTest
+{
+	static GameObject At(string path) { return GameObject.Find(path); }
+
+	[Theory]
+	[InlineData("action GetTrailTime gameObject= store=0")]
+	[InlineData("action SetTrailColor gameObject= color=1,0,0")]
+	[InlineData("action SetTrailColor gameObject=/i25bare color=1,0,0")]
+	[InlineData("action SetTrailTime gameObject= time=2")]
+	[InlineData("action SetTrailTime gameObject=/i25bare time=2")]
+	[InlineData("action SetTrailEnable gameObject= enable=false")]
+	[InlineData("action NguiTweenPlay gameObject= behaviour=TweenTransformCamera")]
+	[InlineData("action NguiTweenPlay gameObject=/i25/plain behaviour=TweenTransformCamera")]
+	[InlineData("action CreateObjectArrayEx gameObject=/i25/item parent=/i25/list createCount=2 maxLine=0")]
+	[InlineData("action CreateObjectArrayEx gameObject=/i25/item titleObject=/i25/title parent=/i25/list createCount=0 maxLine=0")]
+	public void A_missing_target_trail_tween_or_title_still_finishes(string line)
+	{
+		new GameObject("i25bare");
+		var output = Run(line);
+		Assert.Contains("finished true", output);
+		Assert.DoesNotContain("threw", output);
+	}
+
+	[Fact]
+	public void CreateObjectArrayEx_places_the_first_row_from_its_start_column()
+	{
+		Run("action CreateObjectArrayEx gameObject=/i25c/item titleObject=/i25c/title parent=/i25c/list createCount=3 maxLine=3 startPos=1 localOffset=10,0,0 lineOffset=0,-20,0");
+		Assert.Equal(new Vector3(10, -20, 0), At("/i25c/list/0").transform.localPosition);
+		Assert.Equal(new Vector3(20, -20, 0), At("/i25c/list/1").transform.localPosition);
+		Assert.Equal(new Vector3(0, -40, 0), At("/i25c/list/2").transform.localPosition);
+	}
+
+	[Fact]
+	public void NguiSlidersSwitch_fills_a_slider_whose_max_widget_is_empty()
+	{
+		At("/i25s/gauge").AddComponent<TweenValue>().enabled = false;
+		CDTables.instance.SetData("i25s", "2.5");
+		Run("action NguiSlidersSwitch value=/i25s/gauge jsTo=/DB/i25s sliders=/i25s/s0 sliders=/i25s/s1 sliders=/i25s/s2 maxWidget= maxWidget=/i25s/m1 maxWidget=/i25s/m2");
+		Run("frames 40");
+		Assert.Equal(1f, At("/i25s/s0").GetComponent<UISlider>().value);
+		Assert.Equal(0.5f, At("/i25s/s2").GetComponent<UISlider>().value, 4);
+	}
+}
