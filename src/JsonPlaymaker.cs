@@ -181,9 +181,9 @@ public static class JsonPlaymaker
         {
             key = key.Substring(0, key.LastIndexOf('/'));
         }
-        if (key.Contains("/DB/"))
+        if (key.Contains("/DB"))
         {
-            return CDTables.instance.GetData(key.Substring(4));
+            return (key.Length <= 4) ? CDTables.rootJson : CDTables.instance.GetData(key.Substring(4));
         }
         else if (key.Contains("/JS"))
         {
@@ -244,8 +244,8 @@ public static class JsonPlaymaker
             key = GetStringFromKey(key.Substring(0, index), instID);
         }
 
-        var jobj = GetJsonFromKey(key, instID).AsObject;
-        return jobj.GetKey(keyIndex);
+        var jobj = GetJsonFromKey(key, instID) as JSONClass;
+        return (jobj == null) ? null : jobj.GetKey(keyIndex);
     }
 
     /// <summary>

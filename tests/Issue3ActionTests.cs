@@ -143,7 +143,7 @@ public class Issue3ActionTests : GameTest
 		Assert.Contains("finished true", Run("action Fsm2FsmGameObject fromGameObject=/noFsmA fromVariableName=a toGameObject=/noFsmB toVariableName=b"));
 		new GameObject("cmpNone");
 		Assert.Contains("events [ne]", Run("action JsCompareObjectChildren jsParent=/DB/none goParent=/cmpNone equal=eq notEqual=ne"));
-		Assert.Contains("finished false", Run("action JsGetVector3 jsValue=/DB/none storeJs=/DB/o"));
+		Assert.Contains("finished true", Run("action JsGetVector3 jsValue=/DB/none storeJs=/DB/o"));
 	}
 
 	[Fact]

@@ -106,6 +106,7 @@ public class Issue6CardTests : GameTest
 		Assert.Equal("{'power':'0.1'}", Db("play/user/athlete/mult"));
 		Assert.Equal("{'impact':'-5'}", Db("play/user/athlete/add"));
 		CDTables.instance.SetData("play/user/athlete/cha/grade", "2");
+		CDTables.instance.SetData("play/user/athlete/actTrait", JSON.Parse("['power','eye']".Replace('\'', '"')));
 		Run("action FB2_TraitInvoke playJs=/DB/play/user storeInvokeTraitArrayJs=/DB/play/user");
 		Assert.Equal("['power','eye']", Db("play/user/invoke"));
 		Assert.Equal("{'impact':'0.15'}", Db("play/user/athlete/keep/mult"));

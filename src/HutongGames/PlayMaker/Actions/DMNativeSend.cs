@@ -73,6 +73,7 @@ namespace HutongGames.PlayMaker.Actions
 		public override void OnExit()
 		{
 			JsonPlaymaker.jsonList.Remove(Fsm);
+			DMNative.instance.reciveCall -= Recv;
 		}
 	}
 }

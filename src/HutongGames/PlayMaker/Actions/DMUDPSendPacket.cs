@@ -1,5 +1,5 @@
 /*
- * Sends a JSON packet over UDP and, if a store variable is set, waits for the reply matched by the
+ * Sends a JSON packet over UDP and, when anything waits on it, waits for the reply matched by the
  * packet's code. On reply the result is stored, the overlay and dead check are turned off, and
  * finishEvent is sent.
  */
@@ -31,9 +31,9 @@ namespace HutongGames.PlayMaker.Actions
 		public override void OnEnter()
 		{
 			var sendJsonView = JsonPlaymaker.GetJsonFromKey(sendJs.Value, Fsm);
-			// Without a store variable no callback is given, so RecvPacket never runs for this
-			// packet.
-			UdpManager.UdpPeer peer = UdpManager.instance.AddUdpPeer(sendJsonView["code"].Value, storeResultJs.IsNone ? null : new DMDelagate.CallbackJson(RecvPacket));
+			// Only when nothing waits on the reply (no store variable, finishEvent, finishWait,
+			// loading bar or dead check) is no callback given, so the reply goes to its method's handler.
+			UdpManager.UdpPeer peer = UdpManager.instance.AddUdpPeer(sendJsonView["code"].Value, storeResultJs.IsNone && finishEvent == null && !finishWait.Value && !showLoadingBar.Value && !deadCheck.Value ? null : new DMDelagate.CallbackJson(RecvPacket));
 
 			if (showLoadingBar.Value)
 			{

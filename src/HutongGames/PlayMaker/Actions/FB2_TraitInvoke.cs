@@ -60,7 +60,7 @@ namespace HutongGames.PlayMaker.Actions
                     if (trait.ContainsKey("failed"))
                     {
                         Trait.ApplyAbility(play, trait["failed"].AsArray);
-                        play["athlete"].Remove(traitKey.Value);//traitを使用済みにする
+                        activeTraitArray.Remove(traitKey);//traitを使用済みにする
                     }
                 }
             }

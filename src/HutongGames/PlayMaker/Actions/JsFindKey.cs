@@ -39,9 +39,9 @@ namespace HutongGames.PlayMaker.Actions
 			}
 			
 			bool isFindKey = node.ContainsKey(JsonPlaymaker.GetStringFromKey(valueJs.Value, Fsm));
-			Fsm.Event(isFindKey ? isFind : isNotFind);
 			// The flag is stored as "True" or "False", the form bool.ToString gives.
 			JsonPlaymaker.SetStringFromKey(Fsm, storeJs.Value,isFindKey.ToString());
+			Fsm.Event(isFindKey ? isFind : isNotFind);
 			
 			Finish();
 		}

@@ -37,7 +37,7 @@ namespace HutongGames.PlayMaker.Actions
 			if(storeArray == null)
 				storeArray = new JSONArray();
 			
-			JSONClass tempJson = JsonPlaymaker.GetJsonFromKey(nodeJs.Value, Fsm).AsObject;
+			JSONClass tempJson = JsonPlaymaker.GetJsonFromKey(nodeJs.Value, Fsm) as JSONClass ?? new JSONClass();
 			
 			foreach(KeyValuePair<string, JSONNode> pair in tempJson.Dict)
 			{

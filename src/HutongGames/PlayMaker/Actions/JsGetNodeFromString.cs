@@ -28,7 +28,7 @@ namespace HutongGames.PlayMaker.Actions
 			{
 				jsonarray = new JSONArray();
 			}
-			JSONClass asObject = this.nodeJs.Value.GetJsonFromKey(this.Fsm).AsObject;
+			JSONClass asObject = this.nodeJs.Value.GetJsonFromKey(this.Fsm) as JSONClass ?? new JSONClass();
 			foreach (KeyValuePair<string, JSONNode> keyValuePair in asObject.Dict)
 			{
 				JSONClass jsonclass = keyValuePair.Value as JSONClass;

@@ -32,12 +32,12 @@ namespace HutongGames.PlayMaker.Actions {
 			return index*maxCount+tempT++;
 		}
 		/// <summary>
-		/// Subtracting from int.MaxValue puts larger values first, and ties come out in reverse
-		/// input order.
+		/// Subtracting from -1 puts larger values first without overflow, negative values
+		/// included, and ties come out in reverse input order.
 		/// </summary>
 		public int GetDescendingKeyIndex(int index)//获取key的算法
 		{
-			return int.MaxValue-(index*maxCount+tempT++);
+			return -1-(index*maxCount+tempT++);
 		}
 
 		public override void OnEnter()

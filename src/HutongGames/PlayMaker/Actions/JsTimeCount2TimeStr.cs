@@ -46,10 +46,10 @@ namespace HutongGames.PlayMaker.Actions {
 			// The text is written under store in the same node that holds the count.
 			if(json.ContainsKey(key))
 			{
-				// The seconds become a date counted from 0001-01-01, so day comes from the
-				// calendar day and is valid only for totals under 31 days. Negative counts throw.
+				// The seconds become a date counted from 0001-01-01, and day counts the whole days
+				// since then. Negative counts throw.
 				var nowTime=new DateTime(TimeSpan.FromSeconds(json[key].AsInt).Ticks);
-				var day=nowTime.Day-1;
+				var day=(nowTime-DateTime.MinValue).Days;
 				var hour=nowTime.Hour;
 				var min=nowTime.Minute;
 				var sec=nowTime.Second;

@@ -470,8 +470,8 @@ namespace HutongGames.PlayMaker.Actions
 			// The index is stored as a string, "-1" when not found. When the array itself is
 			// missing, no index is stored.
 			var index = jarray.FindString(JsonPlaymaker.GetStringFromKey(valueJs.Value, Fsm));
-			Fsm.Event((index != -1) ? isFind : isNotFind);
 			JsonPlaymaker.SetStringFromKey(Fsm, storeIndexJs.Value, index.ToString());
+			Fsm.Event((index != -1) ? isFind : isNotFind);
             Finish();
 		}
 
@@ -597,8 +597,8 @@ namespace HutongGames.PlayMaker.Actions
 
         public override void OnEnter()
         {
-            JSONClass jobj1 = JsonPlaymaker.GetJsonFromKey(nodeJs1.Value, Fsm).AsObject;
-            JSONClass jobj2 = JsonPlaymaker.GetJsonFromKey(nodeJs2.Value, Fsm).AsObject;
+            JSONClass jobj1 = JsonPlaymaker.GetJsonFromKey(nodeJs1.Value, Fsm) as JSONClass ?? new JSONClass();
+            JSONClass jobj2 = JsonPlaymaker.GetJsonFromKey(nodeJs2.Value, Fsm) as JSONClass ?? new JSONClass();
             JSONArray jarray = new JSONArray();
 
             // Collects the keys of the first object that the second also has, in the first
@@ -691,7 +691,7 @@ namespace HutongGames.PlayMaker.Actions
         public override void OnEnter()
         {
 			JSONArray jarray = JsonPlaymaker.GetJsonFromKey(jsArray.Value, Fsm) as JSONArray;
-			JSONClass jobjs = JsonPlaymaker.GetJsonFromKey(jsObjects.Value, Fsm).AsObject;
+			JSONClass jobjs = JsonPlaymaker.GetJsonFromKey(jsObjects.Value, Fsm) as JSONClass ?? new JSONClass();
 			JSONClass objs = new JSONClass();
 
 			int keyCount = keys.Length;

@@ -75,8 +75,8 @@ namespace HutongGames.PlayMaker.Actions
             JSONNode tableLeagueInfo = JsonPlaymaker.GetJsonFromKey("/DB/leagueInfo", Fsm);
 
             // If any of these sources is missing, the action ends without writing jsArray or
-            // touching the layout. The upgrade table is not checked here.
-            if (userCharacterJson == null || tableCharacterJson == null || tableLeagueInfo == null || tableUserRegularMemberJson == null)
+            // touching the layout.
+            if (userCharacterJson == null || tableCharacterJson == null || tableUpgradeJson == null || tableLeagueInfo == null || tableUserRegularMemberJson == null)
             {
                 Finish();
                 return;
@@ -119,6 +119,7 @@ namespace HutongGames.PlayMaker.Actions
                     if (tableCharacterDetail == null)
                     {                        
                         Finish();
+                        return;
                     }
 
                     // Table fields are copied first, so the user fields written below override any

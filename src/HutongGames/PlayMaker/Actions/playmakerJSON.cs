@@ -78,9 +78,11 @@ namespace HutongGames.PlayMaker.Actions
 		public override void OnEnter()
 		{
 			DMSimpleJSON.JSONNode j_ = JsonPlaymaker.GetJsonFromKey(jsValue.Value, Fsm);
-			// A missing node returns before Finish, so the action is not finished on that path.
-			if(j_ == null)
+			// A missing node stores nothing and finishes.
+			if(j_ == null){
+				Finish();
 				return;
+			}
 			
 			JsonPlaymaker.SetJsonFromKey( Fsm, storeJs.Value, j_);
 			
