@@ -218,6 +218,10 @@ private Skin cloneSkinOfSkeleton()
 
 private void copySlotAttachments(int slotIndex, Skin srcSkin, Skin dstSkin)
 {
+  if (srcSkin == null) {
+    return;
+  }
+
   List<string> attachmentNames = new List<string>();
   srcSkin.FindNamesForSlot (slotIndex, attachmentNames);
 

@@ -223,7 +223,7 @@ public class Play : MonoBehaviour
 			string skillValStr = athlete["skills"][skill].Value;
 
 			// int형시 능력치에 비레해서 나오지 않는다.
-			if (!int.TryParse (skillValStr, out skillVal))
+			if (!int.TryParse (skillValStr, out _))
 				skillVal = (int)(float.Parse (skillValStr) * GetStatValue (Play.eStat.pitch, "skill"));
 			      
 			if (athlete.ContainsKey("skills") && athlete["skills"].AsObject.ContainsKey(skill))

@@ -96,7 +96,7 @@ private static achievementMgr _instance = (achievementMgr) null;
       }
     }
     for (int index2 = 0; index2 < jsonNode.Count; ++index2) {
-      if (jsonNode[index2]["value"].AsInt == level) {
+      if (jsonNode[index2]["value"].AsInt == level && !asArray[index2]["complete"].AsBool) {
         taptap += level;
         index1 = index2;
         break;

@@ -66,11 +66,12 @@ public class eventMgr : MonoBehaviour {
 		int currentStep = _userEventInfoJs ["eventStep"].AsInt;
 		currentEventStep = (EEVENTSTEP)(currentStep);
 
-		// A stored 1 is rewritten to 2 in the user data. currentEventStep keeps the cast of the
-		// value that was read.
+		// A stored 1 is rewritten to 2 in the user data, and currentEventStep follows it, as
+		// eventStepUp skips 1.
 		if (currentStep == 1) {
 			currentStep = 2;
 			_userEventInfoJs ["eventStep"].AsInt = currentStep;
+			currentEventStep = (EEVENTSTEP)(currentStep);
 		}
 	}
 
@@ -206,9 +207,7 @@ public class eventMgr : MonoBehaviour {
 
 			for(int i=0 ; i<saintLevelCount ; i++){
 				baseValue = saintLevelArray[i]["value"].AsInt;
-				// This is baseValue <= value + 2. For example, value 3 marks every entry with
-				// value up to 5.
-				if(baseValue-1 <= value+1 && _stateArray[i].AsInt < 2){
+				if(baseValue <= value && _stateArray[i].AsInt < 2){
 					_stateArray[i].AsInt = (int)EEVENTSTATE.gift;
 				}
 			}

@@ -302,8 +302,8 @@ public class goldManager : MonoBehaviour {
 	}
 	
 	/// <summary>
-	/// Unlike goldPlus, spaces are not stripped here. It returns string.Empty when the borrow
-	/// cannot be covered.
+	/// Unlike goldPlus, spaces are not stripped here. It returns string.Empty when the amount
+	/// cannot be covered: a borrow with no higher group, or a unit above the highest group held.
 	/// </summary>
 	public string goldMinus(string gold)
 	{		
@@ -317,6 +317,8 @@ public class goldManager : MonoBehaviour {
 		}
 		
 		int findUnitIndex = getSearchIndex (stringNum);
+		if ( goldList.Count <= findUnitIndex )
+			return string.Empty;
 		
 		int unitSubStrIndex = 0;
 		int numToDouble = 0;

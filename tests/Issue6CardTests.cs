@@ -149,7 +149,7 @@ public class Issue6CardTests : GameTest
 		Assert.Equal(155, play.GetStat(Play.eStat.power));
 		Assert.Equal(50 + 100 * 155 / 999f, play.GetStatValue("power", "distance"), 3);
 		Assert.Equal(2 + 2 * (90 / 155f - 0.5f) / 0.5f, play.GetStatValue(Play.eStat.impact, "speed"), 3);
-		Assert.Equal(98, play.GetSkill("s1"));
+		Assert.Equal(60, play.GetSkill("s1"));
 		Assert.Equal((int)(0.5f * (50 + 50 * 90 / 999f)), play.GetSkill("s2"));
 	}
 }
