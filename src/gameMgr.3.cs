@@ -290,13 +290,14 @@ public partial class gameMgr : MonoBehaviour
 	public void costumOpenComplete(string name)
 	{
 		GameObject uiEffect = resourceLoadMgr.instance.uiEffect;
-		// Without the effect prefab this returns before the save request.
-		if(uiEffect == null){
-			return;
-		}
 
 		//문서 내역 저장
 		CDnetworkMgr.instance.requsetSetUserData (false);
+
+		// Without the effect prefab this returns after the save request.
+		if(uiEffect == null){
+			return;
+		}
 
 		GameObject _costum = GameObject.Find("/root/UI Root/uiCamera/main/ui/dungeonPanel/cosPanel/cosScroll");
 		Transform target = _costum.transform.FindChild(name + "/bg");
@@ -757,9 +758,11 @@ public partial class gameMgr : MonoBehaviour
 		GameObject root = GameObject.Find("/root");
 		
 		if(root){
+			// Started by name so it can be stopped by name: each show or hide stops the running
+			// timeoutCheck, and a show starts a new count from zero.
+			StopCoroutine("timeoutCheck");
+			loadingTimeout = 0;
 			if(view == true){
-				// Started by name so it can be stopped by name; every call with true starts one
-				// more timeoutCheck, all counting on the same loadingTimeout field.
 				StartCoroutine("timeoutCheck");
 			}
 

@@ -463,7 +463,7 @@ public partial class gameMgr : MonoBehaviour
             // The cash reward is given only the first time a step goes beyond bestStage.
             if(bestStage < stage)
             {
-                CDsocial.instance.onSendLeaderboardBestStage(bestStage + 100);
+                CDsocial.instance.onSendLeaderboardBestStage(stage + 100);
                 
                 bestStage = stage;
 			    

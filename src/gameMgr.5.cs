@@ -613,6 +613,7 @@ public partial class gameMgr : MonoBehaviour
 					}
 					monsterPool.Add(newInstance);
 				}
+				fiastZen = false;
 
 				yield return new WaitForSeconds(enemyZenTime / gameSpeed);
 			}
@@ -638,6 +639,8 @@ public partial class gameMgr : MonoBehaviour
 
 				characterCtrl ctrl = newInstance.GetComponent<characterCtrl>();
 				ctrl.oderSort(pos);
+
+				ctrl._aniMgr._skeletonAni.timeScale = gameSpeed;
 
 				if (enemyState != null)
 				{
@@ -668,7 +671,7 @@ public partial class gameMgr : MonoBehaviour
 				GameObject prefab = resourceLoadMgr.instance.getPrefab(zenName);
 				if (prefab == null)
 				{
-					break;
+					continue;
 				}
 				GameObject newInstance = (GameObject)Instantiate(prefab, playerPoints[pos].position, Quaternion.identity);
 				newInstance.transform.parent = GameObject.Find("game Root").transform;
@@ -705,7 +708,7 @@ public partial class gameMgr : MonoBehaviour
 			GameObject prefab = resourceLoadMgr.instance.getPrefab(zenName);
 			if (prefab == null)
 			{
-				break;
+				continue;
 			}
 			GameObject newInstance = (GameObject)Instantiate(prefab, playerPoints[pos].position, Quaternion.identity);
 			newInstance.transform.parent = GameObject.Find("game Root").transform;
@@ -779,7 +782,7 @@ public partial class gameMgr : MonoBehaviour
 							GameObject prefab = resourceLoadMgr.instance.getPrefab(zenName);
 							if (prefab == null)
 							{
-								break;
+								continue;
 							}
 							GameObject newInstance = (GameObject)Instantiate(prefab, playerPoints[pos].position, Quaternion.identity);
 							newInstance.transform.parent = GameObject.Find("game Root").transform;

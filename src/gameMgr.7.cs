@@ -314,7 +314,8 @@ public partial class gameMgr : MonoBehaviour
         stoneComponet = GameObject.Find("stoneDefenceManagerPopup/panel/stoneComponet");
 
         // stoneSelectCompoment is -1 when nothing is selected. The first tap selects a slot; if
-        // that slot is empty, the selection is cancelled at once and the lock is cleared.
+        // that slot is empty, the selection is cancelled at once. The lock is left to the
+        // animation that holds it.
         if(stoneSelectCompoment == -1)
         {
             selectIconActive = true;
@@ -324,7 +325,6 @@ public partial class gameMgr : MonoBehaviour
             if(step <= 0)
             {
                 stoneSelectCompoment = -1;
-                stoneCompmentLock = false;
                 return;
             }
         }

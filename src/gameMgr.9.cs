@@ -27,6 +27,16 @@ public partial class gameMgr : MonoBehaviour {
 		long savehighMapae = 0;
 		long saveSoulStone = 0;
 
+		// 2017.09.27
+		// 소울스톤 지급시 이벤트 진행에 따라서 소울스톤 지급 갯수 변경되는 부분 수정 
+		// Doubled before the message, so the message shows the soul stones added.
+		if (type == globalGameData.payType.soulStone &&
+		    eventMgr.instance.currentEventStep == eventMgr.EEVENTSTEP.eventStep2 && 
+		    eventMgr.instance.eventStep1Day == 2) 
+		{
+			value = value*2;
+		}
+
 		// 결제창 텍스트 표현 효과
 		if(msg)	{
 			
@@ -77,15 +87,6 @@ public partial class gameMgr : MonoBehaviour {
 				break;
 
 			case globalGameData.payType.soulStone:
-				// 2017.09.27
-				// 소울스톤 지급시 이벤트 진행에 따라서 소울스톤 지급 갯수 변경되는 부분 수정 
-
-				if (eventMgr.instance.currentEventStep == eventMgr.EEVENTSTEP.eventStep2 && 
-				    eventMgr.instance.eventStep1Day == 2) 
-				{
-					value = value*2;
-				}
-
 				saveSoulStone = nowSoulStone + value;
 				userNode["soulStone"] = saveSoulStone.ToString();
 
@@ -164,7 +165,9 @@ public partial class gameMgr : MonoBehaviour {
 			numUnitAlphabet payValue = new numUnitAlphabet(goldValue);
 			saveGold = nowGold - payValue;
 
-			if(saveGold.IsZero())
+			// The difference stops at zero, so a zero is a shortfall only when the price is above
+			// the gold held; paying exactly the gold held leaves 0.
+			if(saveGold.IsZero() && !(payValue - nowGold).IsZero())
 			{
 				string message = stringMgr.instance.getJsonToStringData("goldFail");
 				systemMessage(message, 1f);

@@ -327,8 +327,10 @@ public partial class gameMgr : MonoBehaviour {
 			#region 지급 멘트
 			string sendText = string.Format(stringMgr.instance.getJsonToStringData("relicRewardComment"), sendRelicName, sendJamCount);
 
-			payRise(globalGameData.payType.cash, sendJamCount);
-			loadNoticePopupPrefab(sendText);
+			if (isReward) {
+				payRise(globalGameData.payType.cash, sendJamCount);
+				loadNoticePopupPrefab(sendText);
+			}
 			#endregion
 		}
 

@@ -112,8 +112,8 @@ public class Issue10StageTests : GameSceneTest
 	[Fact]
 	public void BossesComeOneAZenTimeAndEnemiesInBatches()
 	{
-		// Step 2: bosses boss1 then boss2 every 10 game seconds (150 frames), two enemies every 3
-		// game seconds (45 frames).
+		// Step 2: bosses boss1 then boss2 every 10 game seconds (150 frames), two enemies at the
+		// start, then one every 3 game seconds (45 frames).
 		gameMgr m = Play(0, 2);
 		// The hero holds, so no boss falls (a critical hit is random) and the stage stays.
 		m.playerCharacterObj._characterCtrl._playerStartAni = true;
@@ -129,8 +129,8 @@ public class Issue10StageTests : GameSceneTest
 		Assert.InRange(bosses[0].frame, 150, 152);
 		Assert.InRange(bosses[1].frame, 300, 304);
 		Assert.Equal(2, m.monsterZenCount);
-		// The first two enemies and the portal at the start, then two at each of six later turns.
-		Assert.Equal(3 + 2 * 6 + bosses.Count, seen.Count);
+		// The first two enemies and the portal at the start, then one at each of six later turns.
+		Assert.Equal(3 + 6 + bosses.Count, seen.Count);
 	}
 
 	[Fact]

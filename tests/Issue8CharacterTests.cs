@@ -99,6 +99,8 @@ public class Issue8CharacterTests : GameTest
 	public void TheStagesLastBossDownMovesToTheNextStageAndPaysTheClearGold()
 	{
 		var game = StartGame();
+		// The hero holds, so the enemies still stand when the boss comes.
+		game.playerCharacterObj._characterCtrl._playerStartAni = true;
 		// The stage's one boss comes after bossZenTime (10 game seconds).
 		characterCtrl boss = null;
 		for (int i = 0; i < 200 && boss == null; i++)
