@@ -41,8 +41,10 @@ public partial class gameMgr : MonoBehaviour
         // 에베트 현재 스텝 체크
         string jsonPath = "/DB/tables/user/eventInfo";
         JSONNode eventInfoData = CDTables.instance.GetData(jsonPath.Substring(4));
+        // eventMgr is made before the step is read: its Awake corrects a stored step 1.
+        eventMgr events = eventMgr.instance;
         int currentEventStep = eventInfoData["eventStep"].AsInt;
-        eventMgr.instance.currentEventStep = (eventMgr.EEVENTSTEP)currentEventStep;
+        events.currentEventStep = (eventMgr.EEVENTSTEP)currentEventStep;
 
         // 로컬 시간 셋팅
         LOCAL_SECOND = CDTables.rootJson["tables"]["user"]["lastConnectTime"].AsInt + (utcTime * 3600);

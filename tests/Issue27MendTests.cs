@@ -46,10 +46,9 @@ public class Issue27MendTests : GameSceneTest
 	public void AStoredEventStepOneStartsAtTheStepItIsCorrectedTo()
 	{
 		User["eventInfo"]["eventStep"].AsInt = 1;
-		var events = new GameObject("i27events").AddComponent<eventMgr>();
+		StartGame();
 		Assert.Equal(2, User["eventInfo"]["eventStep"].AsInt);
-		Assert.Equal((eventMgr.EEVENTSTEP)2, events.currentEventStep);
-		Object.DestroyImmediate(events.gameObject);
+		Assert.Equal((eventMgr.EEVENTSTEP)2, eventMgr.instance.currentEventStep);
 	}
 
 	[Fact]
