@@ -65,7 +65,7 @@ public class characterCtrl : MonoBehaviour {
 	private GameObject _speechObj;
 
 	//성자 버프
-	private gameMgr.ESAINTBUFF _buff = gameMgr.ESAINTBUFF.none;
+	public gameMgr.ESAINTBUFF _buff = gameMgr.ESAINTBUFF.none;
 	private float _buffMultiplier = 1f;
 	private GameObject _buffEffect;
 
@@ -126,7 +126,7 @@ public class characterCtrl : MonoBehaviour {
 	/// <summary>
 	/// The stats of its table row (characterStateDataMgr.getCharacterBaseState) with the keys of
 	/// state (a dungeon's stage state) over them; null keeps the table's. Hp keeps the share it
-	/// had left.
+	/// had left, and the raise of a drifting buff it is under.
 	/// </summary>
 	public void setCharState(JSONNode state)
 	{
@@ -164,6 +164,11 @@ public class characterCtrl : MonoBehaviour {
 		}
 		_totalHp = s.hp;
 		_hp = s.hp * hpShare;
+		if(_buff == gameMgr.ESAINTBUFF.drifting)
+		{
+			_totalHp = _totalHp * _buffMultiplier;
+			_hp = _hp * _buffMultiplier;
+		}
 		_damage = s.damage;
 		_skillDamage = s.skillDamage;
 		_attackSpeed = s.attackSpeed;

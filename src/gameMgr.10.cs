@@ -278,6 +278,7 @@ public partial class gameMgr : MonoBehaviour {
 		int compStage = jsonData.AsInt + 1;
 		int achievementNumber = -1;
 		for (int i = 0; i < compStage; i++) {
+			achievementNumber = -1;
 			switch (i + 1) {
 			case 10 : achievementNumber = 0; break; 
 			case 20 : achievementNumber = 1; break;

@@ -405,6 +405,10 @@ public partial class gameMgr : MonoBehaviour
 	}
 	
 	public void connectRewardBtn(){
+		// While the cool time runs the reward is not paid again.
+		if (CDTables.rootJson ["tables"]["user"]["dayConnectCoolTime"].AsInt > 0) {
+			return;
+		}
 		cfMgr.instance.startVideoAds(onShowVideoAds);
 	}
 	

@@ -243,11 +243,13 @@ public partial class gameMgr : MonoBehaviour
 				continue;
 			}
 
+			// A character already raised by the drifting buff is not raised again.
+			bool drifting = pc._buff == ESAINTBUFF.drifting;
 			pc.startBuff(_saintBuff, pc._shadowEffectTransform.position, _finalStatValue + 1);
 			
 			buffLabel.text = string.Format("{0} {1:0.##}%", stringMgr.instance.getJsonToStringData(charItemName), _finalStatValue * 100);
 
-			if (_saintBuff == ESAINTBUFF.drifting)
+			if (_saintBuff == ESAINTBUFF.drifting && !drifting)
 			{
 				pc._hp = pc._hp * (_finalStatValue + 1);
 				pc._totalHp = pc._totalHp * (_finalStatValue + 1);

@@ -108,9 +108,13 @@ public partial class gameMgr : MonoBehaviour {
         int index = 0;
         // The int overload of Random.Range excludes the maximum, so the roll covers 0-9999.
         int relicDrop = Random.Range(0, 10000);
-        // Rolls at or above the scaled normal rate pick from the rare pool. With normal at 70,
-        // rolls 7000-9999 do, which is 30 percent.
-        if (relicDrop >= normal) {
+        // Rolls at or above the scaled normal and rare rates pick from the epic pool, those at or
+        // above the normal rate from the rare pool. With normal 70 and rare 25, rolls 9500-9999
+        // are epic (5 percent) and 7000-9499 rare (25 percent).
+        if (relicDrop >= normal + rare) {
+            index = Random.Range(0, epicList.Count);
+            index = epicList[index];
+        } else if (relicDrop >= normal) {
             index = Random.Range(0, rareList.Count);
             index = rareList[index];
         } else {
@@ -138,7 +142,7 @@ public partial class gameMgr : MonoBehaviour {
         string key = string.Empty;
         // User relic keys are relic indices stored as strings. int.Parse throws if a key is not an
         // integer.
-        for (int i = 0; i < jsUserRelicClass.Count; ++i) {
+        for (int i = 0; jsUserRelicClass != null && i < jsUserRelicClass.Count; ++i) {
             key = jsUserRelicClass.GetKey(i);
             if (int.Parse(key) == index) {
                 isRelic = true;
@@ -182,6 +186,10 @@ public partial class gameMgr : MonoBehaviour {
         string CDtablesPath = "/DB/tables/user/relic";
         DMSimpleJSON.JSONNode jsUserRelic = CDTables.instance.GetData(CDtablesPath.Substring(4));
         DMSimpleJSON.JSONClass jsUserRelicClass = jsUserRelic as DMSimpleJSON.JSONClass;
+        if (jsUserRelicClass == null) {
+            jsUserRelicClass = new DMSimpleJSON.JSONClass();
+            CDTables.rootJson["tables"]["user"].Add("relic", jsUserRelicClass);
+        }
 
         GameObject relicScroll = GameObject.Find("/root/UI Root/uiCamera/main/ui/relicPanel/relicScorll");
         GameObject baseChild = relicScroll.transform.FindChild("relicDummy").gameObject;

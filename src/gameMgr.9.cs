@@ -467,7 +467,7 @@ public partial class gameMgr : MonoBehaviour {
 			
 			if(globalGameData.feverValue >= globalGameData.fourStepValue)
 			{
-				globalGameData.feverCurrentStep = 3;
+				globalGameData.feverCurrentStep = 4;
 				feverLabel.text = string.Format("{0}%", getCostumFeverAddPer());
 				feverLabel.color = new Color(1f, 0f, 0f);
 			}

@@ -416,10 +416,16 @@ public partial class gameMgr : MonoBehaviour {
 		if (globalGameData.madIapStoreType == StoreType.ONESTORE && !CDTables.rootJson["tables"]["user"]["history"]["onstoreUtcTimeErrorCheck"].AsBool) {
 			CDTables.rootJson["tables"]["user"]["history"]["onstoreUtcTimeErrorCheck"].AsBool = true;
 			int sendNumber = 9 * 60 * 60;
-			int originNumber = CDTables.rootJson["tables"]["user"]["history"]["stoneDefence"]["stoneSummonTime"].AsInt - sendNumber;
-			CDTables.rootJson["tables"]["user"]["history"]["stoneDefence"]["stoneSummonTime"].AsInt = originNumber;
-			originNumber = CDTables.rootJson["tables"]["user"]["history"]["smugglerShop"]["shopUpdateEndTime"].AsInt - sendNumber;
-			CDTables.rootJson["tables"]["user"]["history"]["smugglerShop"]["shopUpdateEndTime"].AsInt = originNumber;
+			int originNumber;
+			// A save with no stone defence or smuggler shop yet gets them whole from their setup below.
+			if (CDTables.rootJson["tables"]["user"]["history"]["stoneDefence"] != null) {
+				originNumber = CDTables.rootJson["tables"]["user"]["history"]["stoneDefence"]["stoneSummonTime"].AsInt - sendNumber;
+				CDTables.rootJson["tables"]["user"]["history"]["stoneDefence"]["stoneSummonTime"].AsInt = originNumber;
+			}
+			if (CDTables.rootJson["tables"]["user"]["history"]["smugglerShop"] != null) {
+				originNumber = CDTables.rootJson["tables"]["user"]["history"]["smugglerShop"]["shopUpdateEndTime"].AsInt - sendNumber;
+				CDTables.rootJson["tables"]["user"]["history"]["smugglerShop"]["shopUpdateEndTime"].AsInt = originNumber;
+			}
 			originNumber = CDTables.rootJson["tables"]["user"]["fellowInfo"]["shopUpdateEndTime"].AsInt - sendNumber;
 			CDTables.rootJson["tables"]["user"]["fellowInfo"]["shopUpdateEndTime"].AsInt = originNumber;
 		}

@@ -18,7 +18,7 @@ public class playerCtrl : MonoBehaviour {
 
 	/// <summary>
 	/// The hero's damage with the fever step's bonus: step 1 to 3 add one/two/threeStepAttackPer per
-	/// cent, a full gauge (fourStepValue) the costume fever bonus instead; the tap damage is a
+	/// cent, step 4 (a full gauge, fourStepValue) the costume fever bonus instead; the tap damage is a
 	/// hundredth of it, as createPlayer sets it.
 	/// </summary>
 	public void damageUpdate()
@@ -33,6 +33,7 @@ public class playerCtrl : MonoBehaviour {
 			attackPer = globalGameData.twoStepAttackPer;
 			break;
 		case 3:
+		case 4:
 			attackPer = globalGameData.threeStepAttackPer;
 			if(globalGameData.feverValue >= globalGameData.fourStepValue)
 			{
@@ -46,7 +47,7 @@ public class playerCtrl : MonoBehaviour {
 		gameMgr.instance.updatePlayerStat();
 	}
 
-	/// <summary>The fever look of the step (0-3): its animation, and the "fever" effect on from step 1.</summary>
+	/// <summary>The fever look of the step (0-4): its animation, and the "fever" effect on from step 1.</summary>
 	public void setFeverAni(int step)
 	{
 		setFeverActive(step > 0);

@@ -96,10 +96,11 @@ public class Issue10RelicRewardTests : GameSceneTest
 	{
 		Returning(0);
 		StartGame();
-		// Of the dungeon drops, 50 is common and 40 to 49 rare; 51 (epic) never drops.
+		// Of the dungeon drops, 50 is common and 40 to 49 rare (51 is epic).
 		CDTables.rootJson["playData"]["relicDropRate"]["normal"].AsInt = 100;
 		for (int i = 0; i < 20; i++) Assert.Equal(50, gameMgr.instance.relicDrop());
 		CDTables.rootJson["playData"]["relicDropRate"]["normal"].AsInt = 0;
+		CDTables.rootJson["playData"]["relicDropRate"]["rare"].AsInt = 100;
 		for (int i = 0; i < 20; i++) Assert.InRange(gameMgr.instance.relicDrop(), 40, 49);
 		Assert.Null(EngineLoop.lastException);
 	}
