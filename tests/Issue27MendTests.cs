@@ -45,6 +45,8 @@ public class Issue27MendTests : GameSceneTest
 	[Fact]
 	public void AStoredEventStepOneStartsAtTheStepItIsCorrectedTo()
 	{
+		// As at an app's start: no eventMgr kept from an earlier test.
+		Object.DestroyImmediate(eventMgr.instance.gameObject);
 		User["eventInfo"]["eventStep"].AsInt = 1;
 		StartGame();
 		Assert.Equal(2, User["eventInfo"]["eventStep"].AsInt);
