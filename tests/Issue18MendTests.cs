@@ -11,6 +11,8 @@ public class Issue18MendTests : GameSceneTest
 	[Fact]
 	public void TheSocialSamplesSendButtonsWorkAgainOnceAnswered()
 	{
+		// No game left running by an earlier test sends beside the sample.
+		Run("scene none");
 		EngineLoop.Find("/s", true).AddComponent<MadSocialSample>();
 		var sent = ((MadSocial)MadGpg.instance).sent;
 		int before = sent.Count;
