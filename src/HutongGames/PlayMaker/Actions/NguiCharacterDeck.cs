@@ -112,6 +112,7 @@ namespace HutongGames.PlayMaker.Actions
                     if (userCharacterDetail == null)
                     {
                         Finish();
+                        return;
                     }
 
                     string tableCharacterInfo = userCharacterDetail["id"].Value;
