@@ -28,9 +28,9 @@ namespace HutongGames.PlayMaker.Actions
 		public override void OnEnter() {
             JSONClass _jsonClass = JsonPlaymaker.GetJsonFromKey(expTableJs.Value, Fsm).AsObject;
             // The stored text is turned into an int by DMData.toInt before the table lookup.
-            int _exp = DMData.toInt(JsonPlaymaker.GetStringFromKey(lvJs.Value, Fsm));
-            int level = Tables.GetExp(_jsonClass, _exp);
-            JsonPlaymaker.SetStringFromKey(Fsm, storeJs.Value, level.ToString());
+            int _level = DMData.toInt(JsonPlaymaker.GetStringFromKey(lvJs.Value, Fsm));
+            int exp = Tables.GetExp(_jsonClass, _level);
+            JsonPlaymaker.SetStringFromKey(Fsm, storeJs.Value, exp.ToString());
 			Finish ();
 		}
         public override void OnExit()

@@ -29,8 +29,8 @@ namespace HutongGames.PlayMaker.Actions
    
 		public override void OnEnter() {
             JSONClass _jsonClass = JsonPlaymaker.GetJsonFromKey(expTableJs.Value, Fsm).AsObject;
-            int _exp = DMData.toInt(JsonPlaymaker.GetStringFromKey(lvJs.Value, Fsm));
-            JSONNode Node = Tables.GetExpNode(_jsonClass, _exp);
+            int _level = DMData.toInt(JsonPlaymaker.GetStringFromKey(lvJs.Value, Fsm));
+            JSONNode Node = Tables.GetExpNode(_jsonClass, _level);
             // With no node nothing is stored and nullEvent is sent; Finish runs in both cases.
             if (Node == null)
                 Fsm.Event(nullEvent);
