@@ -43,8 +43,8 @@ namespace HutongGames.PlayMaker.Actions
             // child's slot index.
             foreach (Transform t in root)
             {
-                int _queue = int.Parse(t.name);
-                detailItems[_queue] = t;
+                int _slot = int.Parse(t.name);
+                detailItems[_slot] = t;
             }
 
             int order = _markCount;

@@ -34,9 +34,9 @@ namespace HutongGames.PlayMaker.Actions
             // them are added up.
             foreach (JSONNode item in _mapStarJson.Childs)
             {
-                foreach (JSONNode item1 in item.Childs)
+                foreach (JSONNode stars in item.Childs)
                 {
-                    _star += item1.AsInt;
+                    _star += stars.AsInt;
                 }
             }
             JsonPlaymaker.SetStringFromKey(Fsm, recordJs.Value, _star.ToString());

@@ -31,26 +31,26 @@ namespace HutongGames.PlayMaker.Actions
 		public override void OnEnter()
 		{
 
-			JSONNode abilityValue222 = JsonPlaymaker.GetJsonFromKey(abilityValue.Value, Fsm);
+			JSONNode abilityNode = JsonPlaymaker.GetJsonFromKey(abilityValue.Value, Fsm);
 			object value;
-			if (abilityValue222.GetType() == typeof(JSONArray))
+			if (abilityNode.GetType() == typeof(JSONArray))
 			{
-				JSONArray array = abilityValue222.AsArray;
+				JSONArray array = abilityNode.AsArray;
 				var nowLv = DMData.String2Object(JsonPlaymaker.GetStringFromKey(array[0].Value, Fsm));
-				var zeroLv = DMData.String2Object(JsonPlaymaker.GetStringFromKey(catcherLvJs.Value, Fsm));
+				var catcherLv = DMData.String2Object(JsonPlaymaker.GetStringFromKey(catcherLvJs.Value, Fsm));
 				var mul = DMData.String2Object(JsonPlaymaker.GetStringFromKey(array[2].Value, Fsm));
 				if (nowLv.GetType() == typeof(float))
 				{
-					value = DMData.toFloat(nowLv) + DMData.toFloat(zeroLv) * DMData.toFloat(mul);
+					value = DMData.toFloat(nowLv) + DMData.toFloat(catcherLv) * DMData.toFloat(mul);
 				}
 				else
 				{
-					value = DMData.toInt(nowLv) + DMData.toInt(zeroLv) * DMData.toInt(mul);
+					value = DMData.toInt(nowLv) + DMData.toInt(catcherLv) * DMData.toInt(mul);
 				}
 			}
 			else
 			{
-				value = DMData.String2Object(abilityValue222.Value);
+				value = DMData.String2Object(abilityNode.Value);
 			}
 
 			// A float result is shown as a percentage, so 0.2 becomes "20%" before it goes into

@@ -35,7 +35,7 @@ namespace HutongGames.PlayMaker.Actions
 		public override void OnEnter()
 		{
 
-			JSONClass playJS = JsonPlaymaker.GetJsonFromKey(playJs.Value, Fsm).AsObject;
+			JSONClass play = JsonPlaymaker.GetJsonFromKey(playJs.Value, Fsm).AsObject;
 			string containsKey = JsonPlaymaker.GetStringFromKey(containsKeyJs.Value, Fsm);
 			JSONArray excludeArray = JsonPlaymaker.GetJsonFromKey(excludeArrayJs.Value, Fsm).AsArray;
 			
@@ -60,10 +60,10 @@ namespace HutongGames.PlayMaker.Actions
 				if (excludeArray.FindString(trait.Key) != -1) { continue; }
 
 				//表示条件
-				if (traitJson.ContainsKey("sign") && !Trait.CheckWhere(playJS, traitJson["sign"].AsObject)) { continue; }
+				if (traitJson.ContainsKey("sign") && !Trait.CheckWhere(play, traitJson["sign"].AsObject)) { continue; }
 
 				//獲得条件                            //獲得不可に表示
-				if (!traitJson.ContainsKey("terms") || Trait.CheckWhere(playJS, traitJson["terms"].AsObject))
+				if (!traitJson.ContainsKey("terms") || Trait.CheckWhere(play, traitJson["terms"].AsObject))
 				{
 					activeArray.Add(trait.Key);
 				}
