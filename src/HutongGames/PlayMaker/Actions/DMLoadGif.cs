@@ -33,13 +33,13 @@ namespace HutongGames.PlayMaker.Actions
 				path = path.Substring(path.LastIndexOf("Resources") + 10);
 				path = path.Substring(0, path.LastIndexOf("."));
 
-				var texASync = Resources.Load<TextAsset>(path);
-				var stream = texASync.bytes;
+				var textAsset = Resources.Load<TextAsset>(path);
+				var bytes = textAsset.bytes;
 
 				if (target.Value)
 				{
 					zneGifComponent zne = target.Value.GetComponent<zneGifComponent>();
-					zne.LoadGifClipByStream(new System.IO.MemoryStream(stream));
+					zne.LoadGifClipByStream(new System.IO.MemoryStream(bytes));
 				}
 			}
 			else

@@ -28,8 +28,7 @@ namespace HutongGames.PlayMaker.Actions
 			// codes.
 			int code = ++UdpManager.code;
 			peer = uMng.AddUdpPeer(code.ToString(), null);
-			DMSimpleJSON.JSONNode temp = peer.MakePacket(method.Value);
-			JsonPlaymaker.SetJsonFromKey(Fsm, storeJs.Value, temp);
+			JsonPlaymaker.SetJsonFromKey(Fsm, storeJs.Value, peer.MakePacket(method.Value));
 
 			Finish();
 		}

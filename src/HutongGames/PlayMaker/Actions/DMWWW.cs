@@ -37,7 +37,7 @@ namespace HutongGames.PlayMaker.Actions
 		public override void OnEnter()
 		{
 			WWWHelper helper = Owner.GetComponent<WWWHelper>();
-			Dictionary<string, string> postcheck = new Dictionary<string, string>();
+			Dictionary<string, string> postFields = new Dictionary<string, string>();
 			int count = keys.Length;
 			helper.OnHttpRequest += Result;
 
@@ -51,8 +51,8 @@ namespace HutongGames.PlayMaker.Actions
 				case 1:
 					// One pair: its key is ignored and data names a JSON node, which is sent as a
 					// UTF-8 JSON body.
-					DMSimpleJSON.JSONNode deploymentData = JsonPlaymaker.GetJsonFromKey(data[0].Value, Fsm);
-					helper.post(0, JsonPlaymaker.GetStringFromKey(urlJs.Value, Fsm), Encoding.UTF8.GetBytes(deploymentData.ToString()));
+					DMSimpleJSON.JSONNode body = JsonPlaymaker.GetJsonFromKey(data[0].Value, Fsm);
+					helper.post(0, JsonPlaymaker.GetStringFromKey(urlJs.Value, Fsm), Encoding.UTF8.GetBytes(body.ToString()));
 					break;
 				default:
 					int index = -1;
@@ -62,10 +62,10 @@ namespace HutongGames.PlayMaker.Actions
 						string value = JsonPlaymaker.GetStringFromKey(data[index].Value, Fsm);
 						// Two or more pairs: a form post of resolved strings; a repeated key keeps
 						// its last value.
-						postcheck[key] = value;
+						postFields[key] = value;
 					}
 
-					helper.post(0, JsonPlaymaker.GetStringFromKey(urlJs.Value, Fsm), postcheck);
+					helper.post(0, JsonPlaymaker.GetStringFromKey(urlJs.Value, Fsm), postFields);
 					break;
 			}
 

@@ -66,8 +66,8 @@ namespace HutongGames.PlayMaker.Actions
 				JsonPlaymaker.SetJsonFromKey(Fsm, "/DB/time/server", wwwResult["currentTime"].Value);
 				// A tick is 100 ns, so 10,000,000 ticks become 1 second, and the fraction is
 				// dropped.
-				long ticks = (long)TimeSpan.FromTicks(GetCurrentTimeTick()).TotalSeconds;
-				JsonPlaymaker.SetStringFromKey(Fsm, "/DB/time/local", ticks.ToString());
+				long seconds = (long)TimeSpan.FromTicks(GetCurrentTimeTick()).TotalSeconds;
+				JsonPlaymaker.SetStringFromKey(Fsm, "/DB/time/local", seconds.ToString());
 			}
 
 			// Finishes here only when waiting without a finishEvent.
