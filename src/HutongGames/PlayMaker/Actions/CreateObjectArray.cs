@@ -102,12 +102,12 @@ namespace HutongGames.PlayMaker.Actions
 			if(count == 0) { Finish(); return; }
 			// maxLine 0 puts all copies in one row. For startPos 5 and maxLine 3, the first copy
 			// goes to row 1, column 2.
-			int pomCount = (maxLine.Value == 0)? count: maxLine.Value;
+			int perLine = (maxLine.Value == 0)? count: maxLine.Value;
 
 			int startIndex = 0;
 
-			int lineLocation = startPos.Value / pomCount;
-			int columnLocation = startPos.Value % pomCount;
+			int lineLocation = startPos.Value / perLine;
+			int columnLocation = startPos.Value % perLine;
 
 			Vector3 localLineP = lineOffset.Value * lineLocation;
 			Vector3 localP = localLineP + localOffset.Value * columnLocation;
@@ -117,7 +117,7 @@ namespace HutongGames.PlayMaker.Actions
 
 				// Only the first row starts at columnLocation; later rows start at column 0.
 				int i = columnLocation - 1;
-				while (++i < pomCount)
+				while (++i < perLine)
 				{
 					Transform ins = DMScene.InstantiateOnScene(go, pos, Quaternion.Euler(angle)).transform;
 					ins.parent = p;

@@ -99,8 +99,8 @@ namespace HutongGames.PlayMaker.Actions
 			int count=0;
 			// Example: startPos 5 with maxLine 3 gives row 1 and column 2, so the title lands at 2
 			// line offsets plus 2 local offsets from its prefab position.
-			int line = (int)startPos.Value/ _maxLine;
-			int offsetline = (int)startPos.Value % _maxLine;
+			int line = startPos.Value/ _maxLine;
+			int offsetline = startPos.Value % _maxLine;
 			Vector3 loff = lineOffset.Value * line;
 			Vector3 off =  loff+localOffset.Value * offsetline;
 			
@@ -132,7 +132,7 @@ namespace HutongGames.PlayMaker.Actions
 						t.localScale=itemPrefab.transform.localScale;
 						// A JSON object names each item by its key at that index and an array by
 						// its value; without a node the index is used.
-						if( node !=null) t.name = (node is DMSimpleJSON.JSONClass)? ((DMSimpleJSON.JSONClass)( node)).GetKey(count):node[count].Value;
+						if( node !=null) t.name = json != null ? json.GetKey(count):node[count].Value;
 						else t.name = count.ToString();
 						if(++count>=in_createCount) break;
 						off +=localOffset.Value;
