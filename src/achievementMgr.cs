@@ -54,7 +54,7 @@ public string[] touch = new string[11] {
 "CgkIyNe455cDEAIQKQ",
 "CgkIyNe455cDEAIQKg"
 };
-private static achievementMgr _instance = (achievementMgr) null;
+private static achievementMgr _instance = null;
 
   public static achievementMgr instance {
     get {
@@ -73,72 +73,72 @@ private static achievementMgr _instance = (achievementMgr) null;
   }
 
   void Start() {
-    DMScene.DontDestroyOnScene((UnityEngine.Object) this.gameObject);
+    DMScene.DontDestroyOnScene(this.gameObject);
   }
 
   public void completeCheck() {
-    if (!(bool) ((UnityEngine.Object) gameMgr.instance))
+    if (!gameMgr.instance)
       return;
     gameMgr.instance.completeCheck();
   }
 
   public void levelAchievmentCheck(int level) {
     ++level;
-    int index1 = -1;
+    int foundIndex = -1;
     string taptap = "level";
-    JSONArray asArray = CDTables.rootJson["tables"]["user"]["achievement"]["level"].AsArray;
-    JSONNode jsonNode = CDTables.rootJson["achievement"]["level"];
-    for (int index2 = 0; index2 < jsonNode.Count; ++index2) {
-      if (jsonNode[index2]["value"].AsInt <= level && !asArray[index2]["complete"].AsBool) {
-        asArray[index2]["complete"].AsBool = true;
-        string taptapId = "level" + jsonNode[index2]["value"].AsInt;
-        CDsocial.instance.onSendLevleAchievement(taptapId, index2);
+    JSONArray userLevel = CDTables.rootJson["tables"]["user"]["achievement"]["level"].AsArray;
+    JSONNode levelTable = CDTables.rootJson["achievement"]["level"];
+    for (int i = 0; i < levelTable.Count; ++i) {
+      if (levelTable[i]["value"].AsInt <= level && !userLevel[i]["complete"].AsBool) {
+        userLevel[i]["complete"].AsBool = true;
+        string taptapId = "level" + levelTable[i]["value"].AsInt;
+        CDsocial.instance.onSendLevleAchievement(taptapId, i);
       }
     }
-    for (int index2 = 0; index2 < jsonNode.Count; ++index2) {
-      if (jsonNode[index2]["value"].AsInt == level && !asArray[index2]["complete"].AsBool) {
+    for (int i = 0; i < levelTable.Count; ++i) {
+      if (levelTable[i]["value"].AsInt == level && !userLevel[i]["complete"].AsBool) {
         taptap += level;
-        index1 = index2;
+        foundIndex = i;
         break;
       }
     }
-    if (index1 < 0)
+    if (foundIndex < 0)
       return;
-    CDsocial.instance.onSendLevleAchievement(taptap, index1);
-    CDTables.rootJson["tables"]["user"]["achievement"]["level"][index1]["complete"].AsBool = true;
+    CDsocial.instance.onSendLevleAchievement(taptap, foundIndex);
+    CDTables.rootJson["tables"]["user"]["achievement"]["level"][foundIndex]["complete"].AsBool = true;
   }
 
   public void pageAchievmentCheck(int page) {
     ++page;
-    int index1 = -1;
+    int foundIndex = -1;
     string taptap = "page";
-    JSONNode jsonNode = CDTables.rootJson["achievement"]["page"];
-    for (int index2 = 0; index2 < jsonNode.Count; ++index2) {
-      if (jsonNode[index2]["value"].AsInt == page) {
+    JSONNode pageTable = CDTables.rootJson["achievement"]["page"];
+    for (int i = 0; i < pageTable.Count; ++i) {
+      if (pageTable[i]["value"].AsInt == page) {
         taptap += page;
-        index1 = index2;
+        foundIndex = i;
         break;
       }
     }
-    if (index1 < 0)
+    if (foundIndex < 0)
       return;
-    CDsocial.instance.onSendPageAchievement(taptap, index1);
-    CDTables.rootJson["tables"]["user"]["achievement"]["page"][index1]["complete"].AsBool = true;
+    CDsocial.instance.onSendPageAchievement(taptap, foundIndex);
+    CDTables.rootJson["tables"]["user"]["achievement"]["page"][foundIndex]["complete"].AsBool = true;
   }
 
   public void touchAchievmentCheck(int touch) {
-    int index1 = -1;
+    int foundIndex = -1;
     string taptap = "taptap";
-    for (int index2 = 0; index2 < this.touchNode.Count; ++index2) {
-      if (this.touchNode[index2]["value"].AsInt == touch) {
+    for (int i = 0; i < this.touchNode.Count; ++i) {
+      if (this.touchNode[i]["value"].AsInt == touch) {
         taptap += touch;
-        index1 = index2;
+        foundIndex = i;
         break;
       }
     }
-    if (index1 < 0)
+    if (foundIndex < 0)
       return;
-    CDsocial.instance.onSendTouchAchievement(taptap, index1);
-    CDTables.rootJson["tables"]["user"]["achievement"]["touch"][index1]["complete"].AsBool = true;
+    CDsocial.instance.onSendTouchAchievement(taptap, foundIndex);
+    CDTables.rootJson["tables"]["user"]["achievement"]["touch"][foundIndex]["complete"].AsBool = true;
   }
 }
