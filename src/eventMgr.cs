@@ -158,7 +158,7 @@ public class eventMgr : MonoBehaviour {
 			for(int i=0 ; i<statgeCount ; i++){
 				baseValue = statgeArray[i]["value"].AsInt;
 				// Index i must exist in both the base table and the user state array.
-				if(baseValue <= value && _stateArray[i].AsInt < 2){
+				if(baseValue <= value && _stateArray[i].AsInt < (int)EEVENTSTATE.complete){
 					_stateArray[i].AsInt = (int)EEVENTSTATE.gift;
 				}
 			}
@@ -168,7 +168,7 @@ public class eventMgr : MonoBehaviour {
 			_stateArray = _subEventStepJs["level"]["state"].AsArray;
 			for(int i=0 ; i<levelCount ; i++){
 				baseValue = levelArray[i]["value"].AsInt;
-				if(baseValue <= value && _stateArray[i].AsInt < 2){
+				if(baseValue <= value && _stateArray[i].AsInt < (int)EEVENTSTATE.complete){
 					_stateArray[i].AsInt = (int)EEVENTSTATE.gift;
 				}
 			}
@@ -178,7 +178,7 @@ public class eventMgr : MonoBehaviour {
 			_stateArray = _subEventStepJs["stoneDungeon"]["state"].AsArray;
 			for(int i=0 ; i<stoneDungeonCount ; i++){
 				baseValue = stoneDungeonArray[i]["value"].AsInt;
-				if(baseValue <= value && _stateArray[i].AsInt < 2){
+				if(baseValue <= value && _stateArray[i].AsInt < (int)EEVENTSTATE.complete){
 					_stateArray[i].AsInt = (int)EEVENTSTATE.gift;
 				}
 			}
@@ -188,7 +188,7 @@ public class eventMgr : MonoBehaviour {
 			_stateArray = _subEventStepJs["former"]["state"].AsArray;
 			for(int i=0 ; i<formerCount ; i++){
 				baseValue = formerArray[i]["value"].AsInt;
-				if(baseValue <= value && _stateArray[i].AsInt < 2){
+				if(baseValue <= value && _stateArray[i].AsInt < (int)EEVENTSTATE.complete){
 					_stateArray[i].AsInt = (int)EEVENTSTATE.gift;
 				}
 			}
@@ -197,7 +197,7 @@ public class eventMgr : MonoBehaviour {
 			stepState = _subEventStepJs["fellowUpgrade"]["step"].AsInt;
 			_stateArray = _subEventStepJs["fellowUpgrade"]["state"].AsArray;
 			// step is used directly as the state index, so it must be inside the state array.
-			if(bComplete && _stateArray[step].AsInt < 2){
+			if(bComplete && _stateArray[step].AsInt < (int)EEVENTSTATE.complete){
 				_stateArray[step].AsInt = (int)EEVENTSTATE.gift;
 			}
 			break;
@@ -207,7 +207,7 @@ public class eventMgr : MonoBehaviour {
 
 			for(int i=0 ; i<saintLevelCount ; i++){
 				baseValue = saintLevelArray[i]["value"].AsInt;
-				if(baseValue <= value && _stateArray[i].AsInt < 2){
+				if(baseValue <= value && _stateArray[i].AsInt < (int)EEVENTSTATE.complete){
 					_stateArray[i].AsInt = (int)EEVENTSTATE.gift;
 				}
 			}
@@ -217,7 +217,7 @@ public class eventMgr : MonoBehaviour {
 			_stateArray = _subEventStepJs["fellowTakeGrade"]["state"].AsArray;
 			for(int i=0 ; i<fellowTakeGradeCount ; i++){
 				baseValue = fellowTakeGradeArray[i]["value"].AsInt;
-				if(baseValue <= value && _stateArray[i].AsInt < 2){
+				if(baseValue <= value && _stateArray[i].AsInt < (int)EEVENTSTATE.complete){
 					_stateArray[i].AsInt = (int)EEVENTSTATE.gift;
 				}
 			}
@@ -227,7 +227,7 @@ public class eventMgr : MonoBehaviour {
 			_stateArray = _subEventStepJs["relic"]["state"].AsArray;
 			for(int i=0 ; i<relicCount ; i++){
 				baseValue = relicArray[i]["value"].AsInt;
-				if(baseValue <= value && _stateArray[i].AsInt < 2){
+				if(baseValue <= value && _stateArray[i].AsInt < (int)EEVENTSTATE.complete){
 					_stateArray[i].AsInt = (int)EEVENTSTATE.gift;
 				}
 			}
@@ -237,7 +237,7 @@ public class eventMgr : MonoBehaviour {
 			_stateArray = _subEventStepJs["cfView"]["state"].AsArray;
 			for(int i=0 ; i<cfViewCount ; i++){
 				baseValue = cfViewArray[i]["value"].AsInt;
-				if(baseValue <= value && _stateArray[i].AsInt < 2){
+				if(baseValue <= value && _stateArray[i].AsInt < (int)EEVENTSTATE.complete){
 					_stateArray[i].AsInt = (int)EEVENTSTATE.gift;
 				}
 			}
