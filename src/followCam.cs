@@ -16,9 +16,9 @@ public class followCam : MonoBehaviour {
 	//시작했을때 카메라 위치
 	private Vector3 startPos;
 	
-	private GameObject targetTr = null;
+	private GameObject targetObj = null;
 	private GameObject _dieTargetObj = null;
-	private characterCtrl _characterType;
+	private characterCtrl _targetCtrl;
 
 	void Awake () {
 		instance = this;
@@ -36,8 +36,8 @@ public class followCam : MonoBehaviour {
 	public void setStoneDefencePos(Vector3 pos){
 		camTransform.localPosition = pos;
 
-		if (targetTr != null) {
-			targetTr.transform.localPosition = pos;
+		if (targetObj != null) {
+			targetObj.transform.localPosition = pos;
 		}
 
 		StopCoroutine("startCameraMoving");
@@ -107,22 +107,22 @@ public class followCam : MonoBehaviour {
 		
 		// Only an empty target takes the player pick here. The monster pool is a fallback when no
 		// player matches.
-		if (targetTr == null) {
-			targetTr = obj;
+		if (targetObj == null) {
+			targetObj = obj;
 		} 		
 		if (obj == null) {
 			obj = gameMgr.instance.monsterPool.Find(camFllowTarget); //쫒을 타겟 체크 
 		}
 		if (obj != null) {
-			_characterType = obj.GetComponent <characterCtrl>();
+			_targetCtrl = obj.GetComponent <characterCtrl>();
 		}
 		
 		
 		// An unchanged target does not restart the slide.
-		if (targetTr == obj) {
+		if (targetObj == obj) {
 			return;
 		}
-		targetTr = obj;
+		targetObj = obj;
 		
 		// The slide starts from where the camera is now.
 		xPosition = transform.localPosition.x;			
@@ -132,7 +132,7 @@ public class followCam : MonoBehaviour {
 	private float xPosition = 0;
 
 	void LateUpdate() {
-		if ( targetTr != null && !_moveCamera && _targetChange) {
+		if ( targetObj != null && !_moveCamera && _targetChange) {
 			_targetChange = false;
 			_moveCamera = true;
 			
@@ -143,13 +143,13 @@ public class followCam : MonoBehaviour {
 		
 		// Following is paused while shaking, so the two never write the position in the same
 		// frame.
-		if (camTransform != null && targetTr != null && shake <= 0) {
+		if (camTransform != null && targetObj != null && shake <= 0) {
 			//fellow, player 인 경우
 			//boss, enemy 인경우 등등.
 			float _addX;
 			float tempOffsetX = -70;
-			if(_characterType){
-				switch (_characterType._cType) {
+			if(_targetCtrl){
+				switch (_targetCtrl._cType) {
 				case characterCtrl.ECHARACTERTYPE.player:
 				case characterCtrl.ECHARACTERTYPE.fellow:
 				case characterCtrl.ECHARACTERTYPE.playerPotal:
@@ -166,7 +166,7 @@ public class followCam : MonoBehaviour {
 			// During a slide or the former move, the camera uses xPosition instead of target x
 			// plus the offset.
 			if (!_moveCamera && !_formerStart) {
-				_addX = targetTr.transform.localPosition.x + tempOffsetX;	
+				_addX = targetObj.transform.localPosition.x + tempOffsetX;	
 			}
 			else {
 				_addX = xPosition;
@@ -185,9 +185,9 @@ public class followCam : MonoBehaviour {
 		while(true) {
 			// Moves 15 units every 0.01 seconds and stops once within 70 of the target.
 			yield return new WaitForSeconds(.01f);
-			if(targetTr) {
+			if(targetObj) {
 
-				float targetPositionX = targetTr.transform.localPosition.x;
+				float targetPositionX = targetObj.transform.localPosition.x;
 
 				if (targetPositionX > xPosition) {
 					xPosition += moveSpeed;
@@ -228,8 +228,8 @@ public class followCam : MonoBehaviour {
 		while(true) {
 			yield return new WaitForSeconds(.01f / gameMgr.instance.gameSpeed);
 
-			// xPosition only advances while targetTr is set. It ends at character x + 70.
-			if(targetTr) {
+			// xPosition only advances while targetObj is set. It ends at character x + 70.
+			if(targetObj) {
 					if (targetPositionX > xPosition) {
 						xPosition += moveSpeed;
 						if (targetPositionX <= xPosition) {
