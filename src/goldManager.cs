@@ -208,20 +208,20 @@ public class goldManager : MonoBehaviour {
 	public string goldPlus(string gold)
 	{
 		
-		string stringNum = Regex.Replace (gold, "[0-9|.| ]", string.Empty);
-		string numNum = Regex.Replace (gold, "[A-Z|.| ]", string.Empty);
+		string unitStr = Regex.Replace (gold, "[0-9|.| ]", string.Empty);
+		string numStr = Regex.Replace (gold, "[A-Z|.| ]", string.Empty);
 		
 		string getPoint = Regex.Replace (gold, "[0-9|A-Z| ]", string.Empty);
 		if (getPoint.Length == 0)
-			numNum += "0";
+			numStr += "0";
 		
-		int findUnitIndex = getSearchIndex (stringNum); 
+		int findUnitIndex = getSearchIndex (unitStr); 
 		
-		int unitSubStrIndex = 0;
-		int numToDouble = 0;
+		int groupValue = 0;
+		int amount = 0;
 		if (findUnitIndex == 0) {
-			unitSubStrIndex = goldList [findUnitIndex] * 1000;
-			numToDouble = int.Parse (numNum) * 100;
+			groupValue = goldList [findUnitIndex] * 1000;
+			amount = int.Parse (numStr) * 100;
 			
 		} else {
 
@@ -234,21 +234,21 @@ public class goldManager : MonoBehaviour {
 				}
 			}
 			
-			unitSubStrIndex = goldList[findUnitIndex] * 1000 + goldList[findUnitIndex - 1];
-			numToDouble = int.Parse (numNum) * 100;
+			groupValue = goldList[findUnitIndex] * 1000 + goldList[findUnitIndex - 1];
+			amount = int.Parse (numStr) * 100;
 		} 
 		
 		// Example: [500, 999] plus "1B" gives 999500 + 1000 = 1,000,500. The carry adds group 2 =
 		// 1, and the list becomes [500, 0, 1].
-		int resultNum = unitSubStrIndex + numToDouble;		
+		int resultNum = groupValue + amount;		
 		goldplusCheck (resultNum, findUnitIndex);
 						
-		int preIndex = resultNum / 1000 % 1000; //index
-		int score = resultNum % 1000; //score 
+		int upperGroup = resultNum / 1000 % 1000;
+		int lowerGroup = resultNum % 1000;
 		
-		goldList[findUnitIndex] = preIndex;
+		goldList[findUnitIndex] = upperGroup;
 		if (findUnitIndex > 0) {
-			goldList [findUnitIndex - 1] = score;
+			goldList [findUnitIndex - 1] = lowerGroup;
 		}
 		
 		string userGStr = getUserGoldStr ();
@@ -307,46 +307,46 @@ public class goldManager : MonoBehaviour {
 	/// </summary>
 	public string goldMinus(string gold)
 	{		
-		string stringNum = Regex.Replace (gold, "[0-9|.]", string.Empty);
-		string numNum = Regex.Replace (gold, "[A-Z|.]", string.Empty);
+		string unitStr = Regex.Replace (gold, "[0-9|.]", string.Empty);
+		string numStr = Regex.Replace (gold, "[A-Z|.]", string.Empty);
 		
 		string getPoint = Regex.Replace (gold, "[0-9|A-Z]", string.Empty);
 		
 		if (getPoint.Length == 0) {
-			numNum += "0";
+			numStr += "0";
 		}
 		
-		int findUnitIndex = getSearchIndex (stringNum);
+		int findUnitIndex = getSearchIndex (unitStr);
 		if ( goldList.Count <= findUnitIndex )
 			return string.Empty;
 		
-		int unitSubStrIndex = 0;
-		int numToDouble = 0;
+		int groupValue = 0;
+		int amount = 0;
 		
 		if (findUnitIndex == 0) {
-			unitSubStrIndex = goldList [findUnitIndex] * 1000;
-			numToDouble = int.Parse (numNum) * 100;
+			groupValue = goldList [findUnitIndex] * 1000;
+			amount = int.Parse (numStr) * 100;
 		} else {
-			unitSubStrIndex = goldList [findUnitIndex] * 1000 + goldList [findUnitIndex - 1];
-			numToDouble = int.Parse (numNum) * 100;
+			groupValue = goldList [findUnitIndex] * 1000 + goldList [findUnitIndex - 1];
+			amount = int.Parse (numStr) * 100;
 		}
 		
 		
-		int resultNum = unitSubStrIndex - numToDouble;
+		int resultNum = groupValue - amount;
 
-		if ( goldMinusCheck ( resultNum, findUnitIndex , numToDouble ) == false )
+		if ( goldMinusCheck ( resultNum, findUnitIndex , amount ) == false )
 			return string.Empty;
 
-		int preIndex = resultNum / 1000 % 1000; //index
-		int score = resultNum % 1000; //score
+		int upperGroup = resultNum / 1000 % 1000;
+		int lowerGroup = resultNum % 1000;
 		
 		// goldMinusCheck has written a borrow's groups from this one up; the group below takes the
 		// result's last three digits, and emptied top groups are dropped.
 		if (resultNum >= 0) {
-			goldList [findUnitIndex] = preIndex;
+			goldList [findUnitIndex] = upperGroup;
 		}
 		if (findUnitIndex > 0) {
-			goldList [findUnitIndex - 1] = (score + 1000) % 1000;
+			goldList [findUnitIndex - 1] = (lowerGroup + 1000) % 1000;
 		}
 		while (goldList.Count > 1 && goldList [goldList.Count - 1] <= 0) {
 			goldList.RemoveAt (goldList.Count - 1);
