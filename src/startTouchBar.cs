@@ -189,9 +189,9 @@ public class startTouchBar : MonoBehaviour {
 	}
 
 	private IEnumerator completeAni() {
-		TrackEntry endTime = thumbAni.state.SetAnimation(0, "efc_02", false);
+		TrackEntry entry = thumbAni.state.SetAnimation(0, "efc_02", false);
 
-		yield return new WaitForSeconds(endTime.endTime);
+		yield return new WaitForSeconds(entry.endTime);
 
 		
 		StartCoroutine (startAni());
@@ -251,14 +251,14 @@ public class startTouchBar : MonoBehaviour {
 		userMapaeJs.AsLong = totalMapae + userMapaeJs.AsLong;
 
 		StartCoroutine (soundStart ());
-		TrackEntry endTime = backgroundAni.state.SetAnimation(0, "destroy_finish", false);
+		TrackEntry entry = backgroundAni.state.SetAnimation(0, "destroy_finish", false);
 
-		shakeCam.instance.setCameraShake(endTime.endTime);
+		shakeCam.instance.setCameraShake(entry.endTime);
 
 		//데이터를 세이브한 후 다음 씬으로 넘긴다.
 		fileMgr.instance.fileSave ();
 
-		yield return new WaitForSeconds(endTime.endTime);
+		yield return new WaitForSeconds(entry.endTime);
 		
 		//하얗게 만들 탭 처리 
 		effect.SetActive (true);
@@ -278,7 +278,7 @@ public class startTouchBar : MonoBehaviour {
 		// Integer Random.Range excludes the maximum: x is 900–1399 and y is -170–429.
 		Vector3 pos = new Vector3 (Random.Range(900,1400), Random.Range(-170,430), 0);
 
-		GameObject _item = loadPrefab (pos);
+		loadPrefab (pos);
 	}
 	
 	private GameObject loadPrefab( Vector3 pos ){
@@ -289,7 +289,7 @@ public class startTouchBar : MonoBehaviour {
 			return null;
 		} 
 		
-		GameObject item = (GameObject) Instantiate(resource, pos, Quaternion.identity);
+		GameObject item = Instantiate(resource, pos, Quaternion.identity);
 		item.transform.parent = GameObject.Find( "/root/UI Root" ).transform;
 		item.transform.localScale = new Vector3 (100, 100, 100);
 		item.transform.localPosition = pos;
@@ -297,8 +297,8 @@ public class startTouchBar : MonoBehaviour {
 		SkeletonAnimation skeletonAni = item.GetComponent<SkeletonAnimation> ();
 		// Picks efc-1 to efc-3. Each stone is destroyed when its animation ends.
 		string sampleAniName = string.Format("efc-{0}", Random.Range(1,4));
-		TrackEntry endTime = skeletonAni.state.SetAnimation(0, sampleAniName, false);
-		Destroy (item, endTime.endTime);
+		TrackEntry entry = skeletonAni.state.SetAnimation(0, sampleAniName, false);
+		Destroy (item, entry.endTime);
 
 		resource = null;
 		
@@ -310,7 +310,7 @@ public class startTouchBar : MonoBehaviour {
 		GameObject resource = (Resources.Load( "prefab/popup/applicationQuitPopup") as GameObject );
 		if (resource == null) { return; }
 		
-		GameObject _item = (GameObject) Instantiate(resource, popupPoision.transform.position, Quaternion.identity);
+		GameObject _item = Instantiate(resource, popupPoision.transform.position, Quaternion.identity);
 		_item.transform.name = resource.name;
 	}
 }
