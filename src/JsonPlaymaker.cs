@@ -260,7 +260,7 @@ public static class JsonPlaymaker
             jsonList[instID] = new JSONClass();
         }
 
-        var json = jsonList[instID] as JSONNode;
+        JSONNode json = jsonList[instID];
 
         var pathes = path.Split('/');
         int count = pathes.Length - 1;
@@ -309,7 +309,7 @@ public static class JsonPlaymaker
             return;
         }
 
-        var json = jsonList[instID] as JSONNode;
+        JSONNode json = jsonList[instID];
 
         var pathes = path.Split('/');
         int count = pathes.Length - 1;
@@ -337,7 +337,7 @@ public static class JsonPlaymaker
             return string.Empty;
         }
 
-        var json = jsonList[instID] as JSONNode;
+        JSONNode json = jsonList[instID];
         var pathes = path.Split('/');
 
         foreach (var jpath in pathes)
@@ -361,7 +361,7 @@ public static class JsonPlaymaker
 
     public static JSONNode GetJson(Fsm instID, string path)
     {
-        return (!jsonList.ContainsKey(instID)) ? null : GetJson((JSONNode)jsonList[instID], path);
+        return (!jsonList.ContainsKey(instID)) ? null : GetJson(jsonList[instID], path);
     }
 
     #endregion

@@ -56,7 +56,7 @@ public class animationMgr : MonoBehaviour {
 			return;
 		}
 
-		GameObject effect = (GameObject)Instantiate(uiEffect, pos, Quaternion.identity);
+		GameObject effect = Instantiate(uiEffect, pos, Quaternion.identity);
 		effect.name = uiEffect.name;
 		effect.transform.parent = transform.parent;
 		SkeletonAnimation ani = effect.GetComponent<SkeletonAnimation>();

@@ -600,7 +600,7 @@ public class characterCtrl : MonoBehaviour {
 		GameObject uiEffect = resourceLoadMgr.instance.uiEffect;
 		if(_buffEffect == null && uiEffect != null)
 		{
-			_buffEffect = (GameObject)Instantiate(uiEffect, effectPos, Quaternion.identity);
+			_buffEffect = Instantiate(uiEffect, effectPos, Quaternion.identity);
 			_buffEffect.name = "buffEffect";
 			_buffEffect.transform.parent = transform;
 			_buffEffect.GetComponent<Spine.Unity.SkeletonAnimation>().state.SetAnimation(0, "buff", true);

@@ -20,7 +20,7 @@ public class inputMgr : MonoBehaviour {
 		touchEffectList = new List<GameObject>(6);
 
 		for ( int i = 0; i < 6; i++ ) {
-			GameObject obj = (GameObject)Instantiate( effectAniObj, new Vector3(0,0,0),Quaternion.identity);
+			GameObject obj = Instantiate( effectAniObj, new Vector3(0,0,0),Quaternion.identity);
 			obj.SetActive(false);
 			touchEffectList.Add (obj);
 		}

@@ -75,7 +75,7 @@ public class resourceLoadMgr : MonoBehaviour {
 
 	GameObject createPoolItem(GameObject prefab)
 	{
-		GameObject item = (GameObject)Instantiate(prefab, Vector3.zero, Quaternion.identity);
+		GameObject item = Instantiate(prefab, Vector3.zero, Quaternion.identity);
 		item.name = prefab.name;
 		item.transform.parent = transform;
 		item.SetActive(false);

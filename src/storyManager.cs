@@ -41,8 +41,7 @@ public class storyManager : MonoBehaviour {
 
 		GameObject resource = Resources.Load("prefab/story/story" + index) as GameObject;
 
-		GameObject popup =
-			(GameObject)GameObject.Instantiate(resource, popupPoision.transform.position, Quaternion.identity);
+		GameObject popup = GameObject.Instantiate(resource, popupPoision.transform.position, Quaternion.identity);
 
 		popup.transform.name = resource.name;
 
