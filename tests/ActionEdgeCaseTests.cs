@@ -3,10 +3,10 @@ using DMSimpleJSON;
 using HutongGames.PlayMaker;
 using Xunit;
 
-/// <summary>Issue 26: the JSON actions on a missing or other-kind node, the descending sort of
+/// <summary>The JSON actions on a missing or other-kind node, the descending sort of
 /// negative values, a failed trait, a deck card the table lacks, and replies after the wait is
 /// over or with no store, each run as the example runs it (data under /DB/t, ' for ").</summary>
-public class Issue26MendTests : GameTest
+public class ActionEdgeCaseTests : GameTest
 {
 	static void Set(string json) { CDTables.instance.SetData("t", JSON.Parse(json.Replace('\'', '"'))); }
 

@@ -6,7 +6,7 @@ using Xunit;
 
 /// <summary>The JSON, variable and object actions, each run as the example runs it. Data goes
 /// under /DB/t, written with ' for "; results are read back with `db`.</summary>
-public class Issue3ActionTests : GameTest
+public class ActionTests : GameTest
 {
 	static void Set(string json) { CDTables.instance.SetData("t", JSON.Parse(json.Replace('\'', '"'))); }
 

@@ -1,9 +1,9 @@
 using UnityEngine;
 using Xunit;
 
-/// <summary>Issue 15: the scripts whose results only `call` shows: the game camera and the batting
+/// <summary>The scripts whose results only `call` shows: the game camera and the batting
 /// box's trait icons.</summary>
-public class Issue15ScriptTests : GameSceneTest
+public class CameraAndTraitIconTests : GameSceneTest
 {
 	[Fact]
 	public void TheCameraSlidesInAtTheFormerStartFollowsTheHeroAndShakes()

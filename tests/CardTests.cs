@@ -4,7 +4,7 @@ using Xunit;
 
 /// <summary>The baseball card layer: the FB2 actions and the card deck as the example runs them
 /// (data under /DB/t, written with ' for "), and the batting box's Play.</summary>
-public class Issue6CardTests : GameTest
+public class CardTests : GameTest
 {
 	static void Set(string json) { CDTables.instance.SetData("t", JSON.Parse(json.Replace('\'', '"'))); }
 

@@ -5,7 +5,7 @@ using UnityEngine;
 using Xunit;
 
 /// <summary>The characters on the battlefield, through the game scene as gameMgr spawns them.</summary>
-public class Issue8CharacterTests : GameTest
+public class CharacterTests : GameTest
 {
 	/// <summary>
 	/// Starts the game scene on a player past the opening story with no quest running (so no

@@ -5,9 +5,9 @@ using DMSimpleJSON;
 using UnityEngine;
 using Xunit;
 
-/// <summary>Issue 10: gameMgr's clocks: the game clock and what it runs, the quest income, the skill
+/// <summary>gameMgr's clocks: the game clock and what it runs, the quest income, the skill
 /// cooldowns, the costume and rebirth events' days and the low-battery quit (gameMgr.10, gameMgr.11).</summary>
-public class Issue10ClockTests : GameSceneTest, System.IDisposable
+public class ClockTests : GameSceneTest, System.IDisposable
 {
 	/// <summary>The event manager outlives the scene: the event day set here is not left to others.</summary>
 	public void Dispose() { eventMgr.instance.eventStep1Day = 0; }

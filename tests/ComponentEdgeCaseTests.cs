@@ -4,9 +4,9 @@ using Spine.Unity;
 using UnityEngine;
 using Xunit;
 
-/// <summary>Issue 27: the costume skins on a skeleton in its default skin, a whole-number skill,
+/// <summary>The costume skins on a skeleton in its default skin, a whole-number skill,
 /// the event's saint level and stored step 1, and gold taken in a unit above the highest held.</summary>
-public class Issue27MendTests : GameSceneTest
+public class ComponentEdgeCaseTests : GameSceneTest
 {
 	[Fact]
 	public void ACostumeWakesOnASkeletonStillInItsDefaultSkin()

@@ -5,7 +5,7 @@ using Xunit;
 using pay = globalGameData.payType;
 
 /// <summary>gameMgr.9: currencies granted and spent with their log, the fever gauge, costumes and the smuggler shop.</summary>
-public class Issue10CurrencyTests : GameSceneTest
+public class CurrencyTests : GameSceneTest
 {
 	const string info = "/root/UI Root/uiCamera/main/ui/userInfo/";
 

@@ -5,7 +5,7 @@ using DMSimpleJSON;
 using UnityEngine;
 using Xunit;
 
-/// <summary>Issue 5: the device, network and gif actions against the local stand-ins.</summary>
+/// <summary>The device, network and gif actions against the local stand-ins.</summary>
 public class DeviceNetworkActionTests : GameTest
 {
 	static int ServerPort() { return new Uri(Services.server.url).Port; }

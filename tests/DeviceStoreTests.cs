@@ -4,9 +4,9 @@ using DMSimpleJSON;
 using UnityEngine;
 using Xunit;
 
-/// <summary>Issue 15: what the device and the store report at the start: a purchase left waiting
+/// <summary>What the device and the store report at the start: a purchase left waiting
 /// (IAP_WAITING) and a low battery (BATTERY_LEVEL).</summary>
-public class Issue15DeviceStoreTests : GameSceneTest
+public class DeviceStoreTests : GameSceneTest
 {
 	[Fact]
 	public void AWaitingPurchaseTheStoreReportsIsAnsweredAtTheStartAndGrantedOnlyPaid()

@@ -3,9 +3,9 @@ using DMSimpleJSON;
 using UnityEngine;
 using Xunit;
 
-/// <summary>Issue 15: gameMgr's jobs that take several arguments, return values, or branch on the
+/// <summary>gameMgr's jobs that take several arguments, return values, or branch on the
 /// dungeon state, played in the game scene.</summary>
-public class Issue15GameMgrTests : GameSceneTest
+public class GameMgrJobTests : GameSceneTest
 {
 	[Fact]
 	public void TheSaintsFirstSummonComesAtFullHpAndInTheSaintDungeonAtItsSizeWithNoWarning()

@@ -2,9 +2,9 @@ using DMSimpleJSON;
 using UnityEngine;
 using Xunit;
 
-/// <summary>Issue 28: the connect reward's cool time, the fever's top step, the one-store start, the
+/// <summary>The connect reward's cool time, the fever's top step, the one-store start, the
 /// drifting saint's hp and the relic awards and drops, each through the path the game takes.</summary>
-public class Issue28MendTests : GameSceneTest
+public class GameRuleTests : GameSceneTest
 {
 	[Fact]
 	public void TheConnectRewardIsNotPaidAgainWhileItCoolsDown()

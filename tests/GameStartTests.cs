@@ -3,7 +3,7 @@ using UnityEngine;
 using Xunit;
 
 /// <summary>The game scene's start, the connect-reward buy and the event steps' refreshes.</summary>
-public class Issue10StartTests : GameTest
+public class GameStartTests : GameTest
 {
 	const string ui = "/root/UI Root/uiCamera/main/ui/";
 

@@ -2,9 +2,9 @@ using DMSimpleJSON;
 using UnityEngine;
 using Xunit;
 
-/// <summary>Issue 14: the hero's level, the relic cap, the event countdown, the exp-bar label and the
+/// <summary>The hero's level, the relic cap, the event countdown, the exp-bar label and the
 /// equip table, each through the path the game takes.</summary>
-public class Issue14MendTests : GameSceneTest, System.IDisposable
+public class LevelAndLabelTests : GameSceneTest, System.IDisposable
 {
 	public void Dispose() { eventMgr.instance.eventStep1Day = 0; }
 

@@ -6,8 +6,8 @@ using Mad;
 using UnityEngine;
 using Xunit;
 
-/// <summary>Issue 9: the managers, popups and the services behind them, through the game scene.</summary>
-public class Issue9ManagerTests : GameTest
+/// <summary>The managers, popups and the services behind them, through the game scene.</summary>
+public class ManagerTests : GameTest
 {
 	static GameObject Live(string path) { return EngineLoop.Find(path, false); }
 

@@ -4,7 +4,7 @@ using UnityEngine;
 using Xunit;
 
 /// <summary>The NGUI, asset and scene-object actions, each run as the example runs it.</summary>
-public class Issue4NguiAssetActionTests : GameTest
+public class NguiAssetActionTests : GameTest
 {
 	static GameObject At(string path) { return GameObject.Find(path); }
 

@@ -2,7 +2,7 @@ using UnityEngine;
 using Xunit;
 
 /// <summary>The big numbers: numUnitAlphabet, goldManager's groups, and DMTime.</summary>
-public class Issue7NumberTests : GameTest
+public class NumberTests : GameTest
 {
 	static numUnitAlphabet N(string s) { return new numUnitAlphabet(s); }
 
@@ -62,7 +62,7 @@ public class Issue7NumberTests : GameTest
 		Assert.Equal("1.2C", gold.getUserGoldStr());
 		Assert.Equal("567.0A", Gold("567").getUserGoldStr());
 		Assert.Equal("0", Gold("").getDBSaveGold());
-		// Group 26 is "AA", no longer a second "A".
+		// Group 26 is "AA", not a second "A".
 		Assert.Equal("1.0AA", Gold("1" + new string('0', 78)).getUserGoldStr());
 		// [500, 999] plus "1B" gives [500, 0, 1]; "2B" and "2.0B" add the same.
 		Assert.Equal("1.0C", Gold("999500").goldPlus("1B"));

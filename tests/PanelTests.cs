@@ -3,9 +3,9 @@ using DMSimpleJSON;
 using UnityEngine;
 using Xunit;
 
-/// <summary>Issue 10: the costume, dungeon, fellow-shop and achievement panels gameMgr fills
+/// <summary>The costume, dungeon, fellow-shop and achievement panels gameMgr fills
 /// (gameMgr.10, gameMgr_cs).</summary>
-public class Issue10PanelTests : GameSceneTest, System.IDisposable
+public class PanelTests : GameSceneTest, System.IDisposable
 {
 	/// <summary>The event manager outlives the scene: the event day set here is not left to others.</summary>
 	public void Dispose() { eventMgr.instance.eventStep1Day = 0; }

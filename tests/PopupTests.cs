@@ -4,8 +4,8 @@ using DMSimpleJSON;
 using UnityEngine;
 using Xunit;
 
-/// <summary>Issue 10: gameMgr's popups, models and messages (gameMgrFunction, gameMgr.10, gameMgr.12).</summary>
-public class Issue10PopupTests : GameSceneTest, System.IDisposable
+/// <summary>gameMgr's popups, models and messages (gameMgrFunction, gameMgr.10, gameMgr.12).</summary>
+public class PopupTests : GameSceneTest, System.IDisposable
 {
 	/// <summary>The event manager outlives the scene: the event day set here is not left to others.</summary>
 	public void Dispose() { eventMgr.instance.eventStep1Day = 0; }

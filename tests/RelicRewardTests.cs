@@ -3,7 +3,7 @@ using UnityEngine;
 using Xunit;
 
 /// <summary>gameMgr.8: relics awarded, drawn and listed, the reward pages and the popups it loads.</summary>
-public class Issue10RelicRewardTests : GameSceneTest
+public class RelicRewardTests : GameSceneTest
 {
 	const string panel = "/root/UI Root/uiCamera/main/ui/relicPanel/relicScorll/";
 

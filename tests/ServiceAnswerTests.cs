@@ -4,9 +4,9 @@ using Mad;
 using UnityEngine;
 using Xunit;
 
-/// <summary>Issue 18: the social sample's send buttons, a waiting fixedCharge purchase and the mailed
+/// <summary>The social sample's send buttons, a waiting fixedCharge purchase and the mailed
 /// speed reset, each through the path the game takes.</summary>
-public class Issue18MendTests : GameSceneTest
+public class ServiceAnswerTests : GameSceneTest
 {
 	[Fact]
 	public void TheSocialSamplesSendButtonsWorkAgainOnceAnswered()

@@ -3,9 +3,9 @@ using DMSimpleJSON;
 using UnityEngine;
 using Xunit;
 
-/// <summary>Issue 10, gameMgr.cs, .2 and .3: the session's start, its one-off repairs, the timers,
+/// <summary>gameMgr.cs, .2 and .3: the session's start, its one-off repairs, the timers,
 /// the connect reward, the shop rows, the fellows and the dungeons, through the game scene.</summary>
-public class Issue10SessionTests : GameSceneTest
+public class SessionTests : GameSceneTest
 {
 	const string shop = "/root/UI Root/uiCamera/main/ui/shopPanel/shopScroll/";
 

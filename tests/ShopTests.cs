@@ -4,9 +4,9 @@ using DMSimpleJSON;
 using UnityEngine;
 using Xunit;
 
-/// <summary>Issue 10: the store's buy buttons and their grants, the pending purchases, the fixed
+/// <summary>The store's buy buttons and their grants, the pending purchases, the fixed
 /// charge and the auto-play upgrade (gameMgr.11, gameMgr.12).</summary>
-public class Issue10ShopTests : GameSceneTest
+public class ShopTests : GameSceneTest
 {
 	static readonly string[] buttons = { "cashIAPBtn1", "cashIAPBtn2", "cashIAPBtn3", "cashIAPBtn4", "IAPgameSpeedBtn", "IAPgameSpeedExtendBtn",
 		"IAPcfRewardBtn", "IAPcharacterPackage1Btn", "IAPcharacterPackage2Btn", "IAPcharacterPackage3Btn", "IAPmileagePackageBtn",

@@ -6,7 +6,7 @@ using Xunit;
 
 /// <summary>The speed and auto timers of gameMgr.5 and the user data and HUD of gameMgr.6, in the
 /// game scene.</summary>
-public class Issue10SpeedHudTests : GameSceneTest, IDisposable
+public class SpeedHudTests : GameSceneTest, IDisposable
 {
 	const string ui = "/root/UI Root/uiCamera/main/ui/";
 

@@ -5,7 +5,7 @@ using UnityEngine;
 using Xunit;
 
 /// <summary>The stage flow and the spawns of gameMgr.4 and gameMgr.5, played in the game scene.</summary>
-public class Issue10StageTests : GameSceneTest
+public class StageTests : GameSceneTest
 {
 	const string top = "/root/UI Root/uiCamera/main/topUi/";
 

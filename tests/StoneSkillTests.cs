@@ -3,7 +3,7 @@ using UnityEngine;
 using Xunit;
 
 /// <summary>gameMgr.7: stone defence (grid, taps, summons, upgrades), the fellow card and the skill buttons.</summary>
-public class Issue10StoneSkillTests : GameSceneTest
+public class StoneSkillTests : GameSceneTest
 {
 	const string grid = "stoneDefenceManagerPopup/panel/stoneComponet/";
 	const string bars = "stoneDefenceManagerPopup/panel/stoneUpgrade/stoneUpgradeScroll/";

@@ -7,7 +7,7 @@ using UnityEngine;
 using Xunit;
 
 /// <summary>The texts, the shipped tables, the save, and the small managers over them.</summary>
-public class Issue7TableTests : GameTest
+public class TableTests : GameTest
 {
 	[Fact]
 	public void StringMgrReadsTheCurrentLanguage()

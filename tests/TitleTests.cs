@@ -7,7 +7,7 @@ using UnityEngine.SceneManagement;
 using Xunit;
 
 /// <summary>The start as a player meets it: the title's touch intro, the loading start, the back key.</summary>
-public class Issue11TitleTests : GameTest, IDisposable
+public class TitleTests : GameTest, IDisposable
 {
 	const string root = "/root/UI Root";
 

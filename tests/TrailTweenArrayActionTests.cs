@@ -1,9 +1,9 @@
 using UnityEngine;
 using Xunit;
 
-/// <summary>Issue 25: the trail, tween and object-array actions finish on a missing target, trail or
+/// <summary>The trail, tween and object-array actions finish on a missing target, trail or
 /// title, the array's first row keeps its start column, and a segment slider fills without its max widget.</summary>
-public class Issue25MendTests : GameTest
+public class TrailTweenArrayActionTests : GameTest
 {
 	static GameObject At(string path) { return GameObject.Find(path); }
 
