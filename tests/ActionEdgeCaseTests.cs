@@ -20,7 +20,7 @@ public class ActionEdgeCaseTests : GameTest
 	[InlineData(null, "action JsGetVector3 jsValue=/DB/none storeJs=/DB/o", "o", "null")]
 	[InlineData(null, "action JsGetKey jsValue=/DB/none storeJs=/DB/o", "o", "null")]
 	[InlineData("{'a':{'T':-3},'b':{'T':2},'c':{'T':7}}", "action JsSort nodeJs=/DB/t sort=descending", "t", "{'c':{'T':'7'},'b':{'T':'2'},'a':{'T':'-3'}}")]
-	[InlineData("[{'id':'zz','lv':0,'count':1}]", "action NguiCharacterDeck gameObject=/i26deck jsUserCharacterList=/DB/t", "characters/zz", "null")]
+	[InlineData("[{'id':'zz','lv':0,'count':1}]", "action NguiCharacterDeck gameObject=/missingdeck jsUserCharacterList=/DB/t", "characters/zz", "null")]
 	public void Actions_finish_on_missing_or_other_kind_nodes(string data, string line, string path, string expected)
 	{
 		if (data != null) Set(data);

@@ -149,46 +149,46 @@ public class ActionTests : GameTest
 	[Fact]
 	public void Object_actions_find_name_move_and_switch_objects()
 	{
-		var root = new GameObject("i3root");
+		var root = new GameObject("actroot");
 		var arm = new GameObject("arm");
 		arm.transform.SetParent(root.transform);
 		var hand = new GameObject("hand");
 		hand.transform.SetParent(arm.transform);
 		hand.SetActive(false);
-		Assert.Contains("storeResult = hand", Run("action FindChild gameObject=/i3root childName=arm/hand storeResult=x"));
-		Assert.Contains("storeResult = None", Run("action FindChild gameObject=/i3root childName=hand storeResult=x"));
-		Assert.Contains("storeResult = hand", Run("action JsFindChild gameObject=/i3root childNameJs=hand hardFind=true storeResult=x"));
+		Assert.Contains("storeResult = hand", Run("action FindChild gameObject=/actroot childName=arm/hand storeResult=x"));
+		Assert.Contains("storeResult = None", Run("action FindChild gameObject=/actroot childName=hand storeResult=x"));
+		Assert.Contains("storeResult = hand", Run("action JsFindChild gameObject=/actroot childNameJs=hand hardFind=true storeResult=x"));
 
-		Run("action JsGetObjectChildNames gameObject=/i3root/arm storeJs=/DB/o");
+		Run("action JsGetObjectChildNames gameObject=/actroot/arm storeJs=/DB/o");
 		Assert.Equal("[]", Db("o"));
-		Run("action JsGetObjectChildNames gameObject=/i3root/arm includeActiveObject=false storeJs=/DB/o");
+		Run("action JsGetObjectChildNames gameObject=/actroot/arm includeActiveObject=false storeJs=/DB/o");
 		Assert.Equal("['hand']", Db("o"));
 		Set("{'arm':1}");
-		Assert.Contains("events [eq]", Run("action JsCompareObjectChildren jsParent=/DB/t goParent=/i3root equal=eq notEqual=ne"));
+		Assert.Contains("events [eq]", Run("action JsCompareObjectChildren jsParent=/DB/t goParent=/actroot equal=eq notEqual=ne"));
 
-		Run("action JsActivateGameObject gameObject=/i3root/arm/hand jsActivate=true");
+		Run("action JsActivateGameObject gameObject=/actroot/arm/hand jsActivate=true");
 		Assert.True(hand.activeSelf);
 		arm.transform.localPosition = new Vector3(1, 2, 3);
-		Run("action JsGetPosition gameObject=/i3root/arm storeJs=/DB/o");
+		Run("action JsGetPosition gameObject=/actroot/arm storeJs=/DB/o");
 		Assert.Equal("{'x':'1','y':'2','z':'3'}", Db("o"));
-		Run("action JsGetObjectName gameObject=/i3root/arm storeJs=/DB/o");
+		Run("action JsGetObjectName gameObject=/actroot/arm storeJs=/DB/o");
 		Assert.Equal("arm", Db("o"));
-		Run("action JsSetObjectName gameObject=/i3root/arm storeJs=leg");
+		Run("action JsSetObjectName gameObject=/actroot/arm storeJs=leg");
 		Assert.Equal("leg", arm.name);
 
-		var col = new GameObject("i3col").AddComponent<Collider>();
-		Run("action JsColliderSetEnable collider=/i3col jsValue=false");
+		var col = new GameObject("actcol").AddComponent<Collider>();
+		Run("action JsColliderSetEnable collider=/actcol jsValue=false");
 		Assert.False(col.enabled);
 	}
 
 	[Fact]
 	public void JsSendMessage_passes_the_node_and_FindScene_an_empty_one_for_a_missing_key()
 	{
-		var r = new GameObject("i3recv").AddComponent<Receiver>();
+		var r = new GameObject("actrecv").AddComponent<Receiver>();
 		Set("{'a':1}");
-		Run("action JsSendMessage gameObject=/i3recv jsFunctionCall=OnJs jsValue=/DB/t");
+		Run("action JsSendMessage gameObject=/actrecv jsFunctionCall=OnJs jsValue=/DB/t");
 		Assert.Equal("1", r.got["a"].Value);
-		Run("action JsSendMessageFindScene gameObject=i3recv functionCall=OnJs jsValue=/DB/none");
+		Run("action JsSendMessageFindScene gameObject=actrecv functionCall=OnJs jsValue=/DB/none");
 		Assert.Equal("{}", r.got.ToString());
 	}
 
@@ -200,7 +200,7 @@ public class ActionTests : GameTest
 		Assert.Contains("floatVariable = 2.5", Run("action FloatAbs floatVariable=-2.5"));
 		Assert.Contains("intVariable = 6", Run("action IntAdd intVariable=1 add=5"));
 
-		var fsm = new Fsm(new GameObject("i3fsm")) { PreviousActiveState = new FsmState("Menu") };
+		var fsm = new Fsm(new GameObject("actfsm")) { PreviousActiveState = new FsmState("Menu") };
 		new GotoPreviousState { Fsm = fsm }.OnEnter();
 		Assert.Equal("Menu", fsm.ActiveStateName);
 
@@ -208,11 +208,11 @@ public class ActionTests : GameTest
 		new JsClear { Fsm = fsm }.OnEnter();
 		Assert.Equal("", JsonPlaymaker.GetStringFromKey("/JS/a", fsm));
 
-		var from = new GameObject("i3from").AddComponent<PlayMakerFSM>();
-		var to = new GameObject("i3to").AddComponent<PlayMakerFSM>();
+		var from = new GameObject("actfrom").AddComponent<PlayMakerFSM>();
+		var to = new GameObject("actto").AddComponent<PlayMakerFSM>();
 		from.FsmVariables.Add(new FsmGameObject("a") { Value = from.gameObject });
 		to.FsmVariables.Add(new FsmGameObject("b"));
-		Run("action Fsm2FsmGameObject fromGameObject=/i3from fromVariableName=a toGameObject=/i3to toVariableName=b");
+		Run("action Fsm2FsmGameObject fromGameObject=/actfrom fromVariableName=a toGameObject=/actto toVariableName=b");
 		Assert.Equal(from.gameObject, to.FsmVariables.FindFsmGameObject("b").Value);
 	}
 }

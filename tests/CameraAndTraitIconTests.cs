@@ -52,10 +52,10 @@ public class CameraAndTraitIconTests : GameSceneTest
 	public void PlayDimsPassiveTraitIconsAtOnceAndTheOthersAfterItsWait()
 	{
 		Run("action FB2_MakePlayAthlete userJs=/DB/user storeAthleteJs=/DB/play/user/athlete");
-		Run("add /i15box Play");
-		Run("send /i15box Init /DB/play/user");
-		Run("send /i15box SetUIObject /i15traits");
-		var play = GameObject.Find("/i15box").GetComponent<Play>();
+		Run("add /iconbox Play");
+		Run("send /iconbox Init /DB/play/user");
+		Run("send /iconbox SetUIObject /icontraits");
+		var play = GameObject.Find("/iconbox").GetComponent<Play>();
 		// At the game's start power and revive are passive, eye is not.
 		play.DefaultTraitColor("WhenGameStart");
 		Assert.Equal(new[] { 0.4f, 1f, 0.4f }, new[] { Alpha("power"), Alpha("eye"), Alpha("revive") });
@@ -67,5 +67,5 @@ public class CameraAndTraitIconTests : GameSceneTest
 		Assert.Equal(0.4f, Alpha("eye"));
 	}
 
-	static float Alpha(string trait) { return GameObject.Find("/i15traits/" + trait + "/icon").GetComponent<UITexture>().color.a; }
+	static float Alpha(string trait) { return GameObject.Find("/icontraits/" + trait + "/icon").GetComponent<UITexture>().color.a; }
 }

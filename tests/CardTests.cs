@@ -40,32 +40,32 @@ public class CardTests : GameTest
 	[Fact]
 	public void AddBallOrder_shifts_the_marks_and_puts_the_first_at_the_ball()
 	{
-		for (int i = 0; i < 3; i++) At("/i6row/" + i).transform.localPosition = new Vector3(i * 10, 0, 5);
-		At("/i6ball").transform.position = new Vector3(7, 8, 9);
-		Assert.Contains("markCount = 2", Run("action FB2_AddBallOrder gameObject=/i6row ballTarget=/i6ball markCount=1 maxCount=3"));
-		Assert.Equal(new Vector3(0, 0, 5), At("/i6row/1").transform.localPosition);
-		Assert.Equal(new Vector3(7, 8, 5), At("/i6row/0").transform.position);
-		Assert.Equal("2", At("/i6row/0").GetComponent<Renderer>().material.mainTexture.name);
-		Assert.Equal("1", At("/i6row/1").GetComponent<Renderer>().material.mainTexture.name);
+		for (int i = 0; i < 3; i++) At("/cardrow/" + i).transform.localPosition = new Vector3(i * 10, 0, 5);
+		At("/cardball").transform.position = new Vector3(7, 8, 9);
+		Assert.Contains("markCount = 2", Run("action FB2_AddBallOrder gameObject=/cardrow ballTarget=/cardball markCount=1 maxCount=3"));
+		Assert.Equal(new Vector3(0, 0, 5), At("/cardrow/1").transform.localPosition);
+		Assert.Equal(new Vector3(7, 8, 5), At("/cardrow/0").transform.position);
+		Assert.Equal("2", At("/cardrow/0").GetComponent<Renderer>().material.mainTexture.name);
+		Assert.Equal("1", At("/cardrow/1").GetComponent<Renderer>().material.mainTexture.name);
 	}
 
 	[Fact]
 	public void RefreshJsonKey_keeps_the_keys_of_the_children_in_their_order()
 	{
-		At("/i6keys/b");
-		At("/i6keys/a");
+		At("/cardkeys/b");
+		At("/cardkeys/a");
 		Set("{'a':1,'b':2,'c':3}");
-		Run("action FB2_RefreshJsonKey gameObject=/i6keys nodeJs=/DB/t");
+		Run("action FB2_RefreshJsonKey gameObject=/cardkeys nodeJs=/DB/t");
 		Assert.Equal("{'b':'2','a':'1'}", Db("t"));
 	}
 
 	[Fact]
 	public void MakeDicObject_builds_the_groups_and_lines_of_the_card_dictionary()
 	{
-		At("/i6dic/line/0/name");
-		Run("action FB2_MakeDicObject partition=/i6dic/partition line=/i6dic/line parent=/i6dic/list storeTotalCardJs=/DB/o/total storeGetCardJs=/DB/o/get storeCompleteJs=/DB/o/complete storeGetCompleteJs=/DB/o/claimed storeLineJs=/DB/o/lines storeTotalHeight=0");
+		At("/carddic/line/0/name");
+		Run("action FB2_MakeDicObject partition=/carddic/partition line=/carddic/line parent=/carddic/list storeTotalCardJs=/DB/o/total storeGetCardJs=/DB/o/get storeCompleteJs=/DB/o/complete storeGetCompleteJs=/DB/o/claimed storeLineJs=/DB/o/lines storeTotalHeight=0");
 		Assert.Equal("{'total':'5','get':'3','complete':'1','claimed':'0','lines':'2'}", Db("o"));
-		Transform list = At("/i6dic/list").transform;
+		Transform list = At("/carddic/list").transform;
 		Assert.Equal("Pitchers", list.GetChild(0).Find("name").GetComponent<UILabel>().text);
 		Transform line0 = list.GetChild(1), line1 = list.GetChild(2);
 		Assert.Equal("Kim", line0.Find("h00/name").GetComponent<UILabel>().text);
@@ -74,7 +74,7 @@ public class CardTests : GameTest
 		Assert.False(line1.Find("h02/off").gameObject.activeSelf);
 		Assert.True(line1.Find("h03/off").gameObject.activeSelf);
 		Assert.Equal("300", line1.Find("reward/reward_label").GetComponent<UILabel>().text);
-		Assert.False(At("/i6dic/line").activeSelf);
+		Assert.False(At("/carddic/line").activeSelf);
 	}
 
 	[Fact]
@@ -115,16 +115,16 @@ public class CardTests : GameTest
 	[Fact]
 	public void CharacterDeck_builds_the_rows_and_hides_the_line_up()
 	{
-		At("/i6deck/0/lv");
-		At("/i6deck/1/lv");
-		Run("action NguiCharacterDeck gameObject=/i6deck");
+		At("/carddeck/0/lv");
+		At("/carddeck/1/lv");
+		Run("action NguiCharacterDeck gameObject=/carddeck");
 		Assert.Equal("0,3,1,4,2", Keys("userAllCardList"));
 		Assert.Equal("12 / 5", Db("userAllCardList/1/count"));
 		Assert.Equal("True", Db("userAllCardList/4/lineUp"));
-		Assert.False(At("/i6deck/0").activeSelf);
-		Assert.True(At("/i6deck/3").activeSelf);
-		Assert.Equal("1", At("/i6deck/1/lv").GetComponent<UILabel>().text);
-		Assert.Equal("", At("/i6deck/0/lv").GetComponent<UILabel>().text);
+		Assert.False(At("/carddeck/0").activeSelf);
+		Assert.True(At("/carddeck/3").activeSelf);
+		Assert.Equal("1", At("/carddeck/1/lv").GetComponent<UILabel>().text);
+		Assert.Equal("", At("/carddeck/0/lv").GetComponent<UILabel>().text);
 	}
 
 	static string Keys(string path)
@@ -137,14 +137,14 @@ public class CardTests : GameTest
 	[Fact]
 	public void Play_reads_stats_values_and_skills_from_the_play_json()
 	{
-		CDTables.instance.SetData("play/i6", JSON.Parse(("{'user':{'isUser':true,'isHitter':true},'opponent':{'card':{'grade':5}},"
+		CDTables.instance.SetData("play/card", JSON.Parse(("{'user':{'isUser':true,'isHitter':true},'opponent':{'card':{'grade':5}},"
 			+ "'athlete':{'card':{'grade':3,'stat':[100,80,60,90]},'bat':{'stat':[20,10,5,0]},'keep':{'mult':{'power':0.15},'add':{}},'skills':{'s1':'60','s2':'0.5'}}}").Replace('\'', '"')));
-		Assert.Equal("added Play to i6box", Run("add /i6box Play"));
-		Run("send /i6box Init /DB/play/i6");
-		Play play = At("/i6box").GetComponent<Play>();
+		Assert.Equal("added Play to cardbox", Run("add /cardbox Play"));
+		Run("send /cardbox Init /DB/play/card");
+		Play play = At("/cardbox").GetComponent<Play>();
 		Assert.Same(play, Play.user);
 		Assert.Same(play, Play.hitter);
-		Assert.Equal("2", Db("play/i6/athlete/cha/grade"));
+		Assert.Equal("2", Db("play/card/athlete/cha/grade"));
 		Assert.Equal(2, play.skillTexList.Count);
 		Trait.ApplyAbility(play.playJs.AsObject, JSON.Parse("[['athlete/mult/power','+',0.1],['athlete/add/power','+',5]]".Replace('\'', '"')).AsArray);
 		Assert.Equal(155, play.GetStat(Play.eStat.power));

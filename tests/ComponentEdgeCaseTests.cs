@@ -11,7 +11,7 @@ public class ComponentEdgeCaseTests : GameSceneTest
 	[Fact]
 	public void ACostumeWakesOnASkeletonStillInItsDefaultSkin()
 	{
-		var hero = new GameObject("i27hero");
+		var hero = new GameObject("edgehero");
 		hero.SetActive(false);
 		Skeleton skeleton = hero.AddComponent<SkeletonAnimation>().skeleton;
 		skeleton.slots.Add(new Slot(new SlotData("weapon")));
@@ -28,7 +28,7 @@ public class ComponentEdgeCaseTests : GameSceneTest
 	[Fact]
 	public void AWholeNumberSkillIsCountedOnce()
 	{
-		var play = new GameObject("i27play").AddComponent<Play>();
+		var play = new GameObject("edgeplay").AddComponent<Play>();
 		play.playJs = JSON.Parse("{\"athlete\":{\"skills\":{\"s1\":\"30\"}}}");
 		Assert.Equal(30, play.GetSkill("s1"));
 		Object.DestroyImmediate(play.gameObject);
@@ -50,13 +50,13 @@ public class ComponentEdgeCaseTests : GameSceneTest
 		User["eventInfo"]["eventStep"].AsInt = 1;
 		StartGame();
 		Assert.Equal(2, User["eventInfo"]["eventStep"].AsInt);
-		Assert.Equal((eventMgr.EEVENTSTEP)2, eventMgr.instance.currentEventStep);
+		Assert.Equal(eventMgr.EEVENTSTEP.eventStep3, eventMgr.instance.currentEventStep);
 	}
 
 	[Fact]
 	public void GoldTakenInAUnitAboveTheHighestHeldIsNotCovered()
 	{
-		var gold = new GameObject("i27gold").AddComponent<goldManager>();
+		var gold = new GameObject("edgegold").AddComponent<goldManager>();
 		gold.setDBLoadGold("5500");
 		Assert.Equal("", gold.goldMinus("1C"));
 		Assert.Equal("005500", gold.getDBSaveGold());

@@ -10,17 +10,17 @@ public class TrailTweenArrayActionTests : GameTest
 	[Theory]
 	[InlineData("action GetTrailTime gameObject= store=0")]
 	[InlineData("action SetTrailColor gameObject= color=1,0,0")]
-	[InlineData("action SetTrailColor gameObject=/i25bare color=1,0,0")]
+	[InlineData("action SetTrailColor gameObject=/bare color=1,0,0")]
 	[InlineData("action SetTrailTime gameObject= time=2")]
-	[InlineData("action SetTrailTime gameObject=/i25bare time=2")]
+	[InlineData("action SetTrailTime gameObject=/bare time=2")]
 	[InlineData("action SetTrailEnable gameObject= enable=false")]
 	[InlineData("action NguiTweenPlay gameObject= behaviour=TweenTransformCamera")]
-	[InlineData("action NguiTweenPlay gameObject=/i25/plain behaviour=TweenTransformCamera")]
-	[InlineData("action CreateObjectArrayEx gameObject=/i25/item parent=/i25/list createCount=2 maxLine=0")]
-	[InlineData("action CreateObjectArrayEx gameObject=/i25/item titleObject=/i25/title parent=/i25/list createCount=0 maxLine=0")]
+	[InlineData("action NguiTweenPlay gameObject=/tween/plain behaviour=TweenTransformCamera")]
+	[InlineData("action CreateObjectArrayEx gameObject=/tween/item parent=/tween/list createCount=2 maxLine=0")]
+	[InlineData("action CreateObjectArrayEx gameObject=/tween/item titleObject=/tween/title parent=/tween/list createCount=0 maxLine=0")]
 	public void A_missing_target_trail_tween_or_title_still_finishes(string line)
 	{
-		new GameObject("i25bare");
+		new GameObject("bare");
 		var output = Run(line);
 		Assert.Contains("finished true", output);
 		Assert.DoesNotContain("threw", output);
@@ -29,20 +29,20 @@ public class TrailTweenArrayActionTests : GameTest
 	[Fact]
 	public void CreateObjectArrayEx_places_the_first_row_from_its_start_column()
 	{
-		Run("action CreateObjectArrayEx gameObject=/i25c/item titleObject=/i25c/title parent=/i25c/list createCount=3 maxLine=3 startPos=1 localOffset=10,0,0 lineOffset=0,-20,0");
-		Assert.Equal(new Vector3(10, -20, 0), At("/i25c/list/0").transform.localPosition);
-		Assert.Equal(new Vector3(20, -20, 0), At("/i25c/list/1").transform.localPosition);
-		Assert.Equal(new Vector3(0, -40, 0), At("/i25c/list/2").transform.localPosition);
+		Run("action CreateObjectArrayEx gameObject=/array/item titleObject=/array/title parent=/array/list createCount=3 maxLine=3 startPos=1 localOffset=10,0,0 lineOffset=0,-20,0");
+		Assert.Equal(new Vector3(10, -20, 0), At("/array/list/0").transform.localPosition);
+		Assert.Equal(new Vector3(20, -20, 0), At("/array/list/1").transform.localPosition);
+		Assert.Equal(new Vector3(0, -40, 0), At("/array/list/2").transform.localPosition);
 	}
 
 	[Fact]
 	public void NguiSlidersSwitch_fills_a_slider_whose_max_widget_is_empty()
 	{
-		At("/i25s/gauge").AddComponent<TweenValue>().enabled = false;
-		CDTables.instance.SetData("i25s", "2.5");
-		Run("action NguiSlidersSwitch value=/i25s/gauge jsTo=/DB/i25s sliders=/i25s/s0 sliders=/i25s/s1 sliders=/i25s/s2 maxWidget= maxWidget=/i25s/m1 maxWidget=/i25s/m2");
+		At("/switch/gauge").AddComponent<TweenValue>().enabled = false;
+		CDTables.instance.SetData("switch", "2.5");
+		Run("action NguiSlidersSwitch value=/switch/gauge jsTo=/DB/switch sliders=/switch/s0 sliders=/switch/s1 sliders=/switch/s2 maxWidget= maxWidget=/switch/m1 maxWidget=/switch/m2");
 		Run("frames 40");
-		Assert.Equal(1f, At("/i25s/s0").GetComponent<UISlider>().value);
-		Assert.Equal(0.5f, At("/i25s/s2").GetComponent<UISlider>().value, 4);
+		Assert.Equal(1f, At("/switch/s0").GetComponent<UISlider>().value);
+		Assert.Equal(0.5f, At("/switch/s2").GetComponent<UISlider>().value, 4);
 	}
 }
