@@ -8,10 +8,8 @@ public class UIButton : UIWidgetContainer
 	public static UIButton current;
 	public List<EventDelegate> onClick = new List<EventDelegate>();
 	public string normalSprite = "";
-	public string hoverSprite = "";
 	public string pressedSprite = "";
 	public string disabledSprite = "";
-	public Color defaultColor = Color.white;
 	public bool isEnabled = true;
 
 	protected virtual void OnClick()
@@ -48,12 +46,9 @@ public class UIProgressBar : UIWidgetContainer
 
 public class UISlider : UIProgressBar
 {
-	public float sliderValue { get { return value; } set { this.value = value; } }
 }
 
 public class UICamera : MonoBehaviour
 {
 	public static GameObject hoveredObject { get { return Input.touchedObject; } }
-
-	public static bool isOverUI { get { return Input.touchedObject != null; } }
 }

@@ -78,8 +78,6 @@ namespace HutongGames.PlayMaker
 
 		public FsmString GetFsmString(string name) { return Variables.GetOrAdd(name, () => new FsmString(name)); }
 
-		public FsmBool GetFsmBool(string name) { return Variables.GetOrAdd(name, () => new FsmBool(name)); }
-
 		public FsmGameObject GetFsmGameObject(string name) { return Variables.GetOrAdd(name, () => new FsmGameObject(name)); }
 	}
 

@@ -137,8 +137,6 @@ namespace HutongGames.PlayMaker
 
 		public FsmString FindFsmString(string name) { return Find<FsmString>(name); }
 
-		public FsmInt FindFsmInt(string name) { return Find<FsmInt>(name); }
-
 		public FsmFloat FindFsmFloat(string name) { return Find<FsmFloat>(name); }
 
 		public FsmBool FindFsmBool(string name) { return Find<FsmBool>(name); }

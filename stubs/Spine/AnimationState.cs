@@ -51,8 +51,6 @@ namespace Spine
 
 		public float Time { get { return time; } }
 
-		public bool IsComplete { get { return !loop && time >= duration; } }
-
 		public override string ToString() { return animationName; }
 
 		internal void Advance(float delta)

@@ -57,15 +57,11 @@ namespace UnityEngine
 
 		public static bool GetKey(KeyCode key) { return frameKeys.Contains(key); }
 
-		public static bool GetKeyUp(KeyCode key) { return false; }
-
 		public static bool GetMouseButtonDown(int button) { return button == 0 && frameTouches.Length > 0; }
 
 		public static bool GetMouseButton(int button) { return GetMouseButtonDown(button); }
 
 		public static bool GetMouseButtonUp(int button) { return false; }
-
-		public static Vector3 mousePosition { get { return frameTouches.Length > 0 ? (Vector3)frameTouches[0].position : Vector3.zero; } }
 	}
 
 	public struct Touch

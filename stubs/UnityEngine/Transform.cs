@@ -59,17 +59,7 @@ namespace UnityEngine
 			list.Insert(Mathf.Clamp(index, 0, list.Count), this);
 		}
 
-		public void SetAsFirstSibling() { SetSiblingIndex(0); }
-
 		public void SetAsLastSibling() { SetSiblingIndex(int.MaxValue); }
-
-		public void DetachChildren() { foreach (var c in children.ToArray()) c.SetParent(null); }
-
-		public bool IsChildOf(Transform p)
-		{
-			for (var t = this; t != null; t = t.m_parent) if (t == p) return true;
-			return false;
-		}
 
 		public IEnumerator GetEnumerator() { return children.ToArray().GetEnumerator(); }
 
