@@ -32,19 +32,19 @@ namespace HutongGames.PlayMaker.Actions {
 		}
 		
 		public override void OnEnter() {
-			DoIntCompare();
+			DoCompare();
 			if (!everyFrame) {
 				Finish();
 			}
 		}
 		
 		public override void OnUpdate() {
-			DoIntCompare();
+			DoCompare();
 		}
 		
-		void DoIntCompare() {
-			var str1 = JsonPlaymaker.GetStringFromKey(jsValue1.Value, Fsm);
-			var str2 = JsonPlaymaker.GetStringFromKey(jsValue2.Value, Fsm);
+		void DoCompare() {
+			var value1 = JsonPlaymaker.GetStringFromKey(jsValue1.Value, Fsm);
+			var value2 = JsonPlaymaker.GetStringFromKey(jsValue2.Value, Fsm);
 			bool result = false;
 			// Float and Int modes convert each side with DMData before comparing. String mode
 			// compares the raw text exactly.
@@ -52,30 +52,30 @@ namespace HutongGames.PlayMaker.Actions {
 			case varType.Float:
 				switch (compare) {
 				case eCompare.Equal:
-					result = DMData.toFloat( str1) == DMData.toFloat( str2);
+					result = DMData.toFloat( value1) == DMData.toFloat( value2);
 					break;
 				case eCompare.NotEqual:
-					result = DMData.toFloat( str1) != DMData.toFloat( str2);
+					result = DMData.toFloat( value1) != DMData.toFloat( value2);
 					break;
 				}
 				break;
 			case varType.Int:
 				switch (compare) {
 				case eCompare.Equal:
-					result = DMData.toInt( str1) == DMData.toInt( str2);
+					result = DMData.toInt( value1) == DMData.toInt( value2);
 					break;
 				case eCompare.NotEqual:
-					result = DMData.toInt( str1) != DMData.toInt( str2);
+					result = DMData.toInt( value1) != DMData.toInt( value2);
 					break;
 				}
 				break;
 			case varType.String:
 				switch (compare) {
 				case eCompare.Equal:
-					result = str1 == str2;
+					result = value1 == value2;
 					break;
 				case eCompare.NotEqual:
-					result = str1 != str2;
+					result = value1 != value2;
 					break;
 				}
 				break;

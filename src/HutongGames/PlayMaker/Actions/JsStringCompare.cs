@@ -43,14 +43,14 @@ namespace HutongGames.PlayMaker.Actions {
 		/// </summary>
 		void DoStringCompare()
 		{
-			var str1 = JsonPlaymaker.GetStringFromKey(jsValue1.Value,Fsm);
-			var str2 = JsonPlaymaker.GetStringFromKey(jsValue2.Value,Fsm);
+			var value1 = JsonPlaymaker.GetStringFromKey(jsValue1.Value,Fsm);
+			var value2 = JsonPlaymaker.GetStringFromKey(jsValue2.Value,Fsm);
 			
 			// If either side is null or empty, notEqual is sent, even when both sides are empty.
-			if(!string.IsNullOrEmpty(str1)
-			   && !string.IsNullOrEmpty(str2))
+			if(!string.IsNullOrEmpty(value1)
+			   && !string.IsNullOrEmpty(value2))
 			{
-				if( str1 == str2)
+				if( value1 == value2)
 				{
 					Fsm.Event(equal);
 				}

@@ -18,39 +18,39 @@ namespace HutongGames.PlayMaker.Actions {
 		}
 		
 		public override void OnEnter() {
-			DoIntSwitch();
+			DoSwitch();
 			if (!everyFrame) {
 				Finish();
 			}
 		}
 		
 		public override void OnUpdate() {
-			DoIntSwitch();
+			DoSwitch();
 		}
 		
-		void DoIntSwitch() {
+		void DoSwitch() {
 			
 			// An unset variable sends no event.
 			if (jsVariable.IsNone)
 				return;
 			
-			var str1 = JsonPlaymaker.GetStringFromKey(jsVariable.Value,Fsm);
+			var value = JsonPlaymaker.GetStringFromKey(jsVariable.Value,Fsm);
 			
 			int tryInt;
 			// Cases are tried in order, and the first match sends its event and stops.
 			// sendEvent[i] pairs with jsCompareTo[i].
 			for (int i = 0; i < jsCompareTo.Length; i++) {
-				var str2 = JsonPlaymaker.GetStringFromKey(jsCompareTo[i].Value,Fsm);
+				var caseValue = JsonPlaymaker.GetStringFromKey(jsCompareTo[i].Value,Fsm);
 				// Exact text is tried first. A numeric match via DMData.toInt is tried only when
 				// the case text parses as an int.
-				if(str1==str2)
+				if(value==caseValue)
 				{
 					Fsm.Event(sendEvent[i]);
 					return;
 				}
-				else if(int.TryParse(str2,out tryInt))
+				else if(int.TryParse(caseValue,out tryInt))
 				{
-					if(DMData.toInt(str1)==tryInt)
+					if(DMData.toInt(value)==tryInt)
 					{
 						Fsm.Event(sendEvent[i]);
 						return;

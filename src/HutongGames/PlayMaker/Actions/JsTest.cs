@@ -32,43 +32,43 @@ namespace HutongGames.PlayMaker.Actions {
 		}
 		
 		public override void OnEnter() {
-			DoIntCompare();
+			DoCompare();
 			if (!everyFrame) {
 				Finish();
 			}
 		}
 		
 		public override void OnUpdate() {
-			DoIntCompare();
+			DoCompare();
 		}
 		
 		/// <summary>
 		/// This is the same comparison as JsSetBoolTest, but the outcome selects an event instead
 		/// of being stored.
 		/// </summary>
-		void DoIntCompare() {
-			var str1 = JsonPlaymaker.GetStringFromKey(jsValue1.Value,Fsm);
-			var str2 = JsonPlaymaker.GetStringFromKey(jsValue2.Value,Fsm);
+		void DoCompare() {
+			var value1 = JsonPlaymaker.GetStringFromKey(jsValue1.Value,Fsm);
+			var value2 = JsonPlaymaker.GetStringFromKey(jsValue2.Value,Fsm);
 			bool result = false;
 			switch (type) {
 			case varType.Float:
 				switch (compare) {
 				case eCompare.Equal:
 					// Float mode uses exact equality after conversion, with no tolerance.
-					result = DMData.toFloat( str1) == DMData.toFloat( str2);
+					result = DMData.toFloat( value1) == DMData.toFloat( value2);
 					break;
 				case eCompare.NotEqual:
-					result = DMData.toFloat( str1) != DMData.toFloat( str2);
+					result = DMData.toFloat( value1) != DMData.toFloat( value2);
 					break;
 				}
 				break;
 			case varType.Int:
 				switch (compare) {
 				case eCompare.Equal:
-					result = DMData.toInt( str1) == DMData.toInt( str2);
+					result = DMData.toInt( value1) == DMData.toInt( value2);
 					break;
 				case eCompare.NotEqual:
-					result = DMData.toInt( str1) != DMData.toInt( str2);
+					result = DMData.toInt( value1) != DMData.toInt( value2);
 					break;
 				}
 				break;
@@ -77,10 +77,10 @@ namespace HutongGames.PlayMaker.Actions {
 				switch (compare) {
 				case eCompare.Equal:
 					// String mode is case-sensitive and treats null and empty as different.
-					result = str1 == str2;
+					result = value1 == value2;
 					break;
 				case eCompare.NotEqual:
-					result = str1 != str2;
+					result = value1 != value2;
 					break;
 				}
 				break;

@@ -283,9 +283,9 @@ namespace HutongGames.PlayMaker.Actions
 			everyFrame = false;
 		}
 		
-		private float SetFloatOperater(string str1, string str2){
-			float f1 = DMData.toFloat(str1);
-			float f2 = DMData.toFloat(str2);
+		private float SetFloatOperater(string value1, string value2){
+			float f1 = DMData.toFloat(value1);
+			float f2 = DMData.toFloat(value2);
 			switch( oper )
 			{
 			case Operation.Add:
@@ -334,15 +334,15 @@ namespace HutongGames.PlayMaker.Actions
 			}
 			case varType.Int:
 			{
-				string str1 = JsonPlaymaker.GetStringFromKey( jsValue1.Value, Fsm );
-				string str2 = JsonPlaymaker.GetStringFromKey( jsValue2.Value, Fsm );
+				string value1 = JsonPlaymaker.GetStringFromKey( jsValue1.Value, Fsm );
+				string value2 = JsonPlaymaker.GetStringFromKey( jsValue2.Value, Fsm );
 				
 				long i1 = 0, i2 = 0;
 				// Int mode uses long math only when both strings parse as long. Otherwise the
 				// float result is truncated toward zero; e.g. "7.5" / "2" gives 3.75, then 3.
-				if(long.TryParse( str1 , out i1) == false || long.TryParse( str2, out i2 ) == false){
+				if(long.TryParse( value1 , out i1) == false || long.TryParse( value2, out i2 ) == false){
 					//error
-					i1 = (long)SetFloatOperater(str1, str2);
+					i1 = (long)SetFloatOperater(value1, value2);
 				}else{
 					switch( oper )
 					{
@@ -744,7 +744,7 @@ namespace HutongGames.PlayMaker.Actions
 		
 		public override void OnEnter()
 		{
-			DoIntCompare();
+			DoSetBool();
 			
 			if (!everyFrame)
 			{
@@ -754,10 +754,10 @@ namespace HutongGames.PlayMaker.Actions
 		
 		public override void OnUpdate()
 		{
-			DoIntCompare();
+			DoSetBool();
 		}
 		
-		private void DoIntCompare(){
+		private void DoSetBool(){
 			bool result = value.Value;
 			
 			JsonPlaymaker.SetStringFromKey( Fsm, storeJs.Value, result.ToString());
@@ -805,11 +805,11 @@ namespace HutongGames.PlayMaker.Actions
 		Fsm instID;
 		
 		/// <summary>
-		/// str0 and str1 carry the strings read in DoIntCompare into DoFloatCompare, so they must
+		/// value1 and value2 carry the strings read in DoIntCompare into DoFloatCompare, so they must
 		/// be set before it runs.
 		/// </summary>
-		string str0;
-		string str1;
+		string value1;
+		string value2;
 		
 		public override void Reset()
 		{
@@ -841,8 +841,8 @@ namespace HutongGames.PlayMaker.Actions
 		
 		private bool DoFloatCompare(){
 			float f0, f1;
-			if(DMData.tryFloat( str0, out f0 ) == false
-				|| DMData.tryFloat( str1, out f1 ) == false){
+			if(DMData.tryFloat( value1, out f0 ) == false
+				|| DMData.tryFloat( value2, out f1 ) == false){
 				return false;
 			}
 			
@@ -865,10 +865,10 @@ namespace HutongGames.PlayMaker.Actions
 		private void DoIntCompare(){
 			int i0 = 0;
 			int i1 = 0;
-			str0 = JsonPlaymaker.GetStringFromKey( jsInteger1.Value, instID );
-			str1 = JsonPlaymaker.GetStringFromKey( jsInteger2.Value, instID );
-			if(DMData.tryInt( str0, out i0 ) == false
-				|| DMData.tryInt( str1, out i1 ) == false){
+			value1 = JsonPlaymaker.GetStringFromKey( jsInteger1.Value, instID );
+			value2 = JsonPlaymaker.GetStringFromKey( jsInteger2.Value, instID );
+			if(DMData.tryInt( value1, out i0 ) == false
+				|| DMData.tryInt( value2, out i1 ) == false){
 				// If the float parse also fails, DoFloatCompare writes nothing, and the int
 				// comparison below runs with whatever tryInt left in i0 and i1.
 				if(DoFloatCompare()) return;
