@@ -42,7 +42,6 @@ namespace HutongGames.PlayMaker.Actions
 			this.tempT = 0;
 			JSONNode jsonFromKey = this.nodeJs.Value.GetJsonFromKey(this.Fsm);
 			string stringFromKey = this.keyJs.Value.GetStringFromKey(this.Fsm);
-			int num = 0;
 			if (jsonFromKey.GetType() == typeof(JSONClass))
 			{
 				JSONClass jsonclass = new JSONClass();
@@ -57,20 +56,18 @@ namespace HutongGames.PlayMaker.Actions
 					}
 					else if (keyValuePair.Value[stringFromKey].AsInt == 0)
 					{
-						num = this.GetKeyIndex(keyValuePair.Value[this.jsKeyLastConnect.Value].AsInt, true, false);
-						sortedDictionary[num] = keyValuePair;
+						sortedDictionary[this.GetKeyIndex(keyValuePair.Value[this.jsKeyLastConnect.Value].AsInt, true, false)] = keyValuePair;
 					}
 					else
 					{
-						num = this.GetKeyIndex(keyValuePair.Value[stringFromKey].AsInt, false, false);
-						sortedDictionary[num] = keyValuePair;
+						sortedDictionary[this.GetKeyIndex(keyValuePair.Value[stringFromKey].AsInt, false, false)] = keyValuePair;
 					}
 				}
 				// SortedDictionary enumerates in ascending key order, and that order is the order
 				// in which entries are added.
-				foreach (KeyValuePair<int, KeyValuePair<string, JSONNode>> keyValuePair2 in sortedDictionary)
+				foreach (KeyValuePair<int, KeyValuePair<string, JSONNode>> keyValuePair in sortedDictionary)
 				{
-					jsonclass[keyValuePair2.Value.Key] = keyValuePair2.Value.Value;
+					jsonclass[keyValuePair.Value.Key] = keyValuePair.Value.Value;
 				}
 				this.Fsm.SetJsonFromKey(this.nodeJs.Value, jsonclass);
 			}
@@ -79,22 +76,22 @@ namespace HutongGames.PlayMaker.Actions
 				// For an array, recv elements use the middle band by last connect, and all others
 				// follow by send time.
 				JSONArray jsonarray = new JSONArray();
-				SortedDictionary<int, JSONNode> sortedDictionary2 = new SortedDictionary<int, JSONNode>();
+				SortedDictionary<int, JSONNode> sortedDictionary = new SortedDictionary<int, JSONNode>();
 				int count = jsonFromKey.Count;
 				for (int i = 0; i < count; i++)
 				{
 					if (jsonFromKey[i][this.jsKeyRecv.Value].AsBool)
 					{
-						sortedDictionary2[this.GetKeyIndex(jsonFromKey[i][this.jsKeyLastConnect.Value].AsInt, true, false)] = jsonFromKey[i];
+						sortedDictionary[this.GetKeyIndex(jsonFromKey[i][this.jsKeyLastConnect.Value].AsInt, true, false)] = jsonFromKey[i];
 					}
 					else
 					{
-						sortedDictionary2[this.GetKeyIndex(jsonFromKey[i][stringFromKey].AsInt, false, false)] = jsonFromKey[i];
+						sortedDictionary[this.GetKeyIndex(jsonFromKey[i][stringFromKey].AsInt, false, false)] = jsonFromKey[i];
 					}
 				}
-				foreach (KeyValuePair<int, JSONNode> keyValuePair3 in sortedDictionary2)
+				foreach (KeyValuePair<int, JSONNode> keyValuePair in sortedDictionary)
 				{
-					jsonarray.Add(keyValuePair3.Value);
+					jsonarray.Add(keyValuePair.Value);
 				}
 				this.Fsm.SetJsonFromKey(this.nodeJs.Value, jsonarray);
 			}

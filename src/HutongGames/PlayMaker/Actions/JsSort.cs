@@ -77,11 +77,11 @@ namespace HutongGames.PlayMaker.Actions {
 			{
 				DMSimpleJSON.JSONArray resault=new DMSimpleJSON.JSONArray();
 				SortedDictionary<int,DMSimpleJSON.JSONNode> sortedDictionary=new SortedDictionary<int,DMSimpleJSON.JSONNode>();
-				var i=node.Count;
+				var count=node.Count;
 				if(sort==eSort.ascending)
 				{
 					var j=-1;
-					while(++j<i)
+					while(++j<count)
 					{
 						sortedDictionary[GetAscendingKeyIndex(node[j][key].AsInt)]=node[j];
 					}
@@ -89,7 +89,7 @@ namespace HutongGames.PlayMaker.Actions {
 				else
 				{
 					var j=-1;
-					while(++j<i)
+					while(++j<count)
 					{
 						sortedDictionary[GetDescendingKeyIndex(node[j][key].AsInt)]=node[j];
 					}

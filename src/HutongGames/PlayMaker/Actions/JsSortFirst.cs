@@ -23,9 +23,9 @@ namespace HutongGames.PlayMaker.Actions {
 		/// every non-match and both groups keep input order. Three records with only the second
 		/// matching give 3, 1, 5.
 		/// </summary>
-		public int GetIndex(bool isRecv = false)//获取key的算法
+		public int GetIndex(bool isFirst = false)//获取key的算法
 		{
-			if(isRecv)
+			if(isFirst)
 				return tempT++;
 			return maxCount+tempT++;
 		}
@@ -61,10 +61,10 @@ namespace HutongGames.PlayMaker.Actions {
 			{
 				DMSimpleJSON.JSONArray resault=new DMSimpleJSON.JSONArray();
 				SortedDictionary<int,DMSimpleJSON.JSONNode> sortedDictionary=new SortedDictionary<int,DMSimpleJSON.JSONNode>();
-				var i=node.Count;
+				var count=node.Count;
 				
 				var j=-1;
-				while(++j<i)
+				while(++j<count)
 				{
 					if(FirstValue==node[j][key].Value)
 						sortedDictionary[GetIndex(true)]=node[j];
