@@ -19,8 +19,8 @@ namespace HutongGames.PlayMaker.Actions
 		public override void OnEnter()
 		{
 			// Both the field name and the wanted value are resolved through the store first.
-			string stringFromKey = this.keyJs.Value.GetStringFromKey(this.Fsm);
-			string stringFromKey2 = this.valueJs.Value.GetStringFromKey(this.Fsm);
+			string key = this.keyJs.Value.GetStringFromKey(this.Fsm);
+			string value = this.valueJs.Value.GetStringFromKey(this.Fsm);
 			// Matches are appended to any array already at storeArrayJs, so repeated runs
 			// accumulate. A missing or non-array value starts a fresh array.
 			JSONArray jsonarray = this.storeArrayJs.Value.GetJsonFromKey(this.Fsm) as JSONArray;
@@ -34,7 +34,7 @@ namespace HutongGames.PlayMaker.Actions
 				JSONClass jsonclass = keyValuePair.Value as JSONClass;
 				// Non-object children are skipped. A child matches when its field's text equals
 				// the wanted value exactly.
-				if (!(jsonclass == null) && !(jsonclass[stringFromKey].Value != stringFromKey2))
+				if (!(jsonclass == null) && !(jsonclass[key].Value != value))
 				{
 					jsonarray.Add(keyValuePair.Value);
 				}

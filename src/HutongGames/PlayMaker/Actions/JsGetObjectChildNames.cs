@@ -15,12 +15,10 @@ namespace HutongGames.PlayMaker.Actions
 
 		public override void OnEnter()
 		{
-			UnityEngine.GameObject value = this.gameObject.Value;
 			DMSimpleJSON.JSONArray jsonarray = new DMSimpleJSON.JSONArray();
 			// Enumerates direct children only, in transform order.
-			foreach (object obj in value.transform)
+			foreach (UnityEngine.Transform transform in this.gameObject.Value.transform)
 			{
-				UnityEngine.Transform transform = (UnityEngine.Transform)obj;
 				// When includeActiveObject is true, children whose activeSelf is false are left
 				// out. activeSelf ignores whether the parents are active.
 				if (this.includeActiveObject.Value && !transform.gameObject.activeSelf)

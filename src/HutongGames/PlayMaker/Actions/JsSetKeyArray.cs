@@ -24,7 +24,7 @@ namespace HutongGames.PlayMaker.Actions {
 			var length = int.Parse(JsonPlaymaker.GetStringFromKey(jsArrayCount.Value,Fsm));
 			value.UpdateValue();
 			// The value is read once, so every key gets identical text.
-			var json = value.GetValue().ToString();
+			var strValue = value.GetValue().ToString();
 			DMSimpleJSON.JSONClass resaults=new DMSimpleJSON.JSONClass();
 			// Keys run from startArrayIndex. A start of 3 with a count of 2 writes keys "3" and
 			// "4".
@@ -32,7 +32,7 @@ namespace HutongGames.PlayMaker.Actions {
 			var k=-1;
 			while(++k<length)
 			{		
-				resaults[i.ToString()]=json;
+				resaults[i.ToString()]=strValue;
 				i++;
 			}
 			JsonPlaymaker.SetJsonFromKey(Fsm,storeJs.Value,resaults);

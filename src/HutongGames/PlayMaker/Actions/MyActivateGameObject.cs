@@ -275,18 +275,17 @@ namespace HutongGames.PlayMaker.Actions
 
 			if (!valueJs.IsNone)
 			{
-				var c = JsonPlaymaker.GetStringFromKey(valueJs.Value, Fsm);
+				var value = JsonPlaymaker.GetStringFromKey(valueJs.Value, Fsm);
 				// A non-empty string is added as a string value. An empty resolved string makes it
 				// append the node found at the path instead; for a literal key that lookup gives
 				// null.
-				if (!c.Equals(string.Empty))
+				if (!value.Equals(string.Empty))
 				{
-					jarray.Add(c);
+					jarray.Add(value);
 				}
 				else
 				{
-					var j = JsonPlaymaker.GetJsonFromKey(valueJs.Value, Fsm);
-					jarray.Add(j);
+					jarray.Add(JsonPlaymaker.GetJsonFromKey(valueJs.Value, Fsm));
 				}
 			}
         }
@@ -560,17 +559,17 @@ namespace HutongGames.PlayMaker.Actions
             // Builds an object keyed by index strings, not a JSONArray. E.g. count 3, startIndex
             // 2, start 10, step 5 gives {"2":"10","3":"15","4":"20"}. A count of 0 or less writes
             // an empty object.
-            JSONClass jarray = new JSONClass();
+            JSONClass jobj = new JSONClass();
             int ind = startIndex.Value;
             int startValue = DMData.toInt(JsonPlaymaker.GetStringFromKey(startValueJs.Value, Fsm));
             int addValue = DMData.toInt(JsonPlaymaker.GetStringFromKey(addValueJs.Value, Fsm));
             for (int i = 0; i < count; i++)
             {
-                jarray[ind.ToString()] = startValue.ToString();
+                jobj[ind.ToString()] = startValue.ToString();
                 ind++;
                 startValue += addValue;
             }
-            JsonPlaymaker.SetJsonFromKey(Fsm, storeJs.Value, jarray);
+            JsonPlaymaker.SetJsonFromKey(Fsm, storeJs.Value, jobj);
             Finish();
 		}
         public override void OnExit()
@@ -647,14 +646,14 @@ namespace HutongGames.PlayMaker.Actions
 
             // Every key from startIndex to startIndex+count-1 gets the same value text, e.g. count
             // 2 and startIndex 5 give {"5":v,"6":v}.
-            JSONClass jarray = new JSONClass();
+            JSONClass jobj = new JSONClass();
             int ind = startIndex.Value;
             for (int i = 0; i < count; i++)
             {
-                jarray[ind.ToString()] = strValue;
+                jobj[ind.ToString()] = strValue;
                 ind++;
             }
-            JsonPlaymaker.SetJsonFromKey(Fsm, storeJs.Value, jarray);
+            JsonPlaymaker.SetJsonFromKey(Fsm, storeJs.Value, jobj);
             Finish();
 		}
 
