@@ -47,17 +47,17 @@ namespace HutongGames.PlayMaker.Actions{
 			}
 			
 			
-			SetColor();
+			StoreFillAmount();
 			
 			if(!everyFrame)
 				Finish();
 		}
 		
 		public override void OnUpdate(){
-			SetColor();
+			StoreFillAmount();
 		}
 		
-		private void SetColor(){
+		private void StoreFillAmount(){
             if(!storeJs.IsNone)
                 JsonPlaymaker.SetStringFromKey( Fsm, storeJs.Value, uiSprite.fillAmount.ToString());
 

@@ -45,17 +45,17 @@ namespace HutongGames.PlayMaker.Actions{
             }
 
 			
-            SetColor();
+            GetSpriteName();
 			
             if(!everyFrame)
                 Finish();
         }
 		
         public override void OnUpdate(){
-            SetColor();
+            GetSpriteName();
         }
         
-        private void SetColor(){
+        private void GetSpriteName(){
 			// Only reads the name; nothing on the sprite is changed.
 			store.Value = uiSprite.spriteName;
         }

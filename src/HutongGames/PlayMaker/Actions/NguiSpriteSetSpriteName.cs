@@ -44,17 +44,17 @@ namespace HutongGames.PlayMaker.Actions{
 			
 			// Runs before the everyFrame check, so the name is applied even when the action
 			// finishes straight away.
-			SetColor();
+			SetSpriteName();
 			
 			if(!everyFrame)
 				Finish();
 		}
 		
 		public override void OnUpdate(){
-			SetColor();
+			SetSpriteName();
 		}
 		
-		private void SetColor(){
+		private void SetSpriteName(){
             // The value is written on every call with no comparison, so per-frame use reassigns
             // the same name each frame.
             uiSprite.spriteName = spriteName.Value;

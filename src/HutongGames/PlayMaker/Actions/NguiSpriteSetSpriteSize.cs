@@ -46,17 +46,17 @@ namespace HutongGames.PlayMaker.Actions{
 			}
 			
 			
-			SetColor();
+			SetSpriteSize();
 			
 			if(!everyFrame)
 				Finish();
 		}
 		
 		public override void OnUpdate(){
-			SetColor();
+			SetSpriteSize();
 		}
 		
-		private void SetColor(){
+		private void SetSpriteSize(){
             // Only positive values are applied, so 0 or a negative number leaves that side
             // unchanged. For example, width 128 with height 0 sets the width to 128 and keeps the
             // current height.

@@ -43,17 +43,17 @@ namespace HutongGames.PlayMaker.Actions{
                 return;
             }
 
-            this.SetTexture();
+            this.SetColor();
 
             if(!everyFrame)
                 Finish();
         }
 		
         public override void OnUpdate(){
-            this.SetTexture();
+            this.SetColor();
         }
 		
-        private void SetTexture(){
+        private void SetColor(){
 			// The whole colour is assigned, alpha included.
 			_tex.color = color.Value;
 		}

@@ -23,7 +23,7 @@ namespace HutongGames.PlayMaker.Actions {
         }
 
         public override void OnEnter() {
-            DoSetCameraFOV();
+            DoSetCullingMask();
 
             if (!everyFrame) {
                 Finish();
@@ -31,10 +31,10 @@ namespace HutongGames.PlayMaker.Actions {
         }
 
         public override void OnUpdate() {
-            DoSetCameraFOV();
+            DoSetCullingMask();
         }
 
-        void DoSetCameraFOV() {
+        void DoSetCullingMask() {
             // The target is resolved on every call, so a changed GameObject variable takes effect
             // on the next frame.
             var go = gameObject.OwnerOption == OwnerDefaultOption.UseOwner ? Owner : gameObject.GameObject.Value;

@@ -49,7 +49,7 @@ namespace HutongGames.PlayMaker.Actions {
 			GameObject goWorld = Fsm.GetOwnerDefaultTarget (cameraToWrold);
 			toViewport = goViewport == null ? null : goViewport.GetComponent<Camera> ();
 			toWorld = goWorld == null ? null : goWorld.GetComponent<Camera> ();
-			DoGetCameraFOV();
+			DoWorldToViewportToWorld();
 			
 			if (!everyFrame) {
 				Finish();
@@ -57,20 +57,20 @@ namespace HutongGames.PlayMaker.Actions {
 		}
 		
 		public override void OnUpdate() {
-			DoGetCameraFOV();
+			DoWorldToViewportToWorld();
 		}
 		
-		void DoGetCameraFOV() {
+		void DoWorldToViewportToWorld() {
 			// Nothing is stored while either camera is missing.
 			if (toViewport == null || toWorld == null	)
 				return;
 			Vector3 _viewPoint = toViewport.WorldToViewportPoint (value.Value);
 			if(!setViewPortZ.IsNone)
 				_viewPoint.z = setViewPortZ.Value;
-			Vector3 _gotoWord = toWorld.ViewportToWorldPoint (_viewPoint);
+			Vector3 _worldPoint = toWorld.ViewportToWorldPoint (_viewPoint);
 			if(!setZ.IsNone)
-				_gotoWord.z = setZ.Value;
-			store.Value = _gotoWord;
+				_worldPoint.z = setZ.Value;
+			store.Value = _worldPoint;
 		}
 	}
 }
