@@ -102,7 +102,7 @@ namespace HutongGames.PlayMaker.Actions
 				int lastDot = strLoadPath.LastIndexOf( '.' );
 				strLoadPath = lastDot == -1 ? strLoadPath : strLoadPath.Substring( 0, lastDot ); 
 
-				GameObject obj = Resources.Load<GameObject>( strLoadPath ) as GameObject;
+				GameObject obj = Resources.Load<GameObject>( strLoadPath );
 				if ( obj == null )
 				{
 					Finish();

@@ -89,7 +89,7 @@ namespace HutongGames.PlayMaker.Actions
 				int lastDot = strLoadPath.LastIndexOf('.');
 				strLoadPath = lastDot == -1 ? strLoadPath : strLoadPath.Substring(0, lastDot);
 
-				obj = Resources.Load<GameObject>(strLoadPath) as GameObject;
+				obj = Resources.Load<GameObject>(strLoadPath);
 				if (obj == null)
 				{
 					Finish();

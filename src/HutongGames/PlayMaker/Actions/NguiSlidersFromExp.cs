@@ -22,14 +22,14 @@ namespace HutongGames.PlayMaker.Actions{
 		}
 
 		public override void OnEnter(){
-            float toFloat = DMData.toFloat(JsonPlaymaker.GetStringFromKey(expJs.Value, Fsm));
+            float expFloat = DMData.toFloat(JsonPlaymaker.GetStringFromKey(expJs.Value, Fsm));
             float maxFloat = DMData.toFloat(JsonPlaymaker.GetStringFromKey(maxJs.Value, Fsm));
 
 			if(label != null)
-                label.text = string.Format("{0} / {1}", toFloat, maxFloat );
+                label.text = string.Format("{0} / {1}", expFloat, maxFloat );
 			
 
-			progress.value = toFloat/maxFloat;
+			progress.value = expFloat/maxFloat;
 			
 			Finish();
 		}

@@ -46,7 +46,7 @@ namespace HutongGames.PlayMaker.Actions
             // oldTo starts at the whole part of the previous target, so widgets are only rebuilt
             // once the tweened value crosses a unit boundary.
             this.oldTo = (int)this.value.to;
-            this.value.from = (float)this.value.to;
+            this.value.from = this.value.to;
             this.value.to = DMData.toFloat(JsonPlaymaker.GetStringFromKey(this.jsTo.Value, base.Fsm) );
             this.value.ResetToBeginning();
             this.value.PlayForward();
@@ -65,7 +65,7 @@ namespace HutongGames.PlayMaker.Actions
             }
             if (num < this.maxWidget.Length)
             {
-                this.uiSliders[num].value = this.value.thisVlaue - (float)num;
+                this.uiSliders[num].value = this.value.thisVlaue - num;
             }
             this.oldTo = num;
             if (this.value.to == this.value.thisVlaue && this.finishEvent != null)

@@ -29,16 +29,16 @@ namespace HutongGames.PlayMaker.Actions {
                 return;
             }
 
-            ParticleSystem _go = go.GetComponent<ParticleSystem>();
+            ParticleSystem particle = go.GetComponent<ParticleSystem>();
             // An object without a ParticleSystem finishes with no change.
-            if (!_go)
+            if (!particle)
             {
                 Finish();
                 return;
             }
 
             if(!loop.IsNone)
-                _go.loop = loop.Value;
+                particle.loop = loop.Value;
             Finish();
         }
     }

@@ -98,11 +98,11 @@ namespace HutongGames.PlayMaker.Actions
 			int origin_s = DMData.toInt(JsonPlaymaker.GetStringFromKey( secondJs.Value, Fsm ));
 			
 			// day2second must be non-zero or this division throws.
-			int d = (int)(origin_s / day2second.Value);
+			int d = origin_s / day2second.Value;
 			origin_s -= d * day2second.Value;
-			int h = (int)(origin_s / 60 / 60);
+			int h = origin_s / 60 / 60;
 			origin_s -= h * 60 * 60;
-			int m = (int)(origin_s / 60);
+			int m = origin_s / 60;
 			origin_s -= m * 60;
 			
 			// Format strings are fetched through GetStringFromKey, the same way as value paths,
