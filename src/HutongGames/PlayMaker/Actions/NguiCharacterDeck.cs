@@ -129,15 +129,15 @@ namespace HutongGames.PlayMaker.Actions
 
                     cardTmpJson["id"] = userCharacterDetail["id"].Value;
 
-                    int tmpLvStr = userCharacterDetail["lv"].AsInt;
+                    int userLv = userCharacterDetail["lv"].AsInt;
                     // The stored level is zero-based, so a stored 0 shows as "Lv 1".
-                    string lv = string.Format("Lv {0}", tmpLvStr+1);
+                    string lv = string.Format("Lv {0}", userLv+1);
 
                     // readl value
                     cardTmpJson["realLv"] = userCharacterDetail["lv"].Value;
 
                     // lv + 1.
-                    cardTmpJson["lv"] = (tmpLvStr+1).ToString();
+                    cardTmpJson["lv"] = (userLv+1).ToString();
 
                     // card count.
                     float currentValue = float.Parse(userCharacterDetail["count"].Value);
@@ -175,8 +175,7 @@ namespace HutongGames.PlayMaker.Actions
                             break;
                         }                                    
                     }
-                    string upgradeString = string.Format("{0}", checkUserRegularMember);
-                    cardTmpJson["lineUp"] = upgradeString;
+                    cardTmpJson["lineUp"] = string.Format("{0}", checkUserRegularMember);
 
                     // stored cardDeckJson
                     string k = j.ToString();
@@ -298,17 +297,17 @@ namespace HutongGames.PlayMaker.Actions
             int key = 0;
             int nn = 0;
 
-            Vector3 width = new Vector3(0, -245, 0);
-            Vector3 height = new Vector3(169, 0, 0);
+            Vector3 rowStep = new Vector3(0, -245, 0);
+            Vector3 columnStep = new Vector3(169, 0, 0);
 
             Vector3 moveWL = new Vector3(0, -65, 0);
 
             int _y = nn / cellCountWidth;
             int _x = nn % cellCountWidth;
 
-            Vector3 total = width * _y;
+            Vector3 total = rowStep * _y;
             Vector3 l_total = total;
-            l_total += height * _x;
+            l_total += columnStep * _x;
 
             // With three or fewer owned cards, the whole grid starts 65 lower.
             if (cardHaveIndex <= 3)
@@ -330,35 +329,33 @@ namespace HutongGames.PlayMaker.Actions
                 originPos = dummy.transform.localPosition;
             }
 
-            int tempT = 0;
             key = 0;
             string curKeyString = null;
 
-            List<int> ktemp = new List<int>();
+            List<int> visibleKeys = new List<int>();
             foreach (KeyValuePair<string, JSONNode> keyInfo in json.Dict)
             {
-                string curKeyString2 = keyInfo.Key;
-                int keyVal = int.Parse(curKeyString2);
+                string cardKey = keyInfo.Key;
+                int keyVal = int.Parse(cardKey);
 
                 // Lineup cards are hidden and take no grid cell.
-                if (json[curKeyString2]["lineUp"].AsBool)
+                if (json[cardKey]["lineUp"].AsBool)
                 {
-                    Transform child = gameObject.Value.transform.Find(curKeyString2);
+                    Transform child = gameObject.Value.transform.Find(cardKey);
                     child.gameObject.SetActive(false);
                 }
                 else
                 {
-                    ktemp.Add(keyVal);
+                    visibleKeys.Add(keyVal);
                 }
             }
-            int vCount = ktemp.Count;
+            int vCount = visibleKeys.Count;
             for (key = 0; key < vCount;)
             {
                 // The first row starts at column _x, and later rows start at 0.
                 for (nn = _x - 1; (++nn) < cellCountWidth; )
                 {
-                    tempT = ktemp[key];
-                    curKeyString = tempT.ToString();
+                    curKeyString = visibleKeys[key].ToString();
 
                     Transform child = gameObject.Value.transform.Find(curKeyString);
                     key++;
@@ -384,10 +381,10 @@ namespace HutongGames.PlayMaker.Actions
 
                     if (key >= vCount)
                         break;
-                    l_total += height;
+                    l_total += columnStep;
                 }
                 _x = 0;
-                total += width;
+                total += rowStep;
                 l_total = total;
             }
         }
@@ -407,14 +404,13 @@ namespace HutongGames.PlayMaker.Actions
                 if(obj==null)
                     return;
 
-                JSONNode dummy = json["lineUp"];
-                if(dummy.AsBool)
+                if(json["lineUp"].AsBool)
                     return;
 
-                JSONNode temp = json["realCount"];
-                if(temp != null)
+                JSONNode realCount = json["realCount"];
+                if(realCount != null)
                 {
-                    int val = int.Parse(temp.Value);
+                    int val = int.Parse(realCount.Value);
                     Transform progress = tm.FindChild("progressCount");
                     Transform count = tm.FindChild("count");
                     Transform foreground = tm.FindChild("Foreground");
@@ -486,11 +482,11 @@ namespace HutongGames.PlayMaker.Actions
 
         private string getProgressBarRate(float value, float count)
         {
-            float test = 0;
+            float rate = 0;
 
-            test = value / count;
+            rate = value / count;
 
-            return string.Format( "{0}", test );
+            return string.Format( "{0}", rate );
         }
 
         /// <summary>
