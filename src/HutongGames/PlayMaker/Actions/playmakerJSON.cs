@@ -77,17 +77,17 @@ namespace HutongGames.PlayMaker.Actions
 		
 		public override void OnEnter()
 		{
-			DMSimpleJSON.JSONNode j_ = JsonPlaymaker.GetJsonFromKey(jsValue.Value, Fsm);
+			DMSimpleJSON.JSONNode node = JsonPlaymaker.GetJsonFromKey(jsValue.Value, Fsm);
 			// A missing node stores nothing and finishes.
-			if(j_ == null){
+			if(node == null){
 				Finish();
 				return;
 			}
 			
-			JsonPlaymaker.SetJsonFromKey( Fsm, storeJs.Value, j_);
+			JsonPlaymaker.SetJsonFromKey( Fsm, storeJs.Value, node);
 			
 			if(!store.IsNone){
-				store.Value = DMData.Json2Vector3(j_);
+				store.Value = DMData.Json2Vector3(node);
 			}
 			
 			Finish();
