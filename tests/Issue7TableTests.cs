@@ -34,7 +34,7 @@ public class Issue7TableTests : GameTest
 	public void EveryTextTheGameAsksForIsShippedInKoreanAndEnglish()
 	{
 		var src = new DirectoryInfo(AppContext.BaseDirectory);
-		while (!File.Exists(Path.Combine(src.FullName, "src", "gameMgr.2.cs"))) src = src.Parent;
+		while (!File.Exists(Path.Combine(src.FullName, "src", "gameMgr.cs"))) src = src.Parent;
 		var code = string.Concat(Directory.GetFiles(Path.Combine(src.FullName, "src"), "*.cs").Select(File.ReadAllText));
 		var keys = Regex.Matches(code, "getJsonToStringData\\s*\\(\\s*\"([^\"]+)\"").Select(m => m.Groups[1].Value).ToList();
 		keys.AddRange(Regex.Matches(code, "commentStr = \"([^\"]+)\"").Select(m => m.Groups[1].Value));
