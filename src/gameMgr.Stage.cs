@@ -19,24 +19,24 @@ public partial class gameMgr : MonoBehaviour
 		
 		Transform titleT = background.transform.FindChild("titleLabel");
 		Transform stageT = background.transform.FindChild("stageLabel");
-		Transform gunT = background.transform.FindChild("missionLabel");
+		Transform missionT = background.transform.FindChild("missionLabel");
 		
 		background.SetActive(true);
-		gunT.gameObject.SetActive(true);
+		missionT.gameObject.SetActive(true);
 		
 		UILabel titleLabel = titleT.GetComponent<UILabel>();
-		UILabel gunLabel = gunT.GetComponent<UILabel>();
+		UILabel missionLabel = missionT.GetComponent<UILabel>();
 		UILabel stageLabel = stageT.GetComponent<UILabel>();        
 		
 		
 		string getKeyPath = "/DB/tables/user/currentMission";
 		// Substring(4) strips the leading "/DB/", so the lookup key starts at "tables/...".
-		JSONNode realTempJs = CDTables.instance.GetData(getKeyPath.Substring(4));
+		JSONNode currentMissionJs = CDTables.instance.GetData(getKeyPath.Substring(4));
 		
-		currentMission = int.Parse(realTempJs.Value);
+		currentMission = int.Parse(currentMissionJs.Value);
 		// Mission and stage are stored zero-based, and the labels show them plus one.
-		gunLabel.text = (realTempJs.AsInt + 1) + stringMgr.instance.getJsonToStringData("gun");
-		gunT.gameObject.SetActive(true);
+		missionLabel.text = (currentMissionJs.AsInt + 1) + stringMgr.instance.getJsonToStringData("gun");
+		missionT.gameObject.SetActive(true);
         
         
 		getKeyPath = "/DB/tables/user/currentStage";
@@ -53,7 +53,7 @@ public partial class gameMgr : MonoBehaviour
 		 
 		// The mission index picks a title key, which is then translated for the current language.
 		// The index must stay within missionTitleText.
-		string titleValue = CDTables.rootJson["language"]["arrayTranslation"][titleTextListArray[realTempJs.AsInt].Value][globalGameData.getLanguage()].Value; 
+		string titleValue = CDTables.rootJson["language"]["arrayTranslation"][titleTextListArray[currentMissionJs.AsInt].Value][globalGameData.getLanguage()].Value; 
 		titleLabel.text = titleValue;
         
         
@@ -63,14 +63,14 @@ public partial class gameMgr : MonoBehaviour
         background =  GameObject.Find(path);
         titleT = background.transform.FindChild("titleLabel");
         stageT = background.transform.FindChild("stageLabel");
-        gunT = background.transform.FindChild("missionLabel");
+        missionT = background.transform.FindChild("missionLabel");
         titleLabel = titleT.GetComponent<UILabel>();
-        gunLabel = gunT.GetComponent<UILabel>();
+        missionLabel = missionT.GetComponent<UILabel>();
         stageLabel = stageT.GetComponent<UILabel>(); 
         
         titleLabel.text = titleValue;
-        gunLabel.text = (realTempJs.AsInt + 1) + stringMgr.instance.getJsonToStringData("gun");
-		gunT.gameObject.SetActive(true);
+        missionLabel.text = (currentMissionJs.AsInt + 1) + stringMgr.instance.getJsonToStringData("gun");
+		missionT.gameObject.SetActive(true);
         currentStage = int.Parse(currentStageJs.Value);
 		stageLabel.text = (currentStageJs.AsInt + 1) + stringMgr.instance.getJsonToStringData("zzog");
         
@@ -432,11 +432,11 @@ public partial class gameMgr : MonoBehaviour
 			
 			JSONArray clearGoldArray = clearGoldPathJs.AsArray;
             
-            numUnitAlphabet temp = new numUnitAlphabet(clearGoldArray[getCurrentStageStep()]["clearGold"].Value);
+            numUnitAlphabet clearGoldNum = new numUnitAlphabet(clearGoldArray[getCurrentStageStep()]["clearGold"].Value);
             
-            temp *= characterStateDataMgr.instance.stageClearGoldUpAdd;
+            clearGoldNum *= characterStateDataMgr.instance.stageClearGoldUpAdd;
             
-            string clearGold = temp.getNumToString();
+            string clearGold = clearGoldNum.getNumToString();
             payRise(globalGameData.payType.gold, 0, clearGold, false, 3);
             
 			//다음 스테이지로 넘어갈 때 경험치 지급.
@@ -449,8 +449,8 @@ public partial class gameMgr : MonoBehaviour
 			JSONArray expArray = stageClearExpTableJs.AsArray;
 			
 			long userCurrentExp = userCurrentExpJs.AsLong;
-			int realValue = getCurrentStageStep ();
-			int stageClearExp = expArray[realValue]["clearExp"].AsInt;
+			int stageStep = getCurrentStageStep ();
+			int stageClearExp = expArray[stageStep]["clearExp"].AsInt;
 			
 			// Exp is scaled in double and truncated by the cast. Example: clearExp 150 with
 			// expPlusPer 1.25 adds 187.
@@ -497,14 +497,14 @@ public partial class gameMgr : MonoBehaviour
                 }
             }
 			
-			int soulStone = expArray[realValue]["soulStone"].AsInt;
+			int soulStone = expArray[stageStep]["soulStone"].AsInt;
 			
 			payRise(globalGameData.payType.soulStone, soulStone, string.Empty, false, 3); 
             
             if(enemyPotalObj)
             {
                 getUpAni(4, soulStone.ToString(), enemyPotalObj._fireEffectTransform.position);   
-                getUpAni(0, temp.getAlphabetStr(), enemyPotalObj._iceEffectTransform.position);   
+                getUpAni(0, clearGoldNum.getAlphabetStr(), enemyPotalObj._iceEffectTransform.position);   
             }
 		}
         
@@ -514,7 +514,7 @@ public partial class gameMgr : MonoBehaviour
 		// Carry into the next mission. With maxStageCount 10, stage 9 becomes stage 0 of the next
 		// mission.
 		currentStage++;
-		if(currentStage >= (int)globalGameData.maxStageCount)
+		if(currentStage >= globalGameData.maxStageCount)
 		{
 			currentStage = 0;
 			currentMission++;
@@ -649,7 +649,7 @@ public partial class gameMgr : MonoBehaviour
 		currentStage --;
 		if(currentStage < 0)
 		{
-			currentStage = (int)globalGameData.maxStageCount + currentStage;
+			currentStage = globalGameData.maxStageCount + currentStage;
 			currentMission --;
 			if(currentMission < 0)
 			{
