@@ -64,19 +64,19 @@ public partial class gameMgr : MonoBehaviour
 
 		numUnitAlphabet tatalHp = new numUnitAlphabet();
 
-		float attPer = 0;
+		float hpPer = 0;
 		//몬스터 기본체력
 		long fellowBaseHp = fellowInfoData["hp"].AsLong;
 		//몬스터성장치력
 		long fellowLevelHp = fellowInfoData["hpValue"].AsLong;
 		//몬스터성장체력
 
-		attPer = (fellowBaseHp + (fellowLevelHp * saintHpLevelValue)) / 10000f + 1;
+		hpPer = (fellowBaseHp + (fellowLevelHp * saintHpLevelValue)) / 10000f + 1;
 
-		numUnitAlphabet attaCheck = new numUnitAlphabet(playerCharacterTotalHp.getNumToString()) * attPer;
+		numUnitAlphabet saintHp = new numUnitAlphabet(playerCharacterTotalHp.getNumToString()) * hpPer;
 
-		ctrl._hp = new numUnitAlphabet(attaCheck.getNumToString());
-		ctrl._totalHp = new numUnitAlphabet(attaCheck.getNumToString());
+		ctrl._hp = new numUnitAlphabet(saintHp.getNumToString());
+		ctrl._totalHp = new numUnitAlphabet(saintHp.getNumToString());
 
 		if (!firstSummon)
 		{
@@ -264,8 +264,7 @@ public partial class gameMgr : MonoBehaviour
 		//UI용 보유성물추가 캐릭터는 계산 안함...
 		int viewPoint = 2;
 
-		string datPath = charaPrefab;
-		GameObject prefab = resourceLoadMgr.instance.getPrefab(datPath);
+		GameObject prefab = resourceLoadMgr.instance.getPrefab(charaPrefab);
 
 		if (prefab == null)
 		{
@@ -323,8 +322,7 @@ public partial class gameMgr : MonoBehaviour
 		//UI용 보유성물추가 캐릭터는 계산 안함...
 		int viewPoint = 2;
 
-		string datPath = prefabName;
-		GameObject prefab = resourceLoadMgr.instance.getPrefab(datPath);
+		GameObject prefab = resourceLoadMgr.instance.getPrefab(prefabName);
 
 		if (prefab == null)
 		{
@@ -395,8 +393,7 @@ public partial class gameMgr : MonoBehaviour
 
 			int pos = 5;
 
-			string datPath = prefabName;
-			GameObject prefab = resourceLoadMgr.instance.getPrefab(datPath);
+			GameObject prefab = resourceLoadMgr.instance.getPrefab(prefabName);
 
 			if (prefab == null)
 			{
@@ -434,8 +431,7 @@ public partial class gameMgr : MonoBehaviour
 
 		int pos = UnityEngine.Random.Range(1,enemyPoints.Length);
 
-		string datPath = saintName;
-		GameObject prefab = resourceLoadMgr.instance.getPrefab(datPath);
+		GameObject prefab = resourceLoadMgr.instance.getPrefab(saintName);
 
 		if (prefab == null)
 		{
@@ -529,8 +525,7 @@ public partial class gameMgr : MonoBehaviour
 
 			int pos = UnityEngine.Random.Range(1,enemyPoints.Length);
 
-			string datPath = monstList[monsterZenCount].Value;
-			GameObject prefab = resourceLoadMgr.instance.getPrefab(datPath);
+			GameObject prefab = resourceLoadMgr.instance.getPrefab(monstList[monsterZenCount].Value);
 
 			if (prefab == null)
 			{
@@ -591,9 +586,9 @@ public partial class gameMgr : MonoBehaviour
 				for (int i = 0; i < enemyZenTimeAmount; i++)
 				{
 					int randomCharacter = UnityEngine.Random.Range(0, enemyList.Count);
-					string datPath = enemyList[randomCharacter].Value;
+					string prefabName = enemyList[randomCharacter].Value;
 					int pos = UnityEngine.Random.Range(1,enemyPoints.Length);
-					GameObject prefab = resourceLoadMgr.instance.getPrefab(datPath);
+					GameObject prefab = resourceLoadMgr.instance.getPrefab(prefabName);
 					if (prefab == null)
 					{
 						yield return new WaitForSeconds(0.5f);
@@ -624,9 +619,9 @@ public partial class gameMgr : MonoBehaviour
 				int randomCharacter = UnityEngine.Random.Range(0, enemyList.Count);
 				int pos = UnityEngine.Random.Range(1,enemyPoints.Length);
 
-				string datPath = enemyList[randomCharacter].Value;
+				string prefabName = enemyList[randomCharacter].Value;
 
-				GameObject prefab = resourceLoadMgr.instance.getPrefab(datPath);
+				GameObject prefab = resourceLoadMgr.instance.getPrefab(prefabName);
 
 				if (prefab == null)
 				{
