@@ -58,11 +58,11 @@ public partial class gameMgr : MonoBehaviour
 		}
 		// Each filled card is added to fellowSortList with its grade. Cards with an empty prefab
 		// are left out.
-		fellowSortInfo temp;
-		temp = new fellowSortInfo();
-		temp.grade = grade;
-		temp.tr = tr;
-		fellowSortList.Add(temp);
+		fellowSortInfo sortInfo;
+		sortInfo = new fellowSortInfo();
+		sortInfo.grade = grade;
+		sortInfo.tr = tr;
+		fellowSortList.Add(sortInfo);
 
         int lv;
         lv = userFellowNode[index]["level"].AsInt;
@@ -216,11 +216,11 @@ public partial class gameMgr : MonoBehaviour
 		// "tables/user/history/stoneDefence".
 		tableName = jsonFilePath.Substring(4);
 		
-		JSONNode temp;
-		temp = CDTables.instance.GetData(tableName);
+		JSONNode stoneDefence;
+		stoneDefence = CDTables.instance.GetData(tableName);
 
         JSONArray stoneList;
-        stoneList = temp["stoneCompomentList"].AsArray;
+        stoneList = stoneDefence["stoneCompomentList"].AsArray;
 
         GameObject stoneComponet;
         stoneComponet = GameObject.Find("stoneDefenceManagerPopup/panel/stoneComponet");
@@ -229,7 +229,7 @@ public partial class gameMgr : MonoBehaviour
         slotTr = stoneComponet.transform.FindChild("summonBtn/value");
 
         string stoneSlotValue;
-        stoneSlotValue = string.Format("{0}/{1}", temp["currentStoneSlot"].AsInt, temp["maxStoneSlot"].AsInt);
+        stoneSlotValue = string.Format("{0}/{1}", stoneDefence["currentStoneSlot"].AsInt, stoneDefence["maxStoneSlot"].AsInt);
         gameObjectSetMgr.instance.setGameObjectLabel(slotTr, stoneSlotValue);
         
         int step;
@@ -296,11 +296,11 @@ public partial class gameMgr : MonoBehaviour
 		string tableName;
 		tableName = jsonFilePath.Substring(4);
 		
-		JSONNode temp;
-		temp = CDTables.instance.GetData(tableName);
+		JSONNode stoneDefence;
+		stoneDefence = CDTables.instance.GetData(tableName);
 
         JSONArray stoneList;
-        stoneList = temp["stoneCompomentList"].AsArray;
+        stoneList = stoneDefence["stoneCompomentList"].AsArray;
 
         int step;
         int accordanceStep;
@@ -613,11 +613,11 @@ public partial class gameMgr : MonoBehaviour
 		string tableName;
 		tableName = jsonFilePath.Substring(4);
 		
-		JSONNode temp;
-		temp = CDTables.instance.GetData(tableName);
+		JSONNode stoneDefence;
+		stoneDefence = CDTables.instance.GetData(tableName);
 
         JSONArray stoneList;
-        stoneList = temp["stoneCompomentList"].AsArray;
+        stoneList = stoneDefence["stoneCompomentList"].AsArray;
 
 	    bool summon;
 	    summon = false;
@@ -636,7 +636,7 @@ public partial class gameMgr : MonoBehaviour
 		        int slot;
 		        // currentStoneSlot counts the remaining summons and is shown as "current/max" on
 		        // the summon button. Example: with 3 left, slot becomes 2 after this summon.
-		        slot = temp["currentStoneSlot"].AsInt;
+		        slot = stoneDefence["currentStoneSlot"].AsInt;
 		        --slot;
 
 				if(slot < 0)    {
@@ -646,7 +646,7 @@ public partial class gameMgr : MonoBehaviour
 				}
 				else	{
                     stoneList[i].AsInt = 1;
-                    temp["currentStoneSlot"].AsInt = slot;
+                    stoneDefence["currentStoneSlot"].AsInt = slot;
 
                     // A summon always creates a step-1 stone, which unlocks upgrade row 0.
                     if(CDTables.rootJson["tables"]["user"]["history"]["stoneDefence"]["stoneList"][0]["lv"].AsInt == 0)
@@ -754,8 +754,8 @@ public partial class gameMgr : MonoBehaviour
 		string tableName;
 		tableName = jsonFilePath.Substring(4);
 		
-		JSONNode temp;
-		temp = CDTables.instance.GetData(tableName);
+		JSONNode stoneStateNode;
+		stoneStateNode = CDTables.instance.GetData(tableName);
 
         GameObject stoneLabel;
         stoneLabel = GameObject.Find("stoneDefenceManagerPopup/panel/stonePay/stoneLabel");
@@ -766,15 +766,15 @@ public partial class gameMgr : MonoBehaviour
         gameObjectSetMgr.instance.setGameObjectLabel(stoneLabel.transform, stoneValue);
 
         JSONArray jsonStoneStateList;
-        jsonStoneStateList = temp.AsArray;
+        jsonStoneStateList = stoneStateNode.AsArray;
 
 		jsonFilePath = "/DB/tables/user/history/stoneDefence/stoneList";
 		tableName = jsonFilePath.Substring(4);
 		
-		JSONNode temp2;
-		temp2 = CDTables.instance.GetData(tableName);
+		JSONNode userStoneNode;
+		userStoneNode = CDTables.instance.GetData(tableName);
 		JSONArray userStoneList;
-		userStoneList = temp2.AsArray;
+		userStoneList = userStoneNode.AsArray;
 
 		bool zeroNum;
 		zeroNum = false;
@@ -807,11 +807,11 @@ public partial class gameMgr : MonoBehaviour
 		string tableName;
 		tableName = jsonFilePath.Substring(4);
 		
-		JSONNode temp;
-		temp = CDTables.instance.GetData(tableName);
+		JSONNode stoneStateNode;
+		stoneStateNode = CDTables.instance.GetData(tableName);
 
         JSONArray jsonStoneStateList;
-        jsonStoneStateList = temp.AsArray;
+        jsonStoneStateList = stoneStateNode.AsArray;
 
         GameObject stoneUpgradeScroll;
         stoneUpgradeScroll = GameObject.Find("stoneDefenceManagerPopup/panel/stoneUpgrade/stoneUpgradeScroll");
@@ -896,11 +896,11 @@ public partial class gameMgr : MonoBehaviour
 		string tableName;
 		tableName = jsonFilePath.Substring(4);
 		
-		JSONNode temp;
-		temp = CDTables.instance.GetData(tableName);
+		JSONNode stoneStateNode;
+		stoneStateNode = CDTables.instance.GetData(tableName);
 
         JSONArray jsonStoneStateList;
-        jsonStoneStateList = temp.AsArray;
+        jsonStoneStateList = stoneStateNode.AsArray;
 
 		string damageValue;
 		string hpValue;
@@ -945,22 +945,22 @@ public partial class gameMgr : MonoBehaviour
         string tableName;
         tableName = jsonFilePath.Substring(4);
         
-        JSONNode temp;
-        temp = CDTables.instance.GetData(tableName);
+        JSONNode stoneStateNode;
+        stoneStateNode = CDTables.instance.GetData(tableName);
 
         JSONArray jsonStoneStateList;
-        jsonStoneStateList = temp.AsArray;
+        jsonStoneStateList = stoneStateNode.AsArray;
 
         int payValue;
         payValue = jsonStoneStateList[index]["payValue"].AsInt;
         // This matches the cost shown on the bar: payValue times the current level.
         payValue *= lv;
 
-        bool check_;
-        check_ = payment(globalGameData.payType.soulStone, payValue, string.Empty, null);
+        bool paid;
+        paid = payment(globalGameData.payType.soulStone, payValue, string.Empty, null);
 
         // The level rises and the soul stone label is reread only when payment returns true.
-        if(check_)
+        if(paid)
         {
             GameObject stoneLabel;
             stoneLabel = GameObject.Find("stoneDefenceManagerPopup/panel/stonePay/stoneLabel");
@@ -985,20 +985,20 @@ public partial class gameMgr : MonoBehaviour
 		numUnitAlphabet totalDamage;
 		totalDamage = new numUnitAlphabet();
 
-        globalGameData.characterState asa;
-        asa = characterStateDataMgr.instance.getCharacterBaseState(characterCtrl.ECHARACTERTYPE.fellow, prefabName, 0, null, false);
+        globalGameData.characterState baseState;
+        baseState = characterStateDataMgr.instance.getCharacterBaseState(characterCtrl.ECHARACTERTYPE.fellow, prefabName, 0, null, false);
 
         // Adds expected skill damage, with skillChance as a percentage. Example: damage 100,
         // skillDamage 200 and skillChance 25 give 150.
-        totalDamage = asa.damage + ((asa.skillDamage * (asa.skillChance * 0.01f)));
-        totalDamage = totalDamage + (asa.damage * (1 + (asa.critical * 0.01f)));
+        totalDamage = baseState.damage + ((baseState.skillDamage * (baseState.skillChance * 0.01f)));
+        totalDamage = totalDamage + (baseState.damage * (1 + (baseState.critical * 0.01f)));
         // deadly weighs twice as much as critical.
-        totalDamage = totalDamage + (asa.damage * (1 + (asa.deadly * 0.01f * 2)));
+        totalDamage = totalDamage + (baseState.damage * (1 + (baseState.deadly * 0.01f * 2)));
 
         float apsF;
         // Attack speed is taken in hundredths and truncated, so 1.257 becomes 125. This value is
         // the divisor below, so attackSpeed needs to be at least 0.01.
-        apsF = asa.attackSpeed * 100.0f;
+        apsF = baseState.attackSpeed * 100.0f;
         int apsI;
         apsI = (int)apsF;
 
@@ -1016,7 +1016,7 @@ public partial class gameMgr : MonoBehaviour
 	    totalDamage = new numUnitAlphabet(resultInt.ToString());
 
         float msF;
-        msF = asa.moveSpeed * 100.0f;
+        msF = baseState.moveSpeed * 100.0f;
         int msI;
         msI = (int)msF;
 
@@ -1024,7 +1024,7 @@ public partial class gameMgr : MonoBehaviour
         ms = new numUnitAlphabet(msI.ToString());
         
         // Adds hp, hp scaled by the evasion percentage, and move speed in hundredths.
-        totalDamage = totalDamage + (asa.hp) + (asa.hp * (1 + (asa.evasion * 0.01f))) + ms;
+        totalDamage = totalDamage + (baseState.hp) + (baseState.hp * (1 + (baseState.evasion * 0.01f))) + ms;
 
 		return totalDamage;
 	}
@@ -1139,14 +1139,14 @@ public partial class gameMgr : MonoBehaviour
 		string tableName;
 		tableName = jsonFilePath.Substring(4);
 		
-		JSONNode temp;
-		temp = CDTables.instance.GetData(tableName);
+		JSONNode stateInfo;
+		stateInfo = CDTables.instance.GetData(tableName);
 
 		jsonFilePath = "/DB/tables/user/player";
 		tableName = jsonFilePath.Substring(4);
 		
-		JSONNode temp2;
-		temp2 = CDTables.instance.GetData(tableName);
+		JSONNode player;
+		player = CDTables.instance.GetData(tableName);
 
 		string objectPath;
 		objectPath = string.Empty;
@@ -1180,10 +1180,10 @@ public partial class gameMgr : MonoBehaviour
 			jsonFilePath = "/DB/tables/user/player/saintEquip";
 			tableName = jsonFilePath.Substring(4);
 			
-			JSONNode temp4;
-			temp4 = CDTables.instance.GetData(tableName);
+			JSONNode saintEquip;
+			saintEquip = CDTables.instance.GetData(tableName);
 
-			equipList = temp4.Value;
+			equipList = saintEquip.Value;
 
 			// Summon stays locked while the saintEquip value is shorter than three characters.
 			lockBtn.gameObject.SetActive(equipList.Length < 3);
@@ -1191,7 +1191,7 @@ public partial class gameMgr : MonoBehaviour
 		}
 		else
 		{
-			saveState = temp[stateName].AsInt;
+			saveState = stateInfo[stateName].AsInt;
 
 		    // Locks are only hidden here, never shown again, so a skill once unlocked stays
 		    // unlocked.
@@ -1205,7 +1205,7 @@ public partial class gameMgr : MonoBehaviour
 		string keyString;
         keyString = string.Format("{0}EndCollTime", stateName);
         int time;
-        time = temp2[keyString].AsInt;
+        time = player[keyString].AsInt;
 
         skillBtnUpdate(stateName, time);
 	}
