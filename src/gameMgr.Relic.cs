@@ -51,9 +51,9 @@ public partial class gameMgr : MonoBehaviour {
         UISprite buttonSprite = button.GetComponent<UISprite>();
         buttonSprite.spriteName = node["icon"].Value;
 
-        Transform rareson = popupTr.transform.FindChild("name");
+        Transform nameTr = popupTr.transform.FindChild("name");
 
-        UILabel buttonLabel = rareson.GetComponent<UILabel>();
+        UILabel buttonLabel = nameTr.GetComponent<UILabel>();
         buttonLabel.text = string.Format("Lv.{0} {1}",
                                          lv,
                                          CDTables.rootJson["language"]["arrayTranslation"][node["name"].Value][globalGameData.getLanguage()].Value
@@ -199,7 +199,7 @@ public partial class gameMgr : MonoBehaviour {
         // lands below all existing rows.
         Vector3 offsetPos = new Vector3(0f, -(jsUserRelicClass.Count * 120), 0f);
 
-        GameObject addObj = (GameObject)GameObject.Instantiate(baseChild, baseChild.transform.localPosition, Quaternion.Euler(Vector3.zero)) as GameObject;
+        GameObject addObj = GameObject.Instantiate(baseChild, baseChild.transform.localPosition, Quaternion.Euler(Vector3.zero));
         if (eventMgr.instance.currentEventStep == eventMgr.EEVENTSTEP.eventStep1)
         {
             // The event step check receives the relic count from before this relic is added.
@@ -316,7 +316,7 @@ public partial class gameMgr : MonoBehaviour {
             }
         }
 
-        if((DMSimpleJSON.JSONNode)jsUserRelic != null) {
+        if(jsUserRelic != null) {
             for(int i = 0; i < jsUserRelic.Count; ++i) {
                 relicArray.Remove(jsUserRelic.GetKey(i));
             }
@@ -326,7 +326,7 @@ public partial class gameMgr : MonoBehaviour {
             int index = Random.Range(0, relicArray.Count);
             relicIndex = relicArray[index];
 
-            if ((DMSimpleJSON.JSONNode)jsUserRelic != null) {
+            if (jsUserRelic != null) {
                 userDataMgr.instance.createRelic(relicIndex);
 
                 int value = 0;
@@ -397,7 +397,7 @@ public partial class gameMgr : MonoBehaviour {
             return;
         }
 
-        // relicInitAAA appends to relicSortList, so the list is cleared before each rebuild to
+        // relicRowInit appends to relicSortList, so the list is cleared before each rebuild to
         // avoid duplicate entries.
         relicSortList.Clear();
         int relicIndex = 0;
@@ -413,7 +413,7 @@ public partial class gameMgr : MonoBehaviour {
             }
             // Rows in the popup scroll are named by relic index, as in relicAdd.
             child = relicScorll.FindChild(relicIndex.ToString());
-            relicInitAAA(i, relicIndex, jsArray[relicIndex], jsUserRelicClass[key], child.gameObject);
+            relicRowInit(i, relicIndex, jsArray[relicIndex], jsUserRelicClass[key], child.gameObject);
         }
     }
 
@@ -456,7 +456,7 @@ public partial class gameMgr : MonoBehaviour {
             {
                 continue;
             }
-            relicInitAAA(i, relicIndex, jsArray[relicIndex], jsUserRelicClass[key], child);
+            relicRowInit(i, relicIndex, jsArray[relicIndex], jsUserRelicClass[key], child);
         }
     }
 
@@ -464,7 +464,7 @@ public partial class gameMgr : MonoBehaviour {
     /// Fills one relic row with its icon, name, stat, level, upgrade cost and button state, and
     /// appends its sort entry.
     /// </summary>
-    void relicInitAAA(int index, int relicIndex, DMSimpleJSON.JSONNode node, DMSimpleJSON.JSONNode userRelicNode, GameObject obj) {
+    void relicRowInit(int index, int relicIndex, DMSimpleJSON.JSONNode node, DMSimpleJSON.JSONNode userRelicNode, GameObject obj) {
         Transform icon = obj.transform.FindChild("relicIcon");
         UISprite iconSprite = icon.GetComponent<UISprite>();
         iconSprite.spriteName = node["icon"].Value;
@@ -759,13 +759,13 @@ public partial class gameMgr : MonoBehaviour {
             gameObjectSetMgr.instance.setGameObjectLabel(relicText, stringMgr.instance.getJsonToStringData("rewardPackageDunRelic"));
         } else if(takeFellowRatio > 0) {
             fellowPanel.gameObject.SetActive(true);
-            string fileName = node["takeFellowName"].Value;
+            string fellowPrefab = node["takeFellowName"].Value;
 
             Transform fellowText = fellowPanel.FindChild("text");
 
             Transform fellowIconTransform = fellowPanel.FindChild("fellowIcon");
             UISprite fellowSprite = fellowIconTransform.GetComponent<UISprite>();
-            fellowSprite.spriteName = fileName;
+            fellowSprite.spriteName = fellowPrefab;
 
             Transform frameTrans = fellowIconTransform.transform.FindChild("bg");
             UISprite framSprite = frameTrans.GetComponent<UISprite>();
@@ -774,8 +774,8 @@ public partial class gameMgr : MonoBehaviour {
             UISprite edgeSprite = edgeTrans.GetComponent<UISprite>();
 
             // The fellow table is keyed by the same name that is used as the sprite.
-            int grade = jsonFellowTable[fileName]["grade"].AsInt;
-            string fellowName = jsonFellowTable[fileName]["charName"].Value;
+            int grade = jsonFellowTable[fellowPrefab]["grade"].AsInt;
+            string fellowName = jsonFellowTable[fellowPrefab]["charName"].Value;
             fellowName = CDTables.rootJson["language"]["arrayTranslation"][fellowName][globalGameData.getLanguage()].Value;
             setCharacterGradeFrameImg(grade, framSprite, edgeSprite);
             string fellowGradeColor = instance.setCharacterGradeText(null, grade);
