@@ -417,26 +417,26 @@ public partial class gameMgr : MonoBehaviour {
 		#region 2017.05.03 원스토어 서버시간 때문에 하루종일 쿼스트보상 받지 못하는 현상때문에 4J x 8H 임시방편
 		if (globalGameData.madIapStoreType == StoreType.ONESTORE && !CDTables.rootJson["tables"]["user"]["history"]["onstoreUtcTimeErrorCheck"].AsBool) {
 			CDTables.rootJson["tables"]["user"]["history"]["onstoreUtcTimeErrorCheck"].AsBool = true;
-			int sendNumber = 9 * 60 * 60;
-			int originNumber;
+			int timeShift = 9 * 60 * 60;
+			int shiftedTime;
 			// A save with no stone defence or smuggler shop yet gets them whole from their setup below.
 			if (CDTables.rootJson["tables"]["user"]["history"]["stoneDefence"] != null) {
-				originNumber = CDTables.rootJson["tables"]["user"]["history"]["stoneDefence"]["stoneSummonTime"].AsInt - sendNumber;
-				CDTables.rootJson["tables"]["user"]["history"]["stoneDefence"]["stoneSummonTime"].AsInt = originNumber;
+				shiftedTime = CDTables.rootJson["tables"]["user"]["history"]["stoneDefence"]["stoneSummonTime"].AsInt - timeShift;
+				CDTables.rootJson["tables"]["user"]["history"]["stoneDefence"]["stoneSummonTime"].AsInt = shiftedTime;
 			}
 			if (CDTables.rootJson["tables"]["user"]["history"]["smugglerShop"] != null) {
-				originNumber = CDTables.rootJson["tables"]["user"]["history"]["smugglerShop"]["shopUpdateEndTime"].AsInt - sendNumber;
-				CDTables.rootJson["tables"]["user"]["history"]["smugglerShop"]["shopUpdateEndTime"].AsInt = originNumber;
+				shiftedTime = CDTables.rootJson["tables"]["user"]["history"]["smugglerShop"]["shopUpdateEndTime"].AsInt - timeShift;
+				CDTables.rootJson["tables"]["user"]["history"]["smugglerShop"]["shopUpdateEndTime"].AsInt = shiftedTime;
 			}
-			originNumber = CDTables.rootJson["tables"]["user"]["fellowInfo"]["shopUpdateEndTime"].AsInt - sendNumber;
-			CDTables.rootJson["tables"]["user"]["fellowInfo"]["shopUpdateEndTime"].AsInt = originNumber;
+			shiftedTime = CDTables.rootJson["tables"]["user"]["fellowInfo"]["shopUpdateEndTime"].AsInt - timeShift;
+			CDTables.rootJson["tables"]["user"]["fellowInfo"]["shopUpdateEndTime"].AsInt = shiftedTime;
 		}
 		#endregion
 
 		#region 2017.02.16 버전 변경시 값 변경
 		sendResult = CDTables.rootJson["tables"]["user"]["history"]["fellowUpgradeErrorResult"].AsBool;
-		string sendStr = globalGameData.clientType + "ver " + globalGameData.clientVer + "(" + globalGameData.clientVerNum + ")";
-		CDTables.rootJson["tables"]["user"]["history"]["clientVer"] = sendStr;
+		string clientVer = globalGameData.clientType + "ver " + globalGameData.clientVer + "(" + globalGameData.clientVerNum + ")";
+		CDTables.rootJson["tables"]["user"]["history"]["clientVer"] = clientVer;
 		#endregion
 		#region 2017.02.16 페이스북 연동 보상
 		if (!CDTables.rootJson["tables"]["user"]["history"]["faceBookLink"].AsBool) {
@@ -487,12 +487,12 @@ public partial class gameMgr : MonoBehaviour {
 			string key = "/DB/tables/user/fellowInfo/fellowList";
 			var node = CDTables.instance.GetData(key.Substring(4));
 			JSONArray jsArray = node.AsArray;
-			int sendValue2 = 0;
+			int upgradeValue = 0;
 			string prefabName;
 			for (int i = 0; i < node.Count; i++) {
 				prefabName = jsArray[i]["prefab"].Value;
-				sendValue2 = jsArray[i]["upgradeValue"].AsInt;
-				if (sendValue2 >= 30) {
+				upgradeValue = jsArray[i]["upgradeValue"].AsInt;
+				if (upgradeValue >= 30) {
 					if (
 						prefabName.Equals("enemy7") || 
 						prefabName.Equals("enemy8") ||
@@ -522,8 +522,8 @@ public partial class gameMgr : MonoBehaviour {
 		#endregion
 
 		#region 2017.02.26 스톤 디펜스 초기화
-		var moreNode = CDTables.rootJson["tables"]["user"]["history"]["stoneDefence"];
-		if (moreNode == null) {
+		var stoneDefenceNode = CDTables.rootJson["tables"]["user"]["history"]["stoneDefence"];
+		if (stoneDefenceNode == null) {
 			string key = "/DB/tables/user/history";
 			var node = CDTables.instance.GetData(key.Substring(4));
 			JSONClass stoneDefence = new JSONClass();
@@ -550,15 +550,15 @@ public partial class gameMgr : MonoBehaviour {
 		#region 2017.02.26 스톤 디펜스 에러로 땅의 의서 8부터 2개의 의서 다른 부품 체크하여 첫번째 것은 8로 놔두고 2개이상일 경우 0으로 초기화
 		if (!CDTables.rootJson["tables"]["user"]["history"]["stoneDefenceErrorResult"].AsBool) {
 			CDTables.rootJson["tables"]["user"]["history"]["stoneDefenceErrorResult"].AsBool = true;
-			JSONArray sendArray = CDTables.rootJson["tables"]["user"]["history"]["stoneDefence"]["stoneCompomentList"].AsArray;
-			bool sendError = false;
+			JSONArray compomentList = CDTables.rootJson["tables"]["user"]["history"]["stoneDefence"]["stoneCompomentList"].AsArray;
+			bool firstFound = false;
 			for (int i = 0; i < 20; i++) {
-				if (sendArray[i].AsInt >= 8) {
-					if (!sendError) {
-						sendError = true;
-						sendArray[i].AsInt = 8;
+				if (compomentList[i].AsInt >= 8) {
+					if (!firstFound) {
+						firstFound = true;
+						compomentList[i].AsInt = 8;
 					} else {
-						sendArray[i].AsInt = 0;
+						compomentList[i].AsInt = 0;
 					}
 				}
 			}
@@ -688,7 +688,7 @@ public partial class gameMgr : MonoBehaviour {
 		}
 		if (globalGameData.gameEventType == globalGameData.eventType.none) {
 			GameObject gobj = GameObject.Find("/root/UI Root/uiCamera/main/ui/relicPanel/eventPay/icon");
-			if ((bool)gobj) {
+			if (gobj) {
 				UISprite sp = gobj.GetComponent<UISprite>();
 				sp.color = Color.gray;
 			}
