@@ -242,8 +242,8 @@ public partial class gameMgr : MonoBehaviour
 
         JSONArray fellowArr = fellowListJson.AsArray;
 
-        string userFellowPrefab = "/DB/baseStateFellowList/arrayFellow";
-        JSONNode definFellowList = CDTables.instance.GetData(userFellowPrefab.Substring(4));
+        string fellowTablePath = "/DB/baseStateFellowList/arrayFellow";
+        JSONNode definFellowList = CDTables.instance.GetData(fellowTablePath.Substring(4));
 
         string prefabName;
 
@@ -348,7 +348,7 @@ public partial class gameMgr : MonoBehaviour
             int package1 = item["package1"].AsInt;
             int package2 = item["package2"].AsInt;
             int package3 = item["package3"].AsInt;
-            int package5 = item["mileagePackage"].AsInt;
+            int mileagePackage = item["mileagePackage"].AsInt;
             int indieBook = item["indie_book"].AsInt;
             int driftingBook = item["drifting_book"].AsInt;
             int gameSpeed = item["gameSpeed"].AsInt;
@@ -408,7 +408,7 @@ public partial class gameMgr : MonoBehaviour
                 iapCharacterPackage3(true);
             }
 
-            if (package5 == 1)
+            if (mileagePackage == 1)
             {
                 iapMileagePackage(true);
             }
@@ -454,11 +454,11 @@ public partial class gameMgr : MonoBehaviour
                 addTakeFellow(fellowName);
                 
                 if(coupon) {
-                    int cost = 0;
-                    string prefab = string.Empty;
+                    int grade = 0;
+                    string charName = string.Empty;
 					string iapFellowMsg = stringMgr.instance.getJsonToStringData("fellowTakeMsg");
-					getFellowInfo(fellowName, out cost, out prefab);
-                    fellowRelicTakeMessage(string.Empty, fellowName, cost, prefab + iapFellowMsg, 3f);
+					getFellowInfo(fellowName, out grade, out charName);
+                    fellowRelicTakeMessage(string.Empty, fellowName, grade, charName + iapFellowMsg, 3f);
                 }
             }
 
