@@ -11,20 +11,20 @@ public partial class gameMgr : MonoBehaviour {
 		strPath = "/DB/tables/user/cartoonNormalDungeon";
 		// Substring(4) drops the leading "/DB/", so the lookup key is
 		// "tables/user/cartoonNormalDungeon". Every path below is trimmed the same way.
-		JSONNode jsonData = CDTables.instance.GetData(strPath.Substring(4));
-		JSONClass cartoonNormalDungeon_userValue = jsonData as JSONClass;
+		JSONNode userDungeonData = CDTables.instance.GetData(strPath.Substring(4));
+		JSONClass cartoonNormalDungeon_userValue = userDungeonData as JSONClass;
 		
 		strPath = "/DB/playData/cartoonNormalDungeon";
-		JSONNode jsonData3 = CDTables.instance.GetData(strPath.Substring(4));
-		JSONClass cartoonNormalDungeon_dataValue = jsonData3 as JSONClass;
+		JSONNode dungeonPlayData = CDTables.instance.GetData(strPath.Substring(4));
+		JSONClass cartoonNormalDungeon_dataValue = dungeonPlayData as JSONClass;
 		
 		strPath = "/DB/playData/cartoonSaintDungeon";
-		JSONNode jsonData4 = CDTables.instance.GetData(strPath.Substring(4));
+		JSONNode saintDungeonData = CDTables.instance.GetData(strPath.Substring(4));
 		
 		
 		strPath = "/DB/tables/user/player/currentDungeonCos";
-		JSONNode jsonData2 = CDTables.instance.GetData(strPath.Substring(4));
-		int currentCosIndex = jsonData2.AsInt;
+		JSONNode currentCosData = CDTables.instance.GetData(strPath.Substring(4));
+		int currentCosIndex = currentCosData.AsInt;
 		
 		GameObject cosScroll = GameObject.Find("/root/UI Root/uiCamera/main/ui/dungeonPanel/cosPanel/cosScroll");
 		string key = string.Empty;
@@ -32,7 +32,7 @@ public partial class gameMgr : MonoBehaviour {
 		Transform titleTransform = null;
 		Transform commentTransform = null;
 		Transform priceTransform = null;
-		Transform coinTransform = null;
+		Transform applyLabelTransform = null;
 		Transform buyBtnTransform = null;
 		Transform applyBtnTransform = null;
 		Transform disibleTransform = null;
@@ -41,12 +41,12 @@ public partial class gameMgr : MonoBehaviour {
 		string titleStr = string.Empty;
 		string commentStr = string.Empty;
 		string priceStr = string.Empty;
-		string imgNameStr = string.Empty;
+		string applyLabelStr = string.Empty;
 		string jsonPathStr = string.Empty;
 		string tempStr = string.Empty;
 		bool thisPackageBuy = false;
 		bool costumeBuy = false;
-		int costIndex = 0;
+		int cosIndex = 0;
 		// Each playData key must name a child of cosScroll and also have an entry in
 		// cartoonSaintDungeon with a "title".
 		for (int i = 0; i < cartoonNormalDungeon_dataValue.Count; i++ ) {
@@ -68,11 +68,11 @@ public partial class gameMgr : MonoBehaviour {
 				thisPackageBuy = true;
 			}
 			
-			costIndex = cartoonNormalDungeon_dataValue[key]["currentDungeonCos"].AsInt;
+			cosIndex = cartoonNormalDungeon_dataValue[key]["currentDungeonCos"].AsInt;
 			priceStr = cartoonNormalDungeon_dataValue[key]["costumeBuyCash"].Value;
 			
 			
-			jsonPathStr = jsonData4[key]["title"].Value;
+			jsonPathStr = saintDungeonData[key]["title"].Value;
 			titleStr = stringMgr.instance.getJsonToStringData(jsonPathStr);
 			
 			tempStr = stringMgr.instance.getJsonToStringData("costumMenu");
@@ -123,10 +123,10 @@ public partial class gameMgr : MonoBehaviour {
 				strPath = "/DB/tables/user/player/currentDungeonCos";
 				// This is re-read on every pass because a reset in an earlier row may already have
 				// changed the stored value.
-				JSONNode jsonData5 = CDTables.instance.GetData(strPath.Substring(4));
-				if (costIndex == jsonData5.AsInt) {
+				JSONNode currentCosNode = CDTables.instance.GetData(strPath.Substring(4));
+				if (cosIndex == currentCosNode.AsInt) {
 					if (!thisPackageBuy || !costumeBuy) {
-						jsonData5.AsInt = 0;
+						currentCosNode.AsInt = 0;
 						playerCosUpdate(0);
 						playerCosFreeViewUpdate(0);
 					}
@@ -136,23 +136,23 @@ public partial class gameMgr : MonoBehaviour {
 			
 			// The apply button also unequips: on the costume already worn it reads "clear" with
 			// the free sprites.
-			UIButton buyBtnCtrl = applyBtnTransform.GetComponent<UIButton>();
+			UIButton applyBtnCtrl = applyBtnTransform.GetComponent<UIButton>();
 			// currentCosIndex was read before the loop, so a reset made above does not change the
 			// clear/apply choice in this pass.
-			if (currentCosIndex == costIndex) {
+			if (currentCosIndex == cosIndex) {
 				jsonPathStr = "clear";
-				buyBtnCtrl.normalSprite = "15_free_normal_01";
-				buyBtnCtrl.pressedSprite = "15_free_select_02";
+				applyBtnCtrl.normalSprite = "15_free_normal_01";
+				applyBtnCtrl.pressedSprite = "15_free_select_02";
 			} else {
 				jsonPathStr = "apply";
-				buyBtnCtrl.normalSprite = "13_upgrade_normal_01";
-				buyBtnCtrl.pressedSprite = "13_upgrade_select_02";
+				applyBtnCtrl.normalSprite = "13_upgrade_normal_01";
+				applyBtnCtrl.pressedSprite = "13_upgrade_select_02";
 			}
 			
-			imgNameStr = stringMgr.instance.getJsonToStringData(jsonPathStr);
+			applyLabelStr = stringMgr.instance.getJsonToStringData(jsonPathStr);
 			
-			coinTransform = cosBtnObj.FindChild("applyBtn/label");
-			gameObjectSetMgr.instance.setGameObjectLabel(coinTransform, imgNameStr);
+			applyLabelTransform = cosBtnObj.FindChild("applyBtn/label");
+			gameObjectSetMgr.instance.setGameObjectLabel(applyLabelTransform, applyLabelStr);
 		}
 	}
 	
@@ -175,7 +175,7 @@ public partial class gameMgr : MonoBehaviour {
 		Transform cosScroll = cosPanel.transform.FindChild("cosScroll");
 		Transform commentTro = cosPanel.transform.FindChild("bg/comment");
 		string key = string.Empty;
-		int costIndex = 0;
+		int cosIndex = 0;
 		Transform cosBtnObj = null;
 		UISprite bgSprite = null;
 		for (int i = 0; i < dungeonCosname_dataValue.Count; i++ ) {
@@ -184,9 +184,9 @@ public partial class gameMgr : MonoBehaviour {
 			bgSprite = cosBtnObj.FindChild("bg").GetComponent<UISprite>();
 			
 			// The matching row gets the highlighted bar and all others are reset. If no key
-			// matches, costIndex stays 0 and the preview shows costume 0.
+			// matches, cosIndex stays 0 and the preview shows costume 0.
 			if (selectObj.name.Equals(key)) {
-				costIndex = jsonData[key]["currentDungeonCos"].AsInt;
+				cosIndex = jsonData[key]["currentDungeonCos"].AsInt;
 				bgSprite.spriteName = "UIbar_01";
 			} else {
 				bgSprite.spriteName = "UIbar_00";
@@ -219,7 +219,7 @@ public partial class gameMgr : MonoBehaviour {
 		
 		commentTro.gameObject.SetActive(true);
 		gameObjectSetMgr.instance.setGameObjectLabel(commentTro, tempStr);
-		playerCosFreeViewUpdate(costIndex);
+		playerCosFreeViewUpdate(cosIndex);
 	}
 	
 	public void cosSelectBtn() {
@@ -274,8 +274,8 @@ public partial class gameMgr : MonoBehaviour {
 		
 		
 		strPath = "/DB/tables/user/bestStage";
-		JSONNode jsonData = CDTables.instance.GetData(strPath.Substring(4));
-		int compStage = jsonData.AsInt + 1;
+		JSONNode bestStageData = CDTables.instance.GetData(strPath.Substring(4));
+		int compStage = bestStageData.AsInt + 1;
 		int achievementNumber = -1;
 		for (int i = 0; i < compStage; i++) {
 			achievementNumber = -1;
@@ -301,8 +301,8 @@ public partial class gameMgr : MonoBehaviour {
 		}
 		
 		strPath = "/DB/tables/user/achievementTotalTouchCount";
-		JSONNode jsonData2 = CDTables.instance.GetData(strPath.Substring(4));
-		int compTouch = jsonData2.AsInt;
+		JSONNode touchCountData = CDTables.instance.GetData(strPath.Substring(4));
+		int compTouch = touchCountData.AsInt;
 		for (int i = 0; i < achievementMgr.instance.touchCount; i++) {
 			// Picks the highest tier at or below the count. For example, 4200 checks 3000, and
 			// below 100 nothing is checked.
@@ -597,9 +597,7 @@ public partial class gameMgr : MonoBehaviour {
 	}
 	
 	public void networkError() {
-		string strPath;
-		strPath = "internetError";
-		string touchUIText = stringMgr.instance.getJsonToStringData(strPath);
+		string touchUIText = stringMgr.instance.getJsonToStringData("internetError");
 		loadNoticePopupPrefab(touchUIText, new noticePopup.noticePopupClosed(maintitleGo));
 		// endGame stays set until the notice is closed and maintitleGo clears it.
 		globalGameData.endGame = true;
@@ -762,29 +760,29 @@ public partial class gameMgr : MonoBehaviour {
 	
 	public void loadEventPopup() {
 		eventMgr.EEVENTSTEP currentStep = eventMgr.instance.currentEventStep;
-		int tmpInt = 0;
+		int popupIndex = 0;
 		// Steps 1 to 4 map to eventPopup0 to eventPopup3. Any other step only shows the eventHelp2
 		// message for 3 s.
 		switch (currentStep) { 
-		case eventMgr.EEVENTSTEP.eventStep1 : tmpInt = 0; break;
-		case eventMgr.EEVENTSTEP.eventStep2 : tmpInt = 1; break;
-		case eventMgr.EEVENTSTEP.eventStep3 : tmpInt = 2; break;
-		case eventMgr.EEVENTSTEP.eventStep4 : tmpInt = 3; break;
-		default : tmpInt = 5; break;
+		case eventMgr.EEVENTSTEP.eventStep1 : popupIndex = 0; break;
+		case eventMgr.EEVENTSTEP.eventStep2 : popupIndex = 1; break;
+		case eventMgr.EEVENTSTEP.eventStep3 : popupIndex = 2; break;
+		case eventMgr.EEVENTSTEP.eventStep4 : popupIndex = 3; break;
+		default : popupIndex = 5; break;
 		}
 		
-		if (tmpInt == 5) {			
+		if (popupIndex == 5) {			
 			systemMessage(stringMgr.instance.getJsonToStringData("eventHelp2"), 3.0f);
 			return;
 		}
-		string prefabName = string.Format("eventPopup{0}", tmpInt);
-		GameObject tempObj = Resources.Load("prefab/popup/" + prefabName) as GameObject;
+		string prefabName = string.Format("eventPopup{0}", popupIndex);
+		GameObject popupPrefab = Resources.Load("prefab/popup/" + prefabName) as GameObject;
 		// If the prefab is missing, nothing is created and the new-event icon stays on.
-		if (tempObj == null) {
+		if (popupPrefab == null) {
 			return;
 		}
 		Vector3 position = GameObject.Find("/root/UI Root/doorPoision").transform.position;
-		GameObject itemObj = (GameObject)Instantiate(tempObj, position, Quaternion.identity);
+		GameObject itemObj = (GameObject)Instantiate(popupPrefab, position, Quaternion.identity);
 		itemObj.transform.parent = GameObject.Find("/root").transform;
 		itemObj.transform.name = prefabName;
 		eventRemainTimeTr = itemObj.transform.FindChild("remainTime");
