@@ -8,35 +8,35 @@ public partial class gameMgr : MonoBehaviour
 {
 	public void setFellowShopUpdate(int remainTime = 0)
 	{
-		List <string> tempFellow5 = new List <string> ();
-		List <string> tempFellow4 = new List <string> ();
-		List <string> tempFellow3 = new List <string> ();
-		List <string> tempFellow2 = new List <string> ();
+		List <string> grade4Fellows = new List <string> ();
+		List <string> grade3Fellows = new List <string> ();
+		List <string> grade2Fellows = new List <string> ();
+		List <string> grade1Fellows = new List <string> ();
 		List <string> tempFellowShopList = new List <string> ();
 		string path = "/DB/baseStateFellowList/arrayFellow";
 		JSONNode fellowArray;
 		fellowArray = CDTables.instance.GetData (path.Substring (4));
-		JSONClass Arr = fellowArray as JSONClass;
+		JSONClass fellowTable = fellowArray as JSONClass;
 		int tempGrade = 0;
 		
-		for(int loop = 0; loop < Arr.Count; loop++)
+		for(int loop = 0; loop < fellowTable.Count; loop++)
 		{
-			tempGrade = Arr[loop]["grade"].AsInt;
-			if(Arr[loop]["shop"].AsInt > 0)
+			tempGrade = fellowTable[loop]["grade"].AsInt;
+			if(fellowTable[loop]["shop"].AsInt > 0)
 			{
 				switch(tempGrade)
 				{
 				case 1 :
-					tempFellow2.Add(Arr.GetKey(loop));
+					grade1Fellows.Add(fellowTable.GetKey(loop));
 					break;
 				case 2 :
-					tempFellow3.Add(Arr.GetKey(loop));
+					grade2Fellows.Add(fellowTable.GetKey(loop));
 					break;
 				case 3 :
-					tempFellow4.Add(Arr.GetKey(loop));
+					grade3Fellows.Add(fellowTable.GetKey(loop));
 					break;
 				case 4 :
-					tempFellow5.Add(Arr.GetKey(loop));
+					grade4Fellows.Add(fellowTable.GetKey(loop));
 					break;
 				}
 			}
@@ -53,19 +53,19 @@ public partial class gameMgr : MonoBehaviour
 			{
 				if(index < 1)
 				{
-					randomIndex = UnityEngine.Random.Range (0, tempFellow5.Count);
-					fellowid = tempFellow5 [randomIndex];
-					tempFellow5.Remove (fellowid);
+					randomIndex = UnityEngine.Random.Range (0, grade4Fellows.Count);
+					fellowid = grade4Fellows [randomIndex];
+					grade4Fellows.Remove (fellowid);
 				} else if(index < 3)
 				{
-					randomIndex = UnityEngine.Random.Range (0, tempFellow4.Count);
-					fellowid = tempFellow4 [randomIndex];
-					tempFellow4.Remove (fellowid);
+					randomIndex = UnityEngine.Random.Range (0, grade3Fellows.Count);
+					fellowid = grade3Fellows [randomIndex];
+					grade3Fellows.Remove (fellowid);
 				} else
 				{
-					randomIndex = UnityEngine.Random.Range (0, tempFellow3.Count);
-					fellowid = tempFellow3 [randomIndex];
-					tempFellow3.Remove (fellowid);
+					randomIndex = UnityEngine.Random.Range (0, grade2Fellows.Count);
+					fellowid = grade2Fellows [randomIndex];
+					grade2Fellows.Remove (fellowid);
 				}
 				tempFellowShopList.Add(fellowid);
 			}
@@ -77,25 +77,25 @@ public partial class gameMgr : MonoBehaviour
 					
 					if (UnityEngine.Random.Range (0, 10) < 1) {
 						
-						randomIndex = UnityEngine.Random.Range (0, tempFellow5.Count);
-						fellowid = tempFellow5 [randomIndex];
-						tempFellow5.Remove (fellowid);
+						randomIndex = UnityEngine.Random.Range (0, grade4Fellows.Count);
+						fellowid = grade4Fellows [randomIndex];
+						grade4Fellows.Remove (fellowid);
 					} else {
 						
-						randomIndex = UnityEngine.Random.Range (0, tempFellow4.Count);
-						fellowid = tempFellow4 [randomIndex];
-						tempFellow4.Remove (fellowid);
+						randomIndex = UnityEngine.Random.Range (0, grade3Fellows.Count);
+						fellowid = grade3Fellows [randomIndex];
+						grade3Fellows.Remove (fellowid);
 					}
 				} else if (index < 3) {
 					
-					randomIndex = UnityEngine.Random.Range (0, tempFellow3.Count);
-					fellowid = tempFellow3 [randomIndex];
-					tempFellow3.Remove (fellowid);
+					randomIndex = UnityEngine.Random.Range (0, grade2Fellows.Count);
+					fellowid = grade2Fellows [randomIndex];
+					grade2Fellows.Remove (fellowid);
 				} else {
 					
-					randomIndex = UnityEngine.Random.Range (0, tempFellow2.Count);
-					fellowid = tempFellow2 [randomIndex];
-					tempFellow2.Remove (fellowid);
+					randomIndex = UnityEngine.Random.Range (0, grade1Fellows.Count);
+					fellowid = grade1Fellows [randomIndex];
+					grade1Fellows.Remove (fellowid);
 				}
 				tempFellowShopList.Add(fellowid);
 			}
@@ -520,7 +520,7 @@ public partial class gameMgr : MonoBehaviour
 
 		Transform titleLabelTr = null;
 
-		Transform buttonTr = null;
+		Transform nameTr = null;
 
 		int MAX_DUNGEON_PAGE = 100;
 
@@ -534,7 +534,7 @@ public partial class gameMgr : MonoBehaviour
 		
 		JSONNode dungeonInfo = CDTables.instance.GetData(path.Substring(4));
 
-		Transform tempTransform = objRoot.transform.FindChild(dungeonNmae + "/openBg");
+		Transform openBgTr = objRoot.transform.FindChild(dungeonNmae + "/openBg");
 
 		path = "/DB/tables/user/cartoonNormalDungeon/" + dungeonNmae;
 
@@ -548,7 +548,7 @@ public partial class gameMgr : MonoBehaviour
 
 			currentString = "Lv.1(" + currentString + ")";
 			
-			currentLabelTr = tempTransform.FindChild("currentStageText1");
+			currentLabelTr = openBgTr.FindChild("currentStageText1");
 
 			if(page == MAX_DUNGEON_PAGE)
 			{
@@ -563,7 +563,7 @@ public partial class gameMgr : MonoBehaviour
 
 			currentString = "Lv.2(" + currentString + ")";
 
-			currentLabelTr = tempTransform.FindChild("currentStageText2");
+			currentLabelTr = openBgTr.FindChild("currentStageText2");
 			
 			if(page == MAX_DUNGEON_PAGE)
 			{
@@ -574,11 +574,11 @@ public partial class gameMgr : MonoBehaviour
 
 		}				
 
-		buttonTr = objRoot.transform.FindChild(dungeonNmae + "/name");
-		gameObjectSetMgr.instance.setGameObjectLabel(buttonTr,stringMgr.instance.getJsonToStringData(dungeonNmae+"Title"));
+		nameTr = objRoot.transform.FindChild(dungeonNmae + "/name");
+		gameObjectSetMgr.instance.setGameObjectLabel(nameTr,stringMgr.instance.getJsonToStringData(dungeonNmae+"Title"));
 
 
-		titleLabelTr = tempTransform.FindChild("freeBtn/text");
+		titleLabelTr = openBgTr.FindChild("freeBtn/text");
 		
 		gameObjectSetMgr.instance.setGameObjectLabel(titleLabelTr, stringMgr.instance.getJsonToStringData("openDungeonBtnText"));
 
