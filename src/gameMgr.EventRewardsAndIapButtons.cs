@@ -399,7 +399,7 @@ public partial class gameMgr : MonoBehaviour
 			{
 					
 				path = "/DB/tables/user".Substring(4);
-				JSONNode tblRateData = CDTables.instance.GetData(path);
+				JSONNode userData = CDTables.instance.GetData(path);
 					
 				int nowTime = 0;
 				int localSec = LOCAL_SECOND;
@@ -415,8 +415,8 @@ public partial class gameMgr : MonoBehaviour
 				
 				int tempCash = 0;
 				
-				int userCash = tblRateData["cash"].AsInt;
-				int userMileage = tblRateData["mileage"].AsInt;
+				int userCash = userData["cash"].AsInt;
+				int userMileage = userData["mileage"].AsInt;
 				
 				if( isEnd )
 				{
@@ -451,10 +451,10 @@ public partial class gameMgr : MonoBehaviour
 		
 		nowTime = endSec - localSec;
 		
-		string ss1 = stringMgr.instance.getJsonToStringData("eventHelp13");
-		string ss2 = getStringTime4( nowTime );
+		string helpText = stringMgr.instance.getJsonToStringData("eventHelp13");
+		string timeText = getStringTime4( nowTime );
 		
-		string text = string.Format("{0} {1}", ss1, ss2 );
+		string text = string.Format("{0} {1}", helpText, timeText );
 		
 		
 		gameObjectSetMgr.instance.setGameObjectLabel( eventRemainTimeTr, text );
@@ -1055,22 +1055,22 @@ public partial class gameMgr : MonoBehaviour
 			int nextLevel = autoTimeLevel.AsInt+1;
 			autoTimeLevel.AsInt = nextLevel;
 			
-			GameObject temp = GameObject.Find("/root/UI Root/uiCamera/main/ui/shopPanel/shopScroll/shop3");
+			GameObject shop3 = GameObject.Find("/root/UI Root/uiCamera/main/ui/shopPanel/shopScroll/shop3");
 			
 			int upTime = tblData["autoTimeToTimeSec"].AsInt;//timeUp 배수로 늘어나는 시간
 			int autoTime = tblData["autoTime"].AsInt;//자동 진행 시간
 			
-			Transform titleTr = temp.transform.FindChild("title");
+			Transform titleTr = shop3.transform.FindChild("title");
 			UILabel titleLabel = titleTr.GetComponent<UILabel>();
 			
-			Transform commentTr = temp.transform.FindChild("comment");
+			Transform commentTr = shop3.transform.FindChild("comment");
 			UILabel commentLabel = commentTr.GetComponent<UILabel>();
 			
 			titleLabel.text = string.Format( stringMgr.instance.getJsonToStringData("autoGameTitle"), (autoTimeLevel.AsInt+1), upTime );
 			
-			string part1 = ( autoTime + (upTime*autoTimeLevel.AsInt) ).ToString();
+			string autoTimeStr = ( autoTime + (upTime*autoTimeLevel.AsInt) ).ToString();
 			
-			commentLabel.text = stringMgr.instance.getJsonToStringData("autoGameComment") + part1 + stringMgr.instance.getJsonToStringData("sec");
+			commentLabel.text = stringMgr.instance.getJsonToStringData("autoGameComment") + autoTimeStr + stringMgr.instance.getJsonToStringData("sec");
 			
 			fileMgr.instance.fileSave();
 		}

@@ -779,8 +779,8 @@ public partial class gameMgr : MonoBehaviour
         // persisted by the save inside loadNoticePopupPrefab below.
         CDTables.rootJson["tables"]["user"]["history"]["faceBookLink"].AsBool = true;
 
-        string asdf = string.Format(stringMgr.instance.getJsonToStringData("faceBookLinkComplete"), cash);
-        loadNoticePopupPrefab(asdf, null);
+        string message = string.Format(stringMgr.instance.getJsonToStringData("faceBookLinkComplete"), cash);
+        loadNoticePopupPrefab(message, null);
     }
 
     public void payHelpPopup()

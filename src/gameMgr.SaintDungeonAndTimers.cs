@@ -515,8 +515,8 @@ public partial class gameMgr : MonoBehaviour
 		
 		int coolTime = connectReward ["secTime"].AsInt;
 		
-		GameObject openBtn = GameObject.Find("/root/UI Root/uiCamera/main/ui/shopPanel/shopScroll/shop1/btn/value");
-		UILabel openBtnTextComp = openBtn.GetComponent<UILabel>();
+		GameObject openBtnText = GameObject.Find("/root/UI Root/uiCamera/main/ui/shopPanel/shopScroll/shop1/btn/value");
+		UILabel openBtnTextComp = openBtnText.GetComponent<UILabel>();
 		openBtnTextComp.text = stringMgr.instance.getJsonToStringData("connectRewardBtn4");
 
 		// The cool time must be written before the coroutine starts, because connectRewardCoolTime

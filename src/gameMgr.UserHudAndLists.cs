@@ -61,8 +61,8 @@ public partial class gameMgr : MonoBehaviour
 
         // Rows 10, 20, 30 with 35 exp give arrCount 2, which grants 300. An amount below the first
         // row grants nothing.
-        int setMaterial = (arrCount + 1) * 100;
-        payRise(globalGameData.payType.soulStone, setMaterial, string.Empty, true, 5);
+        int soulStoneReward = (arrCount + 1) * 100;
+        payRise(globalGameData.payType.soulStone, soulStoneReward, string.Empty, true, 5);
     }
     public void userLevelUpdate()
     {
@@ -520,10 +520,10 @@ public partial class gameMgr : MonoBehaviour
         lvUpStr = lvUpGold.getNumToString();
         timeStr = jsQuest["time"].Value;
 
-        numUnitAlphabet temp = valueGoldNum * currentLv;
+        numUnitAlphabet valueGoldLv = valueGoldNum * currentLv;
         // The reward is (setGold + valueGold) * questGoldPlusPer. For example, (50 + 100) * 1.5
         // gives 225.
-        lvUpGold = (setGoldNum + temp) * relicManager.instance.questGoldPlusPer;
+        lvUpGold = (setGoldNum + valueGoldLv) * relicManager.instance.questGoldPlusPer;
         rewardStr = lvUpGold.getNumToString();
     }
 
@@ -663,7 +663,7 @@ public partial class gameMgr : MonoBehaviour
         relicSortList.Sort(relicIndexAscending);
 
         GameObject dummyObj = GameObject.Find("relicUserListPopup/panel/relicScorll/relicDummy");
-        Vector3 disc = dummyObj.transform.localPosition;
+        Vector3 dummyPos = dummyObj.transform.localPosition;
         Vector3 plusVal = new Vector3(0, -120, 0);
 
         // State 0 places the list from its end, so the lowest index sits at the top. Any other
@@ -673,7 +673,7 @@ public partial class gameMgr : MonoBehaviour
             int arrCount = 0;
             for (int i = relicSortList.Count - 1; i >= 0; --i)
             {
-                relicSortList[i].tr.localPosition = disc + (plusVal * arrCount);
+                relicSortList[i].tr.localPosition = dummyPos + (plusVal * arrCount);
                 arrCount++;
             }
         }
@@ -682,7 +682,7 @@ public partial class gameMgr : MonoBehaviour
             int arrCount = 0;
             for (int i = 0; i < relicSortList.Count; ++i)
             {
-                relicSortList[i].tr.localPosition = disc + (plusVal * arrCount);
+                relicSortList[i].tr.localPosition = dummyPos + (plusVal * arrCount);
                 arrCount++;
             }
         }
@@ -740,7 +740,7 @@ public partial class gameMgr : MonoBehaviour
 
         UILabel lab = btn.transform.FindChild("text").GetComponent<UILabel>();
 
-        Vector3 disc = dummyObj.transform.localPosition;
+        Vector3 dummyPos = dummyObj.transform.localPosition;
         Vector3 plusVal = new Vector3(0, -120, 0);
 
         if (fellowSortState == 0) //내림차순
@@ -748,7 +748,7 @@ public partial class gameMgr : MonoBehaviour
             int arrCount = 0;
             for (int i = fellowSortList.Count - 1; i >= 0; --i)
             {
-                fellowSortList[i].tr.localPosition = disc + (plusVal * arrCount);
+                fellowSortList[i].tr.localPosition = dummyPos + (plusVal * arrCount);
                 arrCount++;
             }
 
@@ -760,7 +760,7 @@ public partial class gameMgr : MonoBehaviour
             int arrCount = 0;
             for (int i = 0; i < fellowSortList.Count; ++i)
             {
-                fellowSortList[i].tr.localPosition = disc + (plusVal * arrCount);
+                fellowSortList[i].tr.localPosition = dummyPos + (plusVal * arrCount);
                 arrCount++;
             }
 
@@ -806,7 +806,7 @@ public partial class gameMgr : MonoBehaviour
 
         GameObject fellowObj = GameObject.Find(name);
         Transform tr = fellowObj.transform.FindChild("fellowDummy");
-        Vector3 disc = tr.localPosition;
+        Vector3 dummyPos = tr.localPosition;
         Vector3 plusVal = new Vector3(0, -120, 0);
 
         // Each slot from 0 to openMaxSlot - 1 must exist as a child named by its index. Filled
@@ -815,7 +815,7 @@ public partial class gameMgr : MonoBehaviour
         for (int i = 0; i < openMaxCount; ++i)
         {
             tr = fellowObj.transform.FindChild(i.ToString());
-            tr.localPosition = disc + (plusVal * i);
+            tr.localPosition = dummyPos + (plusVal * i);
 
             if (fellowListNode.Count > i)
             {
