@@ -384,7 +384,7 @@ public partial class gameMgr : MonoBehaviour {
 			int cal = 0;
 			// Doubles only the displayed number, for payType 4 during event step 2 on day 2, and
 			// only when value parses as a plain int.
-			if(payType == 4 && 
+			if(payType == (int)globalGameData.payType.soulStone && 
 				eventMgr.instance.currentEventStep == eventMgr.EEVENTSTEP.eventStep2 && 
 				eventMgr.instance.eventStep1Day == 2 && 
 				int.TryParse(value, out cal)) {

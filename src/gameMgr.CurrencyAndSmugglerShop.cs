@@ -104,7 +104,7 @@ public partial class gameMgr : MonoBehaviour {
 					
 					if(enemyPotalObj)
 					{
-						getUpAni(8, "1", enemyPotalObj._damageEffectTransform.position);
+						getUpAni((int)globalGameData.payType.eventType, "1", enemyPotalObj._damageEffectTransform.position);
 					}
 				}
 				break;
@@ -736,7 +736,7 @@ public partial class gameMgr : MonoBehaviour {
 				{
 					type = 2;
 
-					payType = 3;
+					payType = (int)globalGameData.payType.mileage;
 					payValue = smugglerShopNode["mileageCount"].AsInt;
 					
 					relicIndex = 0;
@@ -747,7 +747,7 @@ public partial class gameMgr : MonoBehaviour {
 				{
 					type = 2;
 					
-					payType = 5;
+					payType = (int)globalGameData.payType.jungsu;
 					payValue = smugglerShopNode["jungsuCount"].AsInt;
 					
 					relicIndex = 0;
@@ -986,11 +986,11 @@ public partial class gameMgr : MonoBehaviour {
 			relicTr.gameObject.SetActive(false);
 			payTr.gameObject.SetActive(true);
 
-			if(payType == 5)
+			if(payType == (int)globalGameData.payType.jungsu)
 			{
 				completeText = stringMgr.instance.getJsonToStringData("jungsu");
 			}
-			else if(payType == 3)
+			else if(payType == (int)globalGameData.payType.mileage)
 			{
 				completeText = stringMgr.instance.getJsonToStringData("mileage");
 			}

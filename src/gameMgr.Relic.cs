@@ -514,16 +514,16 @@ public partial class gameMgr : MonoBehaviour {
         string payValue = node["payValue"].Value;
 
         // For pay types other than 0, 1, 2, 8 and 9, the cost label keeps its previous text.
-        if (payType == 0) {
+        if (payType == (int)globalGameData.payType.gold) {
             payIcon.spriteName = "19_gold_icon_00";
             payLabel.text = payValue;
-        } else if (payType == 1) {
+        } else if (payType == (int)globalGameData.payType.cash) {
             payIcon.spriteName = "21_jewelry_icon_00";
             payLabel.text = (int.Parse(payValue) * nowLv).ToString();
-        } else if(payType == 8) {
+        } else if(payType == (int)globalGameData.payType.eventType) {
             payIcon.spriteName = "eventPay";
             payLabel.text = (int.Parse(payValue) * nowLv).ToString();
-        } else if (payType == 9) {
+        } else if (payType == (int)globalGameData.payType.highMapae) {
             payIcon.spriteName = "highMapae";
             // Past the table cap, each extra level costs ten times payValue. With value 5, cap 10
             // and lv 12, the cost is 50 + 100 = 150.
@@ -534,7 +534,7 @@ public partial class gameMgr : MonoBehaviour {
                 payLabel.text = (int.Parse(payValue) * nowLv).ToString();
             }
             
-        } else if (payType == 2) {
+        } else if (payType == (int)globalGameData.payType.mapae) {
             payIcon.spriteName = "20_Mapae_icon_00";
             // Mapae levels past the table cap cost a hundred times payValue. With value 5, cap 10
             // and lv 12, the cost is 50 + 1000 = 1050.
@@ -636,14 +636,14 @@ public partial class gameMgr : MonoBehaviour {
 
         // The "pay" panel shows mapae with pay type 2, and "pay1" shows cash with pay type 1.
         int rewardValue = node["mapaeReward"].AsInt;
-        int rewardType = 2;
+        int rewardType = (int)globalGameData.payType.mapae;
         Transform reward = rewardPanel2.FindChild("rewardIcon");
         Transform label = rewardPanel2.FindChild("reward");
         gameObjectSetMgr.instance.setGameObjectLabel(label, rewardValue.ToString());
         gameObjectSetMgr.instance.setGameObjectSprite(reward, getPayIcon(rewardType));
 
         rewardValue = node["cashReward"].AsInt;
-        rewardType = 1;
+        rewardType = (int)globalGameData.payType.cash;
         reward = rewardPanel.FindChild("rewardIcon");
         label = rewardPanel.FindChild("reward");
         gameObjectSetMgr.instance.setGameObjectLabel(label, rewardValue.ToString());

@@ -493,7 +493,7 @@ public partial class gameMgr : MonoBehaviour
                 if(enemyPotalObj)
                 {
                     soundMgr.instance.PlaySound(string.Empty, globalGameData.soundVolume);   
-                    getUpAni(1, cashReward.ToString(), enemyPotalObj._poisonEffectTransform.position);
+                    getUpAni((int)globalGameData.payType.cash, cashReward.ToString(), enemyPotalObj._poisonEffectTransform.position);
                 }
             }
 			
@@ -503,8 +503,8 @@ public partial class gameMgr : MonoBehaviour
             
             if(enemyPotalObj)
             {
-                getUpAni(4, soulStone.ToString(), enemyPotalObj._fireEffectTransform.position);   
-                getUpAni(0, clearGoldNum.getAlphabetStr(), enemyPotalObj._iceEffectTransform.position);   
+                getUpAni((int)globalGameData.payType.soulStone, soulStone.ToString(), enemyPotalObj._fireEffectTransform.position);   
+                getUpAni((int)globalGameData.payType.gold, clearGoldNum.getAlphabetStr(), enemyPotalObj._iceEffectTransform.position);   
             }
 		}
         
