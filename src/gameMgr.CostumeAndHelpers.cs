@@ -782,7 +782,7 @@ public partial class gameMgr : MonoBehaviour {
 			return;
 		}
 		Vector3 position = GameObject.Find("/root/UI Root/doorPoision").transform.position;
-		GameObject itemObj = (GameObject)Instantiate(popupPrefab, position, Quaternion.identity);
+		GameObject itemObj = Instantiate(popupPrefab, position, Quaternion.identity);
 		itemObj.transform.parent = GameObject.Find("/root").transform;
 		itemObj.transform.name = prefabName;
 		eventRemainTimeTr = itemObj.transform.FindChild("remainTime");

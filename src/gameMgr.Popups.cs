@@ -32,7 +32,7 @@ public partial class gameMgr : MonoBehaviour
         }
 
         GameObject popup =
-            (GameObject)GameObject.Instantiate(resource, popupPoision.transform.position, Quaternion.identity);
+            GameObject.Instantiate(resource, popupPoision.transform.position, Quaternion.identity);
 
         // The popup takes the prefab's name instead of the "(Clone)" suffix Unity adds, so it can
         // be found by name.
@@ -55,7 +55,7 @@ public partial class gameMgr : MonoBehaviour
         Vector3 pos = popupPoision.transform.position;
 
         GameObject upgradePanel =
-            (GameObject)GameObject.Instantiate(obj, pos, Quaternion.identity);
+            GameObject.Instantiate(obj, pos, Quaternion.identity);
 
         upgradePanel.transform.parent = GameObject.Find("/root").transform;
 
@@ -72,7 +72,7 @@ public partial class gameMgr : MonoBehaviour
 
 
         GameObject popup =
-            (GameObject)GameObject.Instantiate(obj, pos, Quaternion.identity);
+            GameObject.Instantiate(obj, pos, Quaternion.identity);
 
 
         popup.transform.FindChild("hp").gameObject.SetActive(false);
@@ -192,7 +192,7 @@ public partial class gameMgr : MonoBehaviour
         }
 
         GameObject popup =
-            (GameObject)GameObject.Instantiate(resource, popupPoision.transform.position, Quaternion.identity);
+            GameObject.Instantiate(resource, popupPoision.transform.position, Quaternion.identity);
 
         popup.transform.name = resource.name;
         return popup;
@@ -210,7 +210,7 @@ public partial class gameMgr : MonoBehaviour
         }
 
         GameObject popup =
-            (GameObject)GameObject.Instantiate(resource, pos, Quaternion.identity);
+            GameObject.Instantiate(resource, pos, Quaternion.identity);
 
         popup.transform.name = resource.name;
 
@@ -236,7 +236,7 @@ public partial class gameMgr : MonoBehaviour
         }
 
         GameObject popup =
-            (GameObject)GameObject.Instantiate(resource, pos, Quaternion.identity);
+            GameObject.Instantiate(resource, pos, Quaternion.identity);
 
         popup.transform.parent = GameObject.Find("fellowInfoPopup/fellowBg/fellowModel").transform;
 
@@ -303,7 +303,7 @@ public partial class gameMgr : MonoBehaviour
         }
 
         GameObject popup =
-            (GameObject)GameObject.Instantiate(resource, parent.transform.position, Quaternion.identity);
+            GameObject.Instantiate(resource, parent.transform.position, Quaternion.identity);
 
         popup.transform.parent = parent.transform;
 
@@ -375,7 +375,7 @@ public partial class gameMgr : MonoBehaviour
 
 
         GameObject popup =
-            (GameObject)GameObject.Instantiate(resource, popupPoision.transform.position, Quaternion.identity);
+            GameObject.Instantiate(resource, popupPoision.transform.position, Quaternion.identity);
 
         popup.transform.name = resource.name;
     }
@@ -405,7 +405,7 @@ public partial class gameMgr : MonoBehaviour
         }
 
         GameObject popup =
-            (GameObject)GameObject.Instantiate(resource, popupPoision.transform.position, Quaternion.identity);
+            GameObject.Instantiate(resource, popupPoision.transform.position, Quaternion.identity);
 
         popup.transform.name = resource.name;
     }
@@ -425,7 +425,7 @@ public partial class gameMgr : MonoBehaviour
         }
 
         GameObject popup =
-            (GameObject)GameObject.Instantiate(resource, popupPoision.transform.position, Quaternion.identity);
+            GameObject.Instantiate(resource, popupPoision.transform.position, Quaternion.identity);
 
         popup.transform.name = resource.name;
 
@@ -480,7 +480,7 @@ public partial class gameMgr : MonoBehaviour
         CDTables.rootJson["iapPackage"].AsInt = type;
 
         GameObject popup =
-            (GameObject)GameObject.Instantiate(resource, popupPoision.transform.position, Quaternion.identity);
+            GameObject.Instantiate(resource, popupPoision.transform.position, Quaternion.identity);
 
         popup.transform.name = resource.name;
     }
@@ -498,7 +498,7 @@ public partial class gameMgr : MonoBehaviour
         }
 
         GameObject popup =
-            (GameObject)GameObject.Instantiate(resource, pos, Quaternion.identity);
+            GameObject.Instantiate(resource, pos, Quaternion.identity);
 
         popup.transform.name = resource.name;
 
@@ -517,7 +517,7 @@ public partial class gameMgr : MonoBehaviour
         }
 
         GameObject popup =
-            (GameObject)GameObject.Instantiate(resource, popupPoision.transform.position, Quaternion.identity);
+            GameObject.Instantiate(resource, popupPoision.transform.position, Quaternion.identity);
 
         popup.transform.name = resource.name;
     }
@@ -535,7 +535,7 @@ public partial class gameMgr : MonoBehaviour
         }
 
         GameObject popup =
-            (GameObject)GameObject.Instantiate(resource, popupPoision.transform.position, Quaternion.identity);
+            GameObject.Instantiate(resource, popupPoision.transform.position, Quaternion.identity);
 
         popup.transform.name = resource.name;
     }
@@ -553,7 +553,7 @@ public partial class gameMgr : MonoBehaviour
         }
 
         GameObject popup =
-            (GameObject)GameObject.Instantiate(resource, popupPoision.transform.position, Quaternion.identity);
+            GameObject.Instantiate(resource, popupPoision.transform.position, Quaternion.identity);
 
         popup.transform.name = resource.name;
 
@@ -590,7 +590,7 @@ public partial class gameMgr : MonoBehaviour
         }
 
         GameObject popup =
-            (GameObject)GameObject.Instantiate(resource, popupPoision.transform.position, Quaternion.identity);
+            GameObject.Instantiate(resource, popupPoision.transform.position, Quaternion.identity);
 
         popup.transform.name = resource.name;
     }
@@ -622,7 +622,7 @@ public partial class gameMgr : MonoBehaviour
         }
 
         GameObject popup =
-            (GameObject)GameObject.Instantiate(resource, popupPoision.transform.position, Quaternion.identity);
+            GameObject.Instantiate(resource, popupPoision.transform.position, Quaternion.identity);
 
         popup.transform.name = resource.name;
     }
@@ -652,7 +652,7 @@ public partial class gameMgr : MonoBehaviour
         }
 
         GameObject popup =
-            (GameObject)GameObject.Instantiate(resource, popupPoision.transform.position, Quaternion.identity);
+            GameObject.Instantiate(resource, popupPoision.transform.position, Quaternion.identity);
 
         popup.transform.name = resource.name;
     }
@@ -682,7 +682,7 @@ public partial class gameMgr : MonoBehaviour
         }
 
         GameObject popup =
-            (GameObject)GameObject.Instantiate(resource, popupPoision.transform.position, Quaternion.identity);
+            GameObject.Instantiate(resource, popupPoision.transform.position, Quaternion.identity);
 
         popup.transform.name = resource.name;
     }
@@ -712,7 +712,7 @@ public partial class gameMgr : MonoBehaviour
         }
 
         GameObject popup =
-            (GameObject)GameObject.Instantiate(resource, popupPoision.transform.position, Quaternion.identity);
+            GameObject.Instantiate(resource, popupPoision.transform.position, Quaternion.identity);
 
         Transform messageLabel = popup.transform.FindChild("comment");
         UILabel uiLabel = messageLabel.GetComponent<UILabel>();
@@ -824,7 +824,7 @@ public partial class gameMgr : MonoBehaviour
         }
 
         GameObject popup =
-            (GameObject)GameObject.Instantiate(resource, popupPoision.transform.position, Quaternion.identity);
+            GameObject.Instantiate(resource, popupPoision.transform.position, Quaternion.identity);
         popup.transform.name = resource.name;
 
 
@@ -909,7 +909,7 @@ public partial class gameMgr : MonoBehaviour
         }
 
         GameObject popup =
-            (GameObject)GameObject.Instantiate(resource, popupPoision.transform.position, Quaternion.identity);
+            GameObject.Instantiate(resource, popupPoision.transform.position, Quaternion.identity);
 
 
         Transform messageLabels = popup.transform.FindChild("comment");

@@ -24,7 +24,7 @@ public partial class gameMgr : MonoBehaviour {
             return null;
         }
 
-        GameObject info = (GameObject)GameObject.Instantiate(loadResources, position.transform.position, Quaternion.identity);
+        GameObject info = GameObject.Instantiate(loadResources, position.transform.position, Quaternion.identity);
         // Unity appends "(Clone)" to instantiated names. Resetting the name lets the
         // GameObject.Find("relicInfoPopup") lookups locate this instance.
         info.name = loadResources.name;
@@ -818,7 +818,7 @@ public partial class gameMgr : MonoBehaviour {
             return;
         }
 
-        GameObject info = (GameObject)GameObject.Instantiate(loadResources, popup.transform.position, Quaternion.identity);
+        GameObject info = GameObject.Instantiate(loadResources, popup.transform.position, Quaternion.identity);
         // The prefab name is kept without "(Clone)", so the popup can be found by name.
         info.name = loadResources.name;
     }
@@ -840,7 +840,7 @@ public partial class gameMgr : MonoBehaviour {
             return;
         }
 
-        GameObject info = (GameObject)GameObject.Instantiate(loadResources, popup.transform.position, Quaternion.identity);
+        GameObject info = GameObject.Instantiate(loadResources, popup.transform.position, Quaternion.identity);
         info.name = loadResources.name;
     }
 
@@ -861,7 +861,7 @@ public partial class gameMgr : MonoBehaviour {
             return;
         }
 
-        GameObject info = (GameObject)GameObject.Instantiate(loadResources, popup.transform.position, Quaternion.identity);
+        GameObject info = GameObject.Instantiate(loadResources, popup.transform.position, Quaternion.identity);
         info.name = loadResources.name;
     }
 }

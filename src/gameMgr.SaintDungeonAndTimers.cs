@@ -254,7 +254,7 @@ public partial class gameMgr : MonoBehaviour
 
 
 			Vector3 effectPos = target.position;
-			GameObject _dungeonBarEffect = (GameObject)Instantiate(uiEffect,effectPos,Quaternion.identity);
+			GameObject _dungeonBarEffect = Instantiate(uiEffect,effectPos,Quaternion.identity);
 			_dungeonBarEffect.transform.name = uiEffect.name;
 			_dungeonBarEffect.transform.parent = GameObject.Find("UI Root").transform;
 			_dungeonBarEffect.transform.localScale = new Vector3(110f,110f,110f);
@@ -303,7 +303,7 @@ public partial class gameMgr : MonoBehaviour
 		Transform target = _costum.transform.FindChild(name + "/bg");
 
 		Vector3 effectPos = target.position;
-		GameObject _dungeonBarEffect = (GameObject)Instantiate(uiEffect,effectPos,Quaternion.identity);
+		GameObject _dungeonBarEffect = Instantiate(uiEffect,effectPos,Quaternion.identity);
 		_dungeonBarEffect.transform.name = uiEffect.name;
 		_dungeonBarEffect.transform.parent = GameObject.Find("UI Root").transform;
 		_dungeonBarEffect.transform.localScale = new Vector3(116f,116f,116f);
@@ -858,7 +858,7 @@ public partial class gameMgr : MonoBehaviour
 			
 			Vector3 pos = _fellowDummy.transform.localPosition;
 			
-			GameObject _fellow = Instantiate (_fellowDummy, _fellowDummy.transform.position, Quaternion.identity) as GameObject;
+			GameObject _fellow = Instantiate (_fellowDummy, _fellowDummy.transform.position, Quaternion.identity);
 			// Each slot sits 120 units below the previous one, e.g. openMaxSlot 4 places the new
 			// row 360 below the dummy.
 			Vector3 fellowPos = pos + (new Vector3(0,-120,0) * (openMaxSlot-1));

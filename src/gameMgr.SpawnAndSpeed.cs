@@ -42,7 +42,7 @@ public partial class gameMgr : MonoBehaviour
 		}
 
 		position.y = playerPoints[1].position.y;
-		GameObject newInstance = (GameObject)Instantiate(prefab, Vector3.zero, Quaternion.identity);
+		GameObject newInstance = Instantiate(prefab, Vector3.zero, Quaternion.identity);
 		newInstance.transform.parent = GameObject.Find("game Root").transform;
 		newInstance.transform.localScale = getCharacterSize(prefabName);
 		newInstance.name = prefabName;
@@ -271,7 +271,7 @@ public partial class gameMgr : MonoBehaviour
 			return;
 		}
 
-		GameObject newInstance = (GameObject)Instantiate(prefab, playerPoints[viewPoint].position, Quaternion.identity);
+		GameObject newInstance = Instantiate(prefab, playerPoints[viewPoint].position, Quaternion.identity);
 		newInstance.transform.parent = GameObject.Find("game Root").transform;
 		newInstance.transform.localScale = getCharacterSize(prefab.name);
 		newInstance.name = prefab.name;
@@ -329,7 +329,7 @@ public partial class gameMgr : MonoBehaviour
 			return;
 		}
 
-		GameObject newInstance = (GameObject)Instantiate(prefab, enemyPoints[viewPoint].position, Quaternion.identity);
+		GameObject newInstance = Instantiate(prefab, enemyPoints[viewPoint].position, Quaternion.identity);
 		newInstance.transform.parent = GameObject.Find("game Root").transform;
 		newInstance.transform.localScale = getCharacterSize(prefab.name);
 		newInstance.name = prefab.name;
@@ -400,7 +400,7 @@ public partial class gameMgr : MonoBehaviour
 				return;
 			}
 
-			GameObject newInstance = (GameObject)Instantiate(prefab, enemyPoints[pos].position, Quaternion.identity);
+			GameObject newInstance = Instantiate(prefab, enemyPoints[pos].position, Quaternion.identity);
 			newInstance.transform.parent = GameObject.Find("game Root").transform;
 
 			//원래 사이즈 사용시 실행
@@ -448,7 +448,7 @@ public partial class gameMgr : MonoBehaviour
 		if(stateData == null)
 			return;
 
-		GameObject newInstance = (GameObject)Instantiate(prefab, enemyPoints[pos].position, Quaternion.identity);
+		GameObject newInstance = Instantiate(prefab, enemyPoints[pos].position, Quaternion.identity);
 		newInstance.transform.parent = GameObject.Find("game Root").transform;
 		newInstance.transform.localScale = getCharacterSize(prefab.name);
 		newInstance.name = prefab.name;
@@ -533,7 +533,7 @@ public partial class gameMgr : MonoBehaviour
 				continue;
 			}
 
-			GameObject newInstance = (GameObject)Instantiate(prefab, enemyPoints[pos].position, Quaternion.identity);
+			GameObject newInstance = Instantiate(prefab, enemyPoints[pos].position, Quaternion.identity);
 			newInstance.transform.parent = GameObject.Find("game Root").transform;
 			newInstance.transform.localScale = getCharacterSize(prefab.name);
 			newInstance.name = prefab.name;
@@ -594,7 +594,7 @@ public partial class gameMgr : MonoBehaviour
 						yield return new WaitForSeconds(0.5f);
 						continue;
 					}
-					GameObject newInstance = (GameObject)Instantiate(prefab, enemyPoints[pos].position, Quaternion.identity);
+					GameObject newInstance = Instantiate(prefab, enemyPoints[pos].position, Quaternion.identity);
 					newInstance.transform.parent = GameObject.Find("game Root").transform;
 					newInstance.transform.localScale = getCharacterSize(prefab.name);
 					newInstance.name = prefab.name;
@@ -629,7 +629,7 @@ public partial class gameMgr : MonoBehaviour
 					continue;
 				}
 
-				GameObject newInstance = (GameObject)Instantiate(prefab, enemyPoints[pos].position, Quaternion.identity);
+				GameObject newInstance = Instantiate(prefab, enemyPoints[pos].position, Quaternion.identity);
 				newInstance.transform.parent = GameObject.Find("game Root").transform;
 				newInstance.transform.localScale = getCharacterSize(prefab.name);
 				newInstance.name = prefab.name;
@@ -670,7 +670,7 @@ public partial class gameMgr : MonoBehaviour
 				{
 					continue;
 				}
-				GameObject newInstance = (GameObject)Instantiate(prefab, playerPoints[pos].position, Quaternion.identity);
+				GameObject newInstance = Instantiate(prefab, playerPoints[pos].position, Quaternion.identity);
 				newInstance.transform.parent = GameObject.Find("game Root").transform;
 				newInstance.transform.localScale = getCharacterSize(zenName);
 				newInstance.name = zenName;
@@ -707,7 +707,7 @@ public partial class gameMgr : MonoBehaviour
 			{
 				continue;
 			}
-			GameObject newInstance = (GameObject)Instantiate(prefab, playerPoints[pos].position, Quaternion.identity);
+			GameObject newInstance = Instantiate(prefab, playerPoints[pos].position, Quaternion.identity);
 			newInstance.transform.parent = GameObject.Find("game Root").transform;
 			newInstance.transform.localScale = getCharacterSize(zenName);
 			newInstance.name = zenName;
@@ -781,7 +781,7 @@ public partial class gameMgr : MonoBehaviour
 							{
 								continue;
 							}
-							GameObject newInstance = (GameObject)Instantiate(prefab, playerPoints[pos].position, Quaternion.identity);
+							GameObject newInstance = Instantiate(prefab, playerPoints[pos].position, Quaternion.identity);
 							newInstance.transform.parent = GameObject.Find("game Root").transform;
 							newInstance.transform.localScale = getCharacterSize(zenName);
 							newInstance.name = zenName;

@@ -975,7 +975,7 @@ public partial class gameMgr : MonoBehaviour
 			i = 5;
 		}
 		
-		GameObject _player = (GameObject)Instantiate(resourceLoadMgr.instance.player, playerPoints[i].position, Quaternion.identity);
+		GameObject _player = Instantiate(resourceLoadMgr.instance.player, playerPoints[i].position, Quaternion.identity);
 		_player.transform.parent  = GameObject.Find("game Root").transform;
 		_player.transform.localScale = getCharacterSize(resourceLoadMgr.instance.player.name);
 		_player.name = resourceLoadMgr.instance.player.name;
@@ -1076,7 +1076,7 @@ public partial class gameMgr : MonoBehaviour
 		// it, and so does any later spawn until it is set again.
 		ske.initialSkinName = potalNum.ToString();
 		
-		GameObject _playerPotal = (GameObject)Instantiate(gargoyle, potalPoints[1].position, Quaternion.identity);
+		GameObject _playerPotal = Instantiate(gargoyle, potalPoints[1].position, Quaternion.identity);
 		_playerPotal.transform.parent  =  GameObject.Find("game Root").transform;
 		_playerPotal.transform.localScale = new Vector3(70,70,70);
 		_playerPotal.name = gargoyle.name;
@@ -1099,7 +1099,7 @@ public partial class gameMgr : MonoBehaviour
 		playerPotalObj = rCtrl;
 		playerPool.Add(_playerPotal);
 		
-		GameObject _enemyPotal = (GameObject)Instantiate(gargoyle, potalPoints[2].position, Quaternion.identity);
+		GameObject _enemyPotal = Instantiate(gargoyle, potalPoints[2].position, Quaternion.identity);
 		_enemyPotal.transform.parent  =  GameObject.Find("game Root").transform;
 		_enemyPotal.transform.localScale = new Vector3(70, 70, 70);
 		_enemyPotal.name = gargoyle.name;

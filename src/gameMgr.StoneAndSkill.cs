@@ -702,7 +702,7 @@ public partial class gameMgr : MonoBehaviour
 
         	// The hammer effect is created only for a merge and is destroyed when its animation
         	// track ends. Sorting order 26 keeps it above the pooled effect at 25.
-        	GameObject effect = (GameObject)Instantiate(resourceLoadMgr.instance.uiEffect, position, Quaternion.identity);
+        	GameObject effect = Instantiate(resourceLoadMgr.instance.uiEffect, position, Quaternion.identity);
         	effect.transform.parent = GameObject.Find("game Root").transform;
         	effect.transform.localScale = new Vector3(80,80,80);
         	effect.transform.position = position + new Vector3(0.05f, -0.03f, 0);

@@ -603,7 +603,7 @@ public partial class gameMgr : MonoBehaviour
             return;
         }
 
-        GameObject cloneObj = (GameObject)Instantiate(oldPlayer, Vector3.zero, Quaternion.identity);
+        GameObject cloneObj = Instantiate(oldPlayer, Vector3.zero, Quaternion.identity);
         cloneObj.transform.parent = GameObject.Find("/root/UI Root").transform;
         // The scale of 130 is applied after parenting to the UI root, so it is in that root's
         // local units.
