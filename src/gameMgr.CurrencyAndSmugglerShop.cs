@@ -617,10 +617,10 @@ public partial class gameMgr : MonoBehaviour {
 	public void setSmugglerShopUpdate(int remainTime = 0)
 	{
 		List<string> fellowPrefabList = new List<string>();
-		List<string> tempList = new List<string>();
+		List<string> shopFellowList = new List<string>();
 
 		List<int> relicIndexList = new List<int>();
-		List<int> tempRelicIndexList = new List<int>();
+		List<int> shopRelicList = new List<int>();
 
 		string path = "/DB/baseStateFellowList/arrayFellow";
 		JSONNode fellowNode = CDTables.instance.GetData(path.Substring(4));
@@ -656,15 +656,15 @@ public partial class gameMgr : MonoBehaviour {
 		}
 
 		int rand = 0;
-		string tempPrefab = string.Empty;
+		string pickedFellow = string.Empty;
 
 		for(int i=0; i<2; ++i)
 		{
 			rand = UnityEngine.Random.Range(0, fellowPrefabList.Count);
-			tempPrefab = fellowPrefabList[rand];
+			pickedFellow = fellowPrefabList[rand];
 			
-			fellowPrefabList.Remove(tempPrefab);
-			tempList.Add(tempPrefab);
+			fellowPrefabList.Remove(pickedFellow);
+			shopFellowList.Add(pickedFellow);
 		}
 		
 		// 유물은 1~n 스마글러가 false 가능한 항목을 list 에 담는다.
@@ -678,22 +678,22 @@ public partial class gameMgr : MonoBehaviour {
 			}
 		}
 
-		int relicTempValue = 0;
+		int pickedRelic = 0;
 
 		for(int i=0; i<4; ++i)
 		{
 			rand = UnityEngine.Random.Range(0, relicIndexList.Count);
-			relicTempValue = relicIndexList[rand];
+			pickedRelic = relicIndexList[rand];
 			
-			relicIndexList.Remove(relicTempValue);
-			tempRelicIndexList.Add(relicTempValue);
+			relicIndexList.Remove(pickedRelic);
+			shopRelicList.Add(pickedRelic);
 		}
 		
 		path = "/DB/tables/user/history/smugglerShop/smugglerShopList";
 		JSONNode userSmugglerShopNode = CDTables.instance.GetData(path.Substring(4));
 		JSONArray castUserSmugglerShopNode = userSmugglerShopNode.AsArray;
 
-		int relicTempInt = 0;
+		int shopRelicSlot = 0;
 		
 		for(int i=0; i<castUserSmugglerShopNode.Count; ++i)
 		{
@@ -701,11 +701,11 @@ public partial class gameMgr : MonoBehaviour {
 
 			if(i < 2)
 			{
-				string prefabPath = tempList[i];
+				string fellowPrefab = shopFellowList[i];
 				
-				if(prefabPath == string.Empty || prefabPath.Length == 0)
+				if(fellowPrefab == string.Empty || fellowPrefab.Length == 0)
 				{
-					prefabPath = "enemy1";
+					fellowPrefab = "enemy1";
 				}
 
 				castUserSmugglerShopNode[i]["type"].AsInt = 0;
@@ -716,7 +716,7 @@ public partial class gameMgr : MonoBehaviour {
 				castUserSmugglerShopNode[i]["relicIndex"].AsInt = 0;
 				castUserSmugglerShopNode[i]["relicIcon"] = " ";
 
-				castUserSmugglerShopNode[i]["prefab"] = prefabPath;
+				castUserSmugglerShopNode[i]["prefab"] = fellowPrefab;
 				castUserSmugglerShopNode[i]["buyValue"].AsInt = smugglerShopNode["buyValue"].AsInt;
 			}
 			else if(i < 3)
@@ -760,17 +760,17 @@ public partial class gameMgr : MonoBehaviour {
 					payType = 0;
 					payValue = 0;
 					
-					relicIndex = tempRelicIndexList[relicTempInt];
-					relicIcon = castRelicNode[tempRelicIndexList[relicTempInt]]["icon"].Value;
+					relicIndex = shopRelicList[shopRelicSlot];
+					relicIcon = castRelicNode[shopRelicList[shopRelicSlot]]["icon"].Value;
 					
-					JSONNode name = castRelicNode[tempRelicIndexList[relicTempInt]]["name"].Value;
+					JSONNode name = castRelicNode[shopRelicList[shopRelicSlot]]["name"].Value;
 					
 					castUserSmugglerShopNode[i]["relicName"] = name;
 
 					relicName = name;
-					buyRelicValue = castRelicNode[tempRelicIndexList[relicTempInt]]["smugglerValue"].AsInt;
+					buyRelicValue = castRelicNode[shopRelicList[shopRelicSlot]]["smugglerValue"].AsInt;
 
-					++relicTempInt;
+					++shopRelicSlot;
 				}
 
 				castUserSmugglerShopNode[i]["type"].AsInt = type;
@@ -791,15 +791,15 @@ public partial class gameMgr : MonoBehaviour {
 				castUserSmugglerShopNode[i]["payType"].AsInt = 0;
 				castUserSmugglerShopNode[i]["payValue"].AsInt = 0;
 				
-				castUserSmugglerShopNode[i]["relicIndex"].AsInt = tempRelicIndexList[relicTempInt];
-				castUserSmugglerShopNode[i]["relicIcon"] = castRelicNode[tempRelicIndexList[relicTempInt]]["icon"].Value;
+				castUserSmugglerShopNode[i]["relicIndex"].AsInt = shopRelicList[shopRelicSlot];
+				castUserSmugglerShopNode[i]["relicIcon"] = castRelicNode[shopRelicList[shopRelicSlot]]["icon"].Value;
 
-				castUserSmugglerShopNode[i]["relicName"] = castRelicNode[tempRelicIndexList[relicTempInt]]["name"].Value;
+				castUserSmugglerShopNode[i]["relicName"] = castRelicNode[shopRelicList[shopRelicSlot]]["name"].Value;
 
 				castUserSmugglerShopNode[i]["prefab"] = " ";
-				castUserSmugglerShopNode[i]["buyValue"].AsInt = castRelicNode[tempRelicIndexList[relicTempInt]]["smugglerValue"].AsInt;
+				castUserSmugglerShopNode[i]["buyValue"].AsInt = castRelicNode[shopRelicList[shopRelicSlot]]["smugglerValue"].AsInt;
 				
-				++relicTempInt;
+				++shopRelicSlot;
 			}
 
 			castUserSmugglerShopNode[i]["buy"].AsBool = false;
