@@ -164,7 +164,7 @@ public partial class gameMgr : MonoBehaviour
 		JSONNode userFellowShopNode = CDTables.instance.GetData(path.Substring(4));
 		path = "/DB/baseStateFellowList/arrayFellow";
 		JSONNode fellowArray = CDTables.instance.GetData(path.Substring(4));
-		Transform tempTransform;
+		Transform slotTr;
 		
 		JSONArray userFellowShopArray = userFellowShopNode.AsArray;
 
@@ -239,14 +239,14 @@ public partial class gameMgr : MonoBehaviour
 		{
 			path = string.Format("panel/{0}",i);
 			
-			tempTransform = shopPopup.transform.FindChild(path);
+			slotTr = shopPopup.transform.FindChild(path);
 			
-			if(tempTransform == null)
+			if(slotTr == null)
 			{
 				continue;
 			}
 			
-			fellowShopInit(i, userFellowShopArray, fellowArray, tempTransform);
+			fellowShopInit(i, userFellowShopArray, fellowArray, slotTr);
 		}
 	}
 	
@@ -344,7 +344,7 @@ public partial class gameMgr : MonoBehaviour
 
 		int maxUpgrade = fellowNode["maxUpgrade"].AsInt;
 
-		Transform tempTransform = completeTr.FindChild("complete");
+		Transform completeLabelTr = completeTr.FindChild("complete");
 
 		string completeData = stringMgr.instance.getJsonToStringData("fellowBuyComplete");
 		if(upgradeValue == maxUpgrade)
@@ -352,7 +352,7 @@ public partial class gameMgr : MonoBehaviour
 			completeData = stringMgr.instance.getJsonToStringData("fellowUpgradeComplete");
 		}
 
-		gameObjectSetMgr.instance.setGameObjectLabel(tempTransform,completeData);
+		gameObjectSetMgr.instance.setGameObjectLabel(completeLabelTr,completeData);
 
 		if(upgradeValue == maxUpgrade || buy)
 		{
@@ -412,41 +412,41 @@ public partial class gameMgr : MonoBehaviour
 
 	public string getPayIcon(int type)
 	{
-		string temp = string.Empty;
+		string iconName = string.Empty;
 		switch((globalGameData.payType)type)
 		{
-		case globalGameData.payType.gold: temp = "19_gold_icon_00";
+		case globalGameData.payType.gold: iconName = "19_gold_icon_00";
 			break;
 			
-		case globalGameData.payType.cash: temp = "21_jewelry_icon_00";
+		case globalGameData.payType.cash: iconName = "21_jewelry_icon_00";
 			break;
 			
-		case globalGameData.payType.mapae: temp = "20_Mapae_icon_00";
+		case globalGameData.payType.mapae: iconName = "20_Mapae_icon_00";
 			break;
 			
-		case globalGameData.payType.mileage: temp = "21_Mileage_icon_00";
+		case globalGameData.payType.mileage: iconName = "21_Mileage_icon_00";
 			break;
 			
-		case globalGameData.payType.soulStone: temp = "21_Fragments_icon_00";
+		case globalGameData.payType.soulStone: iconName = "21_Fragments_icon_00";
 			break;
 			
-		case globalGameData.payType.jungsu: temp = "21_essence_icon_00";
+		case globalGameData.payType.jungsu: iconName = "21_essence_icon_00";
 			break;
 
-		case globalGameData.payType.exp: temp = "21_EXP_icon_00";
+		case globalGameData.payType.exp: iconName = "21_EXP_icon_00";
 			break;
-		case globalGameData.payType.cfBoost: temp = "00_booster";
+		case globalGameData.payType.cfBoost: iconName = "00_booster";
 			break;
-		case globalGameData.payType.eventType: temp = "eventPay";
+		case globalGameData.payType.eventType: iconName = "eventPay";
 			break;	
-		case globalGameData.payType.highMapae: temp = "highMapae";
+		case globalGameData.payType.highMapae: iconName = "highMapae";
 			break;	
-		default :temp = string.Empty;
+		default :iconName = string.Empty;
 			break;			
 		}
 
 
-		return temp;
+		return iconName;
 
 
 	}	
@@ -518,7 +518,7 @@ public partial class gameMgr : MonoBehaviour
 
 		Transform currentLabelTr = null;
 
-		Transform titleLabelTr = null;
+		Transform freeBtnTextTr = null;
 
 		Transform nameTr = null;
 
@@ -578,9 +578,9 @@ public partial class gameMgr : MonoBehaviour
 		gameObjectSetMgr.instance.setGameObjectLabel(nameTr,stringMgr.instance.getJsonToStringData(dungeonNmae+"Title"));
 
 
-		titleLabelTr = openBgTr.FindChild("freeBtn/text");
+		freeBtnTextTr = openBgTr.FindChild("freeBtn/text");
 		
-		gameObjectSetMgr.instance.setGameObjectLabel(titleLabelTr, stringMgr.instance.getJsonToStringData("openDungeonBtnText"));
+		gameObjectSetMgr.instance.setGameObjectLabel(freeBtnTextTr, stringMgr.instance.getJsonToStringData("openDungeonBtnText"));
 
 
 		closeBgTr = objRoot.transform.FindChild(dungeonNmae + "/closeBg");
@@ -900,39 +900,39 @@ public partial class gameMgr : MonoBehaviour
 
 		path = "/DB/tables/user/cartoonNormalDungeon";
 
-		JSONNode temp = CDTables.instance.GetData(path.Substring(4));
+		JSONNode dungeons = CDTables.instance.GetData(path.Substring(4));
 		
-		if(temp != null)
+		if(dungeons != null)
 		{
-			dunInfo = temp["animalDungeon"];
+			dunInfo = dungeons["animalDungeon"];
 			
 			if(dunInfo != null)
 			{
 				normalDungeonEnterInit(dunInfo);
 			}
 			
-			dunInfo = temp["religiousBodyDungeon"];
-			
-			if(dunInfo != null)
-			{
-				normalDungeonEnterInit(dunInfo);
-			}
-
-			dunInfo = temp["indieDungeon"];
+			dunInfo = dungeons["religiousBodyDungeon"];
 			
 			if(dunInfo != null)
 			{
 				normalDungeonEnterInit(dunInfo);
 			}
 
-			dunInfo = temp["driftingDungeon"];
+			dunInfo = dungeons["indieDungeon"];
 			
 			if(dunInfo != null)
 			{
 				normalDungeonEnterInit(dunInfo);
 			}
 
-			dunInfo = temp["hsiYuChiDungeon"];
+			dunInfo = dungeons["driftingDungeon"];
+			
+			if(dunInfo != null)
+			{
+				normalDungeonEnterInit(dunInfo);
+			}
+
+			dunInfo = dungeons["hsiYuChiDungeon"];
 			
 			if(dunInfo != null)
 			{
@@ -943,39 +943,39 @@ public partial class gameMgr : MonoBehaviour
 		}
 		path = "/DB/tables/user/cartoonSaintDungeon"; 
 
-		temp = CDTables.instance.GetData(path.Substring(4));
+		dungeons = CDTables.instance.GetData(path.Substring(4));
 		
-		if(temp != null)
+		if(dungeons != null)
 		{
-			dunInfo = temp["animalDungeon"];
+			dunInfo = dungeons["animalDungeon"];
 			
 			if(dunInfo != null)
 			{
 				saintDungeonEnterInit(dunInfo,"saintDungeon1");
 			}
 			
-			dunInfo = temp["religiousBodyDungeon"];
+			dunInfo = dungeons["religiousBodyDungeon"];
 			
 			if(dunInfo != null)
 			{
 				saintDungeonEnterInit(dunInfo,"saintDungeon2");
 			}
 			
-			dunInfo = temp["indieDungeon"];
+			dunInfo = dungeons["indieDungeon"];
 			
 			if(dunInfo != null)
 			{
 				saintDungeonEnterInit(dunInfo,"saintDungeon3");
 			}
 			
-			dunInfo = temp["driftingDungeon"];
+			dunInfo = dungeons["driftingDungeon"];
 			
 			if(dunInfo != null)
 			{
 				saintDungeonEnterInit(dunInfo,"saintDungeon4");
 			}
 			
-			dunInfo = temp["hsiYuChiDungeon"];
+			dunInfo = dungeons["hsiYuChiDungeon"];
 			
 			if(dunInfo != null)
 			{
