@@ -10,20 +10,20 @@ public partial class gameMgr : MonoBehaviour
 	void eventPopupCompleteCheck0()
 	{
 		string path = "/DB/eventInfo/eventStepInfo0".Substring(4);
-		JSONNode ChData = CDTables.instance.GetData(path);
+		JSONNode stepInfo = CDTables.instance.GetData(path);
 		
 		path = "/DB/tables/user/eventInfo/eventStep0".Substring(4);
 		JSONNode rootData = CDTables.instance.GetData(path);
 		
-		JSONNode stage 		= ChData["stage"];
-		JSONNode level 		= ChData["level"];
-		JSONNode stoneDungeon = ChData["stoneDungeon"];
-		JSONNode former = ChData["former"];
-		JSONNode fellowUpgrade = ChData["fellowUpgrade"];
-		JSONNode saintLevel = ChData["saintLevel"];
-		JSONNode fellowTakeGrade = ChData["fellowTakeGrade"];
-		JSONNode relic = ChData["relic"];
-		JSONNode cfView = ChData["cfView"];
+		JSONNode stage 		= stepInfo["stage"];
+		JSONNode level 		= stepInfo["level"];
+		JSONNode stoneDungeon = stepInfo["stoneDungeon"];
+		JSONNode former = stepInfo["former"];
+		JSONNode fellowUpgrade = stepInfo["fellowUpgrade"];
+		JSONNode saintLevel = stepInfo["saintLevel"];
+		JSONNode fellowTakeGrade = stepInfo["fellowTakeGrade"];
+		JSONNode relic = stepInfo["relic"];
+		JSONNode cfView = stepInfo["cfView"];
 		
 		JSONArray _stage = stage.AsArray;
 		JSONArray _level = level.AsArray;
@@ -494,20 +494,20 @@ public partial class gameMgr : MonoBehaviour
 	public void eventPopStep0Reward( eventMgr.EEVENTSTEP1_TYPE type )
 	{
 		string path = "/DB/eventInfo/eventStepInfo0".Substring(4);
-		JSONNode ChData = CDTables.instance.GetData(path);
+		JSONNode stepInfo = CDTables.instance.GetData(path);
 		
 		path = "/DB/tables/user/eventInfo/eventStep0".Substring(4);
 		JSONNode rootData = CDTables.instance.GetData(path);
 		
-		JSONNode stage 		= ChData["stage"];
-		JSONNode level 		= ChData["level"];
-		JSONNode stoneDungeon = ChData["stoneDungeon"];
-		JSONNode former = ChData["former"];
-		JSONNode fellowUpgrade = ChData["fellowUpgrade"];
-		JSONNode saintLevel = ChData["saintLevel"];
-		JSONNode fellowTakeGrade = ChData["fellowTakeGrade"];
-		JSONNode relic = ChData["relic"];
-		JSONNode cfView = ChData["cfView"];
+		JSONNode stage 		= stepInfo["stage"];
+		JSONNode level 		= stepInfo["level"];
+		JSONNode stoneDungeon = stepInfo["stoneDungeon"];
+		JSONNode former = stepInfo["former"];
+		JSONNode fellowUpgrade = stepInfo["fellowUpgrade"];
+		JSONNode saintLevel = stepInfo["saintLevel"];
+		JSONNode fellowTakeGrade = stepInfo["fellowTakeGrade"];
+		JSONNode relic = stepInfo["relic"];
+		JSONNode cfView = stepInfo["cfView"];
 		
 		JSONArray _stage = stage.AsArray;
 		JSONArray _level = level.AsArray;

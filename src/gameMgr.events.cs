@@ -43,7 +43,7 @@ public partial class gameMgr : MonoBehaviour
 		if( popupObj != null )
 		{
 			string path = "/DB/eventInfo/eventStepInfo0".Substring(4);
-			JSONNode ChData = CDTables.instance.GetData(path);
+			JSONNode stepInfo = CDTables.instance.GetData(path);
 
 			path = "/DB/tables/user/eventInfo/eventStep0".Substring(4);
 			JSONNode rootData = CDTables.instance.GetData(path);
@@ -62,7 +62,7 @@ public partial class gameMgr : MonoBehaviour
 				int tblStep = rootData[type]["step"].AsInt;
 				int state = (int)eventMgr.EEVENTSTATE.complete;
 
-				if( tblStep < ChData[type].Count )
+				if( tblStep < stepInfo[type].Count )
 				{
 					state = rootData[type]["state"][tblStep].AsInt;
 				}
