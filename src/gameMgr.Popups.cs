@@ -944,11 +944,11 @@ public partial class gameMgr : MonoBehaviour
             path = "UI Root";
         }
 
-        string poisionText = string.Format("/root/{0}/uiCamera/systemMessage", path);
+        string messagePath = string.Format("/root/{0}/uiCamera/systemMessage", path);
 
         // GameObject.Find skips inactive objects, so the message object must still be active when
         // this runs. It is left active after fading.
-        GameObject popup = GameObject.Find(poisionText);
+        GameObject popup = GameObject.Find(messagePath);
 
         Transform messageLabel = popup.transform.FindChild("systemMsgLabel");
         UILabel uiLabel = messageLabel.GetComponent<UILabel>();
@@ -981,9 +981,9 @@ public partial class gameMgr : MonoBehaviour
             path = "UI Root";
         }
 
-        string poisionText = string.Format("/root/{0}/uiCamera/fellowTakeMessage", path);
+        string messagePath = string.Format("/root/{0}/uiCamera/fellowTakeMessage", path);
 
-        GameObject popup = GameObject.Find(poisionText);
+        GameObject popup = GameObject.Find(messagePath);
 
         Transform messageLabel = popup.transform.FindChild("msgLabel");
         UILabel uiLabel = messageLabel.GetComponent<UILabel>();
@@ -1039,9 +1039,9 @@ public partial class gameMgr : MonoBehaviour
             path = "UI Root";
         }
 
-        string poisionText = string.Format("/root/{0}/uiCamera/payMessage", path);
+        string messagePath = string.Format("/root/{0}/uiCamera/payMessage", path);
 
-        GameObject popup = GameObject.Find(poisionText);
+        GameObject popup = GameObject.Find(messagePath);
 
 
         string textType = stringMgr.instance.getJsonToStringData("payTakeText");

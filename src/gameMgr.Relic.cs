@@ -375,11 +375,11 @@ public partial class gameMgr : MonoBehaviour {
         GameObject relicPopup = GameObject.Find("relicUserListPopup/panel");
         Transform cashTr = relicPopup.transform.FindChild("pay1/label");
         Transform mapaeTr = relicPopup.transform.FindChild("pay2/label");
-        Transform HistoryTr = relicPopup.transform.FindChild("pay3/label");
+        Transform highMapaeTr = relicPopup.transform.FindChild("pay3/label");
         Transform eventTr = relicPopup.transform.FindChild("pay4/label");
         gameObjectSetMgr.instance.setGameObjectLabel(cashTr, jsUser["cash"].Value);
         gameObjectSetMgr.instance.setGameObjectLabel(mapaeTr, jsUser["mapae"].Value);
-        gameObjectSetMgr.instance.setGameObjectLabel(HistoryTr, jsUser["history"]["highMapae"].Value);
+        gameObjectSetMgr.instance.setGameObjectLabel(highMapaeTr, jsUser["history"]["highMapae"].Value);
         gameObjectSetMgr.instance.setGameObjectLabel(eventTr, jsUser["history"]["eventPay"].Value);
         if (jsUserRelic == null || jsUserRelic.Count == 0) {
             return;

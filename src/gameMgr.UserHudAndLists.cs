@@ -298,10 +298,10 @@ public partial class gameMgr : MonoBehaviour
 
     public void stageClearRewardUpdate(globalGameData.payType type, int value, string gold = "")
     {
-        string name = "UI Root";
-        string root = string.Format("/root/{0}/uiCamera/main/topUi/rewardGold", name);
+        string rootName = "UI Root";
+        string path = string.Format("/root/{0}/uiCamera/main/topUi/rewardGold", rootName);
 
-        GameObject obj = GameObject.Find(root);
+        GameObject obj = GameObject.Find(path);
         Transform tr = obj.transform.FindChild("label");
         UILabel rewardGoldLabel = tr.GetComponent<UILabel>();
         // A value above 0 is shown as a number. Otherwise the preformatted gold string is shown,
@@ -319,10 +319,10 @@ public partial class gameMgr : MonoBehaviour
         UISprite rewardGoldIcon = tr.GetComponent<UISprite>();
         rewardGoldIcon.spriteName = getPayIcon((int)type);
 
-        name = "UI Root_width";
-        root = string.Format("/root/{0}/uiCamera/main/topUi/rewardGold", name);
+        rootName = "UI Root_width";
+        path = string.Format("/root/{0}/uiCamera/main/topUi/rewardGold", rootName);
 
-        obj = GameObject.Find(root);
+        obj = GameObject.Find(path);
         tr = obj.transform.FindChild("label");
         rewardGoldLabel = tr.GetComponent<UILabel>();
         if (value > 0)

@@ -1,5 +1,5 @@
 // Stand-in for CodeStage Anti-Cheat Toolkit's ObscuredPrefs (CodeStage.AntiCheat.Storage), prefs kept
-// obscured over PlayerPrefs. The game only names it (gameMgr.12 aliases PlayerPrefs to it and calls
+// obscured over PlayerPrefs. The game only names it (gameMgr.IapResults.cs aliases PlayerPrefs to it and calls
 // none of its members), so it holds nothing.
 namespace CodeStage.AntiCheat.Storage
 {
