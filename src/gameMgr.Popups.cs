@@ -728,9 +728,9 @@ public partial class gameMgr : MonoBehaviour
     //faceBook
     public void faceBookLinkBtn()
     {
-        string nullCheckPath = "/DB/playData/faceBookCash/cash";
+        string cashPath = "/DB/playData/faceBookCash/cash";
         // Substring(4) turns the path into "playData/faceBookCash/cash".
-        JSONNode faceBookCash = CDTables.instance.GetData(nullCheckPath.Substring(4));
+        JSONNode faceBookCash = CDTables.instance.GetData(cashPath.Substring(4));
         int cash = faceBookCash.AsInt;
 
         string msg = stringMgr.instance.getJsonToStringData("faceBookLink");
@@ -771,8 +771,8 @@ public partial class gameMgr : MonoBehaviour
     IEnumerator faceBookCompleteDelay()
     {
         yield return new WaitForSeconds(2f);
-        string nullCheckPath = "/DB/playData/faceBookCash/cash";
-        JSONNode faceBookCash = CDTables.instance.GetData(nullCheckPath.Substring(4));
+        string cashPath = "/DB/playData/faceBookCash/cash";
+        JSONNode faceBookCash = CDTables.instance.GetData(cashPath.Substring(4));
         int cash = faceBookCash.AsInt;
         payRise(globalGameData.payType.cash, cash, string.Empty, false, 3);
         // Recording the share in the user history happens in the same step as the payout. Both are

@@ -441,14 +441,14 @@ public partial class gameMgr : MonoBehaviour {
         string path = "/root/UI Root/uiCamera/main/ui/relicPanel/relicScorll";
         int relicIndex = 0;
         string key = string.Empty;
-        string cdtablePath = string.Empty;
+        string rowPath = string.Empty;
         GameObject child;
         for (int i = 0; i < jsUserRelicClass.Count; ++i) {
             key = jsUserRelicClass.GetKey(i);
             relicIndex = int.Parse(key);
 
-            cdtablePath = string.Format("{0}/{1}", path, relicIndex);
-            child = GameObject.Find(cdtablePath);
+            rowPath = string.Format("{0}/{1}", path, relicIndex);
+            child = GameObject.Find(rowPath);
 
             // Negative keys are skipped only after the Find above, so that lookup still runs for
             // them.

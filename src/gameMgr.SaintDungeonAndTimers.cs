@@ -303,18 +303,18 @@ public partial class gameMgr : MonoBehaviour
 		Transform target = _costum.transform.FindChild(name + "/bg");
 
 		Vector3 effectPos = target.position;
-		GameObject _dungeonBarEffect = Instantiate(uiEffect,effectPos,Quaternion.identity);
-		_dungeonBarEffect.transform.name = uiEffect.name;
-		_dungeonBarEffect.transform.parent = GameObject.Find("UI Root").transform;
-		_dungeonBarEffect.transform.localScale = new Vector3(116f,116f,116f);
-		SkeletonAnimation _dungeonBarEffectAni = _dungeonBarEffect.GetComponent<SkeletonAnimation>();
+		GameObject _costumeEffect = Instantiate(uiEffect,effectPos,Quaternion.identity);
+		_costumeEffect.transform.name = uiEffect.name;
+		_costumeEffect.transform.parent = GameObject.Find("UI Root").transform;
+		_costumeEffect.transform.localScale = new Vector3(116f,116f,116f);
+		SkeletonAnimation _costumeEffectAni = _costumeEffect.GetComponent<SkeletonAnimation>();
 		TrackEntry _te;
 		
 		string aniName;
 		aniName = "Costume_open";
 		
-		_te = _dungeonBarEffectAni.state.SetAnimation(0, aniName, false);
-		Destroy(_dungeonBarEffect, _te.endTime);
+		_te = _costumeEffectAni.state.SetAnimation(0, aniName, false);
+		Destroy(_costumeEffect, _te.endTime);
 
 	}
 
