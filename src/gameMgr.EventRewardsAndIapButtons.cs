@@ -10,20 +10,20 @@ public partial class gameMgr : MonoBehaviour
 	void eventPopupCompleteCheck0()
 	{
 		string path = "/DB/eventInfo/eventStepInfo0".Substring(4);
-		JSONNode ChData = CDTables.instance.GetData(path);
+		JSONNode stepInfo = CDTables.instance.GetData(path);
 		
 		path = "/DB/tables/user/eventInfo/eventStep0".Substring(4);
 		JSONNode rootData = CDTables.instance.GetData(path);
 		
-		JSONNode stage 		= ChData["stage"];
-		JSONNode level 		= ChData["level"];
-		JSONNode stoneDungeon = ChData["stoneDungeon"];
-		JSONNode former = ChData["former"];
-		JSONNode fellowUpgrade = ChData["fellowUpgrade"];
-		JSONNode saintLevel = ChData["saintLevel"];
-		JSONNode fellowTakeGrade = ChData["fellowTakeGrade"];
-		JSONNode relic = ChData["relic"];
-		JSONNode cfView = ChData["cfView"];
+		JSONNode stage 		= stepInfo["stage"];
+		JSONNode level 		= stepInfo["level"];
+		JSONNode stoneDungeon = stepInfo["stoneDungeon"];
+		JSONNode former = stepInfo["former"];
+		JSONNode fellowUpgrade = stepInfo["fellowUpgrade"];
+		JSONNode saintLevel = stepInfo["saintLevel"];
+		JSONNode fellowTakeGrade = stepInfo["fellowTakeGrade"];
+		JSONNode relic = stepInfo["relic"];
+		JSONNode cfView = stepInfo["cfView"];
 		
 		JSONArray _stage = stage.AsArray;
 		JSONArray _level = level.AsArray;
@@ -399,7 +399,7 @@ public partial class gameMgr : MonoBehaviour
 			{
 					
 				path = "/DB/tables/user".Substring(4);
-				JSONNode tblRateData = CDTables.instance.GetData(path);
+				JSONNode userData = CDTables.instance.GetData(path);
 					
 				int nowTime = 0;
 				int localSec = LOCAL_SECOND;
@@ -415,8 +415,8 @@ public partial class gameMgr : MonoBehaviour
 				
 				int tempCash = 0;
 				
-				int userCash = tblRateData["cash"].AsInt;
-				int userMileage = tblRateData["mileage"].AsInt;
+				int userCash = userData["cash"].AsInt;
+				int userMileage = userData["mileage"].AsInt;
 				
 				if( isEnd )
 				{
@@ -451,10 +451,10 @@ public partial class gameMgr : MonoBehaviour
 		
 		nowTime = endSec - localSec;
 		
-		string ss1 = stringMgr.instance.getJsonToStringData("eventHelp13");
-		string ss2 = getStringTime4( nowTime );
+		string helpText = stringMgr.instance.getJsonToStringData("eventHelp13");
+		string timeText = getStringTime4( nowTime );
 		
-		string text = string.Format("{0} {1}", ss1, ss2 );
+		string text = string.Format("{0} {1}", helpText, timeText );
 		
 		
 		gameObjectSetMgr.instance.setGameObjectLabel( eventRemainTimeTr, text );
@@ -494,20 +494,20 @@ public partial class gameMgr : MonoBehaviour
 	public void eventPopStep0Reward( eventMgr.EEVENTSTEP1_TYPE type )
 	{
 		string path = "/DB/eventInfo/eventStepInfo0".Substring(4);
-		JSONNode ChData = CDTables.instance.GetData(path);
+		JSONNode stepInfo = CDTables.instance.GetData(path);
 		
 		path = "/DB/tables/user/eventInfo/eventStep0".Substring(4);
 		JSONNode rootData = CDTables.instance.GetData(path);
 		
-		JSONNode stage 		= ChData["stage"];
-		JSONNode level 		= ChData["level"];
-		JSONNode stoneDungeon = ChData["stoneDungeon"];
-		JSONNode former = ChData["former"];
-		JSONNode fellowUpgrade = ChData["fellowUpgrade"];
-		JSONNode saintLevel = ChData["saintLevel"];
-		JSONNode fellowTakeGrade = ChData["fellowTakeGrade"];
-		JSONNode relic = ChData["relic"];
-		JSONNode cfView = ChData["cfView"];
+		JSONNode stage 		= stepInfo["stage"];
+		JSONNode level 		= stepInfo["level"];
+		JSONNode stoneDungeon = stepInfo["stoneDungeon"];
+		JSONNode former = stepInfo["former"];
+		JSONNode fellowUpgrade = stepInfo["fellowUpgrade"];
+		JSONNode saintLevel = stepInfo["saintLevel"];
+		JSONNode fellowTakeGrade = stepInfo["fellowTakeGrade"];
+		JSONNode relic = stepInfo["relic"];
+		JSONNode cfView = stepInfo["cfView"];
 		
 		JSONArray _stage = stage.AsArray;
 		JSONArray _level = level.AsArray;
@@ -1055,22 +1055,22 @@ public partial class gameMgr : MonoBehaviour
 			int nextLevel = autoTimeLevel.AsInt+1;
 			autoTimeLevel.AsInt = nextLevel;
 			
-			GameObject temp = GameObject.Find("/root/UI Root/uiCamera/main/ui/shopPanel/shopScroll/shop3");
+			GameObject shop3 = GameObject.Find("/root/UI Root/uiCamera/main/ui/shopPanel/shopScroll/shop3");
 			
 			int upTime = tblData["autoTimeToTimeSec"].AsInt;//timeUp 배수로 늘어나는 시간
 			int autoTime = tblData["autoTime"].AsInt;//자동 진행 시간
 			
-			Transform titleTr = temp.transform.FindChild("title");
+			Transform titleTr = shop3.transform.FindChild("title");
 			UILabel titleLabel = titleTr.GetComponent<UILabel>();
 			
-			Transform commentTr = temp.transform.FindChild("comment");
+			Transform commentTr = shop3.transform.FindChild("comment");
 			UILabel commentLabel = commentTr.GetComponent<UILabel>();
 			
 			titleLabel.text = string.Format( stringMgr.instance.getJsonToStringData("autoGameTitle"), (autoTimeLevel.AsInt+1), upTime );
 			
-			string part1 = ( autoTime + (upTime*autoTimeLevel.AsInt) ).ToString();
+			string autoTimeStr = ( autoTime + (upTime*autoTimeLevel.AsInt) ).ToString();
 			
-			commentLabel.text = stringMgr.instance.getJsonToStringData("autoGameComment") + part1 + stringMgr.instance.getJsonToStringData("sec");
+			commentLabel.text = stringMgr.instance.getJsonToStringData("autoGameComment") + autoTimeStr + stringMgr.instance.getJsonToStringData("sec");
 			
 			fileMgr.instance.fileSave();
 		}

@@ -42,7 +42,7 @@ public partial class gameMgr : MonoBehaviour
 		}
 
 		position.y = playerPoints[1].position.y;
-		GameObject newInstance = (GameObject)Instantiate(prefab, Vector3.zero, Quaternion.identity);
+		GameObject newInstance = Instantiate(prefab, Vector3.zero, Quaternion.identity);
 		newInstance.transform.parent = GameObject.Find("game Root").transform;
 		newInstance.transform.localScale = getCharacterSize(prefabName);
 		newInstance.name = prefabName;
@@ -64,19 +64,19 @@ public partial class gameMgr : MonoBehaviour
 
 		numUnitAlphabet tatalHp = new numUnitAlphabet();
 
-		float attPer = 0;
+		float hpPer = 0;
 		//몬스터 기본체력
 		long fellowBaseHp = fellowInfoData["hp"].AsLong;
 		//몬스터성장치력
 		long fellowLevelHp = fellowInfoData["hpValue"].AsLong;
 		//몬스터성장체력
 
-		attPer = (fellowBaseHp + (fellowLevelHp * saintHpLevelValue)) / 10000f + 1;
+		hpPer = (fellowBaseHp + (fellowLevelHp * saintHpLevelValue)) / 10000f + 1;
 
-		numUnitAlphabet attaCheck = new numUnitAlphabet(playerCharacterTotalHp.getNumToString()) * attPer;
+		numUnitAlphabet saintHp = new numUnitAlphabet(playerCharacterTotalHp.getNumToString()) * hpPer;
 
-		ctrl._hp = new numUnitAlphabet(attaCheck.getNumToString());
-		ctrl._totalHp = new numUnitAlphabet(attaCheck.getNumToString());
+		ctrl._hp = new numUnitAlphabet(saintHp.getNumToString());
+		ctrl._totalHp = new numUnitAlphabet(saintHp.getNumToString());
 
 		if (!firstSummon)
 		{
@@ -264,15 +264,14 @@ public partial class gameMgr : MonoBehaviour
 		//UI용 보유성물추가 캐릭터는 계산 안함...
 		int viewPoint = 2;
 
-		string datPath = charaPrefab;
-		GameObject prefab = resourceLoadMgr.instance.getPrefab(datPath);
+		GameObject prefab = resourceLoadMgr.instance.getPrefab(charaPrefab);
 
 		if (prefab == null)
 		{
 			return;
 		}
 
-		GameObject newInstance = (GameObject)Instantiate(prefab, playerPoints[viewPoint].position, Quaternion.identity);
+		GameObject newInstance = Instantiate(prefab, playerPoints[viewPoint].position, Quaternion.identity);
 		newInstance.transform.parent = GameObject.Find("game Root").transform;
 		newInstance.transform.localScale = getCharacterSize(prefab.name);
 		newInstance.name = prefab.name;
@@ -323,15 +322,14 @@ public partial class gameMgr : MonoBehaviour
 		//UI용 보유성물추가 캐릭터는 계산 안함...
 		int viewPoint = 2;
 
-		string datPath = prefabName;
-		GameObject prefab = resourceLoadMgr.instance.getPrefab(datPath);
+		GameObject prefab = resourceLoadMgr.instance.getPrefab(prefabName);
 
 		if (prefab == null)
 		{
 			return;
 		}
 
-		GameObject newInstance = (GameObject)Instantiate(prefab, enemyPoints[viewPoint].position, Quaternion.identity);
+		GameObject newInstance = Instantiate(prefab, enemyPoints[viewPoint].position, Quaternion.identity);
 		newInstance.transform.parent = GameObject.Find("game Root").transform;
 		newInstance.transform.localScale = getCharacterSize(prefab.name);
 		newInstance.name = prefab.name;
@@ -395,15 +393,14 @@ public partial class gameMgr : MonoBehaviour
 
 			int pos = 5;
 
-			string datPath = prefabName;
-			GameObject prefab = resourceLoadMgr.instance.getPrefab(datPath);
+			GameObject prefab = resourceLoadMgr.instance.getPrefab(prefabName);
 
 			if (prefab == null)
 			{
 				return;
 			}
 
-			GameObject newInstance = (GameObject)Instantiate(prefab, enemyPoints[pos].position, Quaternion.identity);
+			GameObject newInstance = Instantiate(prefab, enemyPoints[pos].position, Quaternion.identity);
 			newInstance.transform.parent = GameObject.Find("game Root").transform;
 
 			//원래 사이즈 사용시 실행
@@ -434,8 +431,7 @@ public partial class gameMgr : MonoBehaviour
 
 		int pos = UnityEngine.Random.Range(1,enemyPoints.Length);
 
-		string datPath = saintName;
-		GameObject prefab = resourceLoadMgr.instance.getPrefab(datPath);
+		GameObject prefab = resourceLoadMgr.instance.getPrefab(saintName);
 
 		if (prefab == null)
 		{
@@ -452,7 +448,7 @@ public partial class gameMgr : MonoBehaviour
 		if(stateData == null)
 			return;
 
-		GameObject newInstance = (GameObject)Instantiate(prefab, enemyPoints[pos].position, Quaternion.identity);
+		GameObject newInstance = Instantiate(prefab, enemyPoints[pos].position, Quaternion.identity);
 		newInstance.transform.parent = GameObject.Find("game Root").transform;
 		newInstance.transform.localScale = getCharacterSize(prefab.name);
 		newInstance.name = prefab.name;
@@ -529,8 +525,7 @@ public partial class gameMgr : MonoBehaviour
 
 			int pos = UnityEngine.Random.Range(1,enemyPoints.Length);
 
-			string datPath = monstList[monsterZenCount].Value;
-			GameObject prefab = resourceLoadMgr.instance.getPrefab(datPath);
+			GameObject prefab = resourceLoadMgr.instance.getPrefab(monstList[monsterZenCount].Value);
 
 			if (prefab == null)
 			{
@@ -538,7 +533,7 @@ public partial class gameMgr : MonoBehaviour
 				continue;
 			}
 
-			GameObject newInstance = (GameObject)Instantiate(prefab, enemyPoints[pos].position, Quaternion.identity);
+			GameObject newInstance = Instantiate(prefab, enemyPoints[pos].position, Quaternion.identity);
 			newInstance.transform.parent = GameObject.Find("game Root").transform;
 			newInstance.transform.localScale = getCharacterSize(prefab.name);
 			newInstance.name = prefab.name;
@@ -591,15 +586,15 @@ public partial class gameMgr : MonoBehaviour
 				for (int i = 0; i < enemyZenTimeAmount; i++)
 				{
 					int randomCharacter = UnityEngine.Random.Range(0, enemyList.Count);
-					string datPath = enemyList[randomCharacter].Value;
+					string prefabName = enemyList[randomCharacter].Value;
 					int pos = UnityEngine.Random.Range(1,enemyPoints.Length);
-					GameObject prefab = resourceLoadMgr.instance.getPrefab(datPath);
+					GameObject prefab = resourceLoadMgr.instance.getPrefab(prefabName);
 					if (prefab == null)
 					{
 						yield return new WaitForSeconds(0.5f);
 						continue;
 					}
-					GameObject newInstance = (GameObject)Instantiate(prefab, enemyPoints[pos].position, Quaternion.identity);
+					GameObject newInstance = Instantiate(prefab, enemyPoints[pos].position, Quaternion.identity);
 					newInstance.transform.parent = GameObject.Find("game Root").transform;
 					newInstance.transform.localScale = getCharacterSize(prefab.name);
 					newInstance.name = prefab.name;
@@ -624,9 +619,9 @@ public partial class gameMgr : MonoBehaviour
 				int randomCharacter = UnityEngine.Random.Range(0, enemyList.Count);
 				int pos = UnityEngine.Random.Range(1,enemyPoints.Length);
 
-				string datPath = enemyList[randomCharacter].Value;
+				string prefabName = enemyList[randomCharacter].Value;
 
-				GameObject prefab = resourceLoadMgr.instance.getPrefab(datPath);
+				GameObject prefab = resourceLoadMgr.instance.getPrefab(prefabName);
 
 				if (prefab == null)
 				{
@@ -634,7 +629,7 @@ public partial class gameMgr : MonoBehaviour
 					continue;
 				}
 
-				GameObject newInstance = (GameObject)Instantiate(prefab, enemyPoints[pos].position, Quaternion.identity);
+				GameObject newInstance = Instantiate(prefab, enemyPoints[pos].position, Quaternion.identity);
 				newInstance.transform.parent = GameObject.Find("game Root").transform;
 				newInstance.transform.localScale = getCharacterSize(prefab.name);
 				newInstance.name = prefab.name;
@@ -675,7 +670,7 @@ public partial class gameMgr : MonoBehaviour
 				{
 					continue;
 				}
-				GameObject newInstance = (GameObject)Instantiate(prefab, playerPoints[pos].position, Quaternion.identity);
+				GameObject newInstance = Instantiate(prefab, playerPoints[pos].position, Quaternion.identity);
 				newInstance.transform.parent = GameObject.Find("game Root").transform;
 				newInstance.transform.localScale = getCharacterSize(zenName);
 				newInstance.name = zenName;
@@ -712,7 +707,7 @@ public partial class gameMgr : MonoBehaviour
 			{
 				continue;
 			}
-			GameObject newInstance = (GameObject)Instantiate(prefab, playerPoints[pos].position, Quaternion.identity);
+			GameObject newInstance = Instantiate(prefab, playerPoints[pos].position, Quaternion.identity);
 			newInstance.transform.parent = GameObject.Find("game Root").transform;
 			newInstance.transform.localScale = getCharacterSize(zenName);
 			newInstance.name = zenName;
@@ -786,7 +781,7 @@ public partial class gameMgr : MonoBehaviour
 							{
 								continue;
 							}
-							GameObject newInstance = (GameObject)Instantiate(prefab, playerPoints[pos].position, Quaternion.identity);
+							GameObject newInstance = Instantiate(prefab, playerPoints[pos].position, Quaternion.identity);
 							newInstance.transform.parent = GameObject.Find("game Root").transform;
 							newInstance.transform.localScale = getCharacterSize(zenName);
 							newInstance.name = zenName;

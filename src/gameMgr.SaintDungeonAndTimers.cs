@@ -254,7 +254,7 @@ public partial class gameMgr : MonoBehaviour
 
 
 			Vector3 effectPos = target.position;
-			GameObject _dungeonBarEffect = (GameObject)Instantiate(uiEffect,effectPos,Quaternion.identity);
+			GameObject _dungeonBarEffect = Instantiate(uiEffect,effectPos,Quaternion.identity);
 			_dungeonBarEffect.transform.name = uiEffect.name;
 			_dungeonBarEffect.transform.parent = GameObject.Find("UI Root").transform;
 			_dungeonBarEffect.transform.localScale = new Vector3(110f,110f,110f);
@@ -303,18 +303,18 @@ public partial class gameMgr : MonoBehaviour
 		Transform target = _costum.transform.FindChild(name + "/bg");
 
 		Vector3 effectPos = target.position;
-		GameObject _dungeonBarEffect = (GameObject)Instantiate(uiEffect,effectPos,Quaternion.identity);
-		_dungeonBarEffect.transform.name = uiEffect.name;
-		_dungeonBarEffect.transform.parent = GameObject.Find("UI Root").transform;
-		_dungeonBarEffect.transform.localScale = new Vector3(116f,116f,116f);
-		SkeletonAnimation _dungeonBarEffectAni = _dungeonBarEffect.GetComponent<SkeletonAnimation>();
+		GameObject _costumeEffect = Instantiate(uiEffect,effectPos,Quaternion.identity);
+		_costumeEffect.transform.name = uiEffect.name;
+		_costumeEffect.transform.parent = GameObject.Find("UI Root").transform;
+		_costumeEffect.transform.localScale = new Vector3(116f,116f,116f);
+		SkeletonAnimation _costumeEffectAni = _costumeEffect.GetComponent<SkeletonAnimation>();
 		TrackEntry _te;
 		
 		string aniName;
 		aniName = "Costume_open";
 		
-		_te = _dungeonBarEffectAni.state.SetAnimation(0, aniName, false);
-		Destroy(_dungeonBarEffect, _te.endTime);
+		_te = _costumeEffectAni.state.SetAnimation(0, aniName, false);
+		Destroy(_costumeEffect, _te.endTime);
 
 	}
 
@@ -515,8 +515,8 @@ public partial class gameMgr : MonoBehaviour
 		
 		int coolTime = connectReward ["secTime"].AsInt;
 		
-		GameObject openBtn = GameObject.Find("/root/UI Root/uiCamera/main/ui/shopPanel/shopScroll/shop1/btn/value");
-		UILabel openBtnTextComp = openBtn.GetComponent<UILabel>();
+		GameObject openBtnText = GameObject.Find("/root/UI Root/uiCamera/main/ui/shopPanel/shopScroll/shop1/btn/value");
+		UILabel openBtnTextComp = openBtnText.GetComponent<UILabel>();
 		openBtnTextComp.text = stringMgr.instance.getJsonToStringData("connectRewardBtn4");
 
 		// The cool time must be written before the coroutine starts, because connectRewardCoolTime
@@ -858,7 +858,7 @@ public partial class gameMgr : MonoBehaviour
 			
 			Vector3 pos = _fellowDummy.transform.localPosition;
 			
-			GameObject _fellow = Instantiate (_fellowDummy, _fellowDummy.transform.position, Quaternion.identity) as GameObject;
+			GameObject _fellow = Instantiate (_fellowDummy, _fellowDummy.transform.position, Quaternion.identity);
 			// Each slot sits 120 units below the previous one, e.g. openMaxSlot 4 places the new
 			// row 360 below the dummy.
 			Vector3 fellowPos = pos + (new Vector3(0,-120,0) * (openMaxSlot-1));

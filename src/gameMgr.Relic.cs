@@ -24,7 +24,7 @@ public partial class gameMgr : MonoBehaviour {
             return null;
         }
 
-        GameObject info = (GameObject)GameObject.Instantiate(loadResources, position.transform.position, Quaternion.identity);
+        GameObject info = GameObject.Instantiate(loadResources, position.transform.position, Quaternion.identity);
         // Unity appends "(Clone)" to instantiated names. Resetting the name lets the
         // GameObject.Find("relicInfoPopup") lookups locate this instance.
         info.name = loadResources.name;
@@ -51,9 +51,9 @@ public partial class gameMgr : MonoBehaviour {
         UISprite buttonSprite = button.GetComponent<UISprite>();
         buttonSprite.spriteName = node["icon"].Value;
 
-        Transform rareson = popupTr.transform.FindChild("name");
+        Transform nameTr = popupTr.transform.FindChild("name");
 
-        UILabel buttonLabel = rareson.GetComponent<UILabel>();
+        UILabel buttonLabel = nameTr.GetComponent<UILabel>();
         buttonLabel.text = string.Format("Lv.{0} {1}",
                                          lv,
                                          CDTables.rootJson["language"]["arrayTranslation"][node["name"].Value][globalGameData.getLanguage()].Value
@@ -199,7 +199,7 @@ public partial class gameMgr : MonoBehaviour {
         // lands below all existing rows.
         Vector3 offsetPos = new Vector3(0f, -(jsUserRelicClass.Count * 120), 0f);
 
-        GameObject addObj = (GameObject)GameObject.Instantiate(baseChild, baseChild.transform.localPosition, Quaternion.Euler(Vector3.zero)) as GameObject;
+        GameObject addObj = GameObject.Instantiate(baseChild, baseChild.transform.localPosition, Quaternion.Euler(Vector3.zero));
         if (eventMgr.instance.currentEventStep == eventMgr.EEVENTSTEP.eventStep1)
         {
             // The event step check receives the relic count from before this relic is added.
@@ -316,7 +316,7 @@ public partial class gameMgr : MonoBehaviour {
             }
         }
 
-        if((DMSimpleJSON.JSONNode)jsUserRelic != null) {
+        if(jsUserRelic != null) {
             for(int i = 0; i < jsUserRelic.Count; ++i) {
                 relicArray.Remove(jsUserRelic.GetKey(i));
             }
@@ -326,7 +326,7 @@ public partial class gameMgr : MonoBehaviour {
             int index = Random.Range(0, relicArray.Count);
             relicIndex = relicArray[index];
 
-            if ((DMSimpleJSON.JSONNode)jsUserRelic != null) {
+            if (jsUserRelic != null) {
                 userDataMgr.instance.createRelic(relicIndex);
 
                 int value = 0;
@@ -375,11 +375,11 @@ public partial class gameMgr : MonoBehaviour {
         GameObject relicPopup = GameObject.Find("relicUserListPopup/panel");
         Transform cashTr = relicPopup.transform.FindChild("pay1/label");
         Transform mapaeTr = relicPopup.transform.FindChild("pay2/label");
-        Transform HistoryTr = relicPopup.transform.FindChild("pay3/label");
+        Transform highMapaeTr = relicPopup.transform.FindChild("pay3/label");
         Transform eventTr = relicPopup.transform.FindChild("pay4/label");
         gameObjectSetMgr.instance.setGameObjectLabel(cashTr, jsUser["cash"].Value);
         gameObjectSetMgr.instance.setGameObjectLabel(mapaeTr, jsUser["mapae"].Value);
-        gameObjectSetMgr.instance.setGameObjectLabel(HistoryTr, jsUser["history"]["highMapae"].Value);
+        gameObjectSetMgr.instance.setGameObjectLabel(highMapaeTr, jsUser["history"]["highMapae"].Value);
         gameObjectSetMgr.instance.setGameObjectLabel(eventTr, jsUser["history"]["eventPay"].Value);
         if (jsUserRelic == null || jsUserRelic.Count == 0) {
             return;
@@ -397,7 +397,7 @@ public partial class gameMgr : MonoBehaviour {
             return;
         }
 
-        // relicInitAAA appends to relicSortList, so the list is cleared before each rebuild to
+        // relicRowInit appends to relicSortList, so the list is cleared before each rebuild to
         // avoid duplicate entries.
         relicSortList.Clear();
         int relicIndex = 0;
@@ -413,7 +413,7 @@ public partial class gameMgr : MonoBehaviour {
             }
             // Rows in the popup scroll are named by relic index, as in relicAdd.
             child = relicScorll.FindChild(relicIndex.ToString());
-            relicInitAAA(i, relicIndex, jsArray[relicIndex], jsUserRelicClass[key], child.gameObject);
+            relicRowInit(i, relicIndex, jsArray[relicIndex], jsUserRelicClass[key], child.gameObject);
         }
     }
 
@@ -441,14 +441,14 @@ public partial class gameMgr : MonoBehaviour {
         string path = "/root/UI Root/uiCamera/main/ui/relicPanel/relicScorll";
         int relicIndex = 0;
         string key = string.Empty;
-        string cdtablePath = string.Empty;
+        string rowPath = string.Empty;
         GameObject child;
         for (int i = 0; i < jsUserRelicClass.Count; ++i) {
             key = jsUserRelicClass.GetKey(i);
             relicIndex = int.Parse(key);
 
-            cdtablePath = string.Format("{0}/{1}", path, relicIndex);
-            child = GameObject.Find(cdtablePath);
+            rowPath = string.Format("{0}/{1}", path, relicIndex);
+            child = GameObject.Find(rowPath);
 
             // Negative keys are skipped only after the Find above, so that lookup still runs for
             // them.
@@ -456,7 +456,7 @@ public partial class gameMgr : MonoBehaviour {
             {
                 continue;
             }
-            relicInitAAA(i, relicIndex, jsArray[relicIndex], jsUserRelicClass[key], child);
+            relicRowInit(i, relicIndex, jsArray[relicIndex], jsUserRelicClass[key], child);
         }
     }
 
@@ -464,7 +464,7 @@ public partial class gameMgr : MonoBehaviour {
     /// Fills one relic row with its icon, name, stat, level, upgrade cost and button state, and
     /// appends its sort entry.
     /// </summary>
-    void relicInitAAA(int index, int relicIndex, DMSimpleJSON.JSONNode node, DMSimpleJSON.JSONNode userRelicNode, GameObject obj) {
+    void relicRowInit(int index, int relicIndex, DMSimpleJSON.JSONNode node, DMSimpleJSON.JSONNode userRelicNode, GameObject obj) {
         Transform icon = obj.transform.FindChild("relicIcon");
         UISprite iconSprite = icon.GetComponent<UISprite>();
         iconSprite.spriteName = node["icon"].Value;
@@ -514,16 +514,16 @@ public partial class gameMgr : MonoBehaviour {
         string payValue = node["payValue"].Value;
 
         // For pay types other than 0, 1, 2, 8 and 9, the cost label keeps its previous text.
-        if (payType == 0) {
+        if (payType == (int)globalGameData.payType.gold) {
             payIcon.spriteName = "19_gold_icon_00";
             payLabel.text = payValue;
-        } else if (payType == 1) {
+        } else if (payType == (int)globalGameData.payType.cash) {
             payIcon.spriteName = "21_jewelry_icon_00";
             payLabel.text = (int.Parse(payValue) * nowLv).ToString();
-        } else if(payType == 8) {
+        } else if(payType == (int)globalGameData.payType.eventType) {
             payIcon.spriteName = "eventPay";
             payLabel.text = (int.Parse(payValue) * nowLv).ToString();
-        } else if (payType == 9) {
+        } else if (payType == (int)globalGameData.payType.highMapae) {
             payIcon.spriteName = "highMapae";
             // Past the table cap, each extra level costs ten times payValue. With value 5, cap 10
             // and lv 12, the cost is 50 + 100 = 150.
@@ -534,7 +534,7 @@ public partial class gameMgr : MonoBehaviour {
                 payLabel.text = (int.Parse(payValue) * nowLv).ToString();
             }
             
-        } else if (payType == 2) {
+        } else if (payType == (int)globalGameData.payType.mapae) {
             payIcon.spriteName = "20_Mapae_icon_00";
             // Mapae levels past the table cap cost a hundred times payValue. With value 5, cap 10
             // and lv 12, the cost is 50 + 1000 = 1050.
@@ -636,14 +636,14 @@ public partial class gameMgr : MonoBehaviour {
 
         // The "pay" panel shows mapae with pay type 2, and "pay1" shows cash with pay type 1.
         int rewardValue = node["mapaeReward"].AsInt;
-        int rewardType = 2;
+        int rewardType = (int)globalGameData.payType.mapae;
         Transform reward = rewardPanel2.FindChild("rewardIcon");
         Transform label = rewardPanel2.FindChild("reward");
         gameObjectSetMgr.instance.setGameObjectLabel(label, rewardValue.ToString());
         gameObjectSetMgr.instance.setGameObjectSprite(reward, getPayIcon(rewardType));
 
         rewardValue = node["cashReward"].AsInt;
-        rewardType = 1;
+        rewardType = (int)globalGameData.payType.cash;
         reward = rewardPanel.FindChild("rewardIcon");
         label = rewardPanel.FindChild("reward");
         gameObjectSetMgr.instance.setGameObjectLabel(label, rewardValue.ToString());
@@ -759,13 +759,13 @@ public partial class gameMgr : MonoBehaviour {
             gameObjectSetMgr.instance.setGameObjectLabel(relicText, stringMgr.instance.getJsonToStringData("rewardPackageDunRelic"));
         } else if(takeFellowRatio > 0) {
             fellowPanel.gameObject.SetActive(true);
-            string fileName = node["takeFellowName"].Value;
+            string fellowPrefab = node["takeFellowName"].Value;
 
             Transform fellowText = fellowPanel.FindChild("text");
 
             Transform fellowIconTransform = fellowPanel.FindChild("fellowIcon");
             UISprite fellowSprite = fellowIconTransform.GetComponent<UISprite>();
-            fellowSprite.spriteName = fileName;
+            fellowSprite.spriteName = fellowPrefab;
 
             Transform frameTrans = fellowIconTransform.transform.FindChild("bg");
             UISprite framSprite = frameTrans.GetComponent<UISprite>();
@@ -774,8 +774,8 @@ public partial class gameMgr : MonoBehaviour {
             UISprite edgeSprite = edgeTrans.GetComponent<UISprite>();
 
             // The fellow table is keyed by the same name that is used as the sprite.
-            int grade = jsonFellowTable[fileName]["grade"].AsInt;
-            string fellowName = jsonFellowTable[fileName]["charName"].Value;
+            int grade = jsonFellowTable[fellowPrefab]["grade"].AsInt;
+            string fellowName = jsonFellowTable[fellowPrefab]["charName"].Value;
             fellowName = CDTables.rootJson["language"]["arrayTranslation"][fellowName][globalGameData.getLanguage()].Value;
             setCharacterGradeFrameImg(grade, framSprite, edgeSprite);
             string fellowGradeColor = instance.setCharacterGradeText(null, grade);
@@ -818,7 +818,7 @@ public partial class gameMgr : MonoBehaviour {
             return;
         }
 
-        GameObject info = (GameObject)GameObject.Instantiate(loadResources, popup.transform.position, Quaternion.identity);
+        GameObject info = GameObject.Instantiate(loadResources, popup.transform.position, Quaternion.identity);
         // The prefab name is kept without "(Clone)", so the popup can be found by name.
         info.name = loadResources.name;
     }
@@ -840,7 +840,7 @@ public partial class gameMgr : MonoBehaviour {
             return;
         }
 
-        GameObject info = (GameObject)GameObject.Instantiate(loadResources, popup.transform.position, Quaternion.identity);
+        GameObject info = GameObject.Instantiate(loadResources, popup.transform.position, Quaternion.identity);
         info.name = loadResources.name;
     }
 
@@ -861,7 +861,7 @@ public partial class gameMgr : MonoBehaviour {
             return;
         }
 
-        GameObject info = (GameObject)GameObject.Instantiate(loadResources, popup.transform.position, Quaternion.identity);
+        GameObject info = GameObject.Instantiate(loadResources, popup.transform.position, Quaternion.identity);
         info.name = loadResources.name;
     }
 }

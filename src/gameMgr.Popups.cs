@@ -32,7 +32,7 @@ public partial class gameMgr : MonoBehaviour
         }
 
         GameObject popup =
-            (GameObject)GameObject.Instantiate(resource, popupPoision.transform.position, Quaternion.identity);
+            GameObject.Instantiate(resource, popupPoision.transform.position, Quaternion.identity);
 
         // The popup takes the prefab's name instead of the "(Clone)" suffix Unity adds, so it can
         // be found by name.
@@ -55,7 +55,7 @@ public partial class gameMgr : MonoBehaviour
         Vector3 pos = popupPoision.transform.position;
 
         GameObject upgradePanel =
-            (GameObject)GameObject.Instantiate(obj, pos, Quaternion.identity);
+            GameObject.Instantiate(obj, pos, Quaternion.identity);
 
         upgradePanel.transform.parent = GameObject.Find("/root").transform;
 
@@ -72,7 +72,7 @@ public partial class gameMgr : MonoBehaviour
 
 
         GameObject popup =
-            (GameObject)GameObject.Instantiate(obj, pos, Quaternion.identity);
+            GameObject.Instantiate(obj, pos, Quaternion.identity);
 
 
         popup.transform.FindChild("hp").gameObject.SetActive(false);
@@ -192,7 +192,7 @@ public partial class gameMgr : MonoBehaviour
         }
 
         GameObject popup =
-            (GameObject)GameObject.Instantiate(resource, popupPoision.transform.position, Quaternion.identity);
+            GameObject.Instantiate(resource, popupPoision.transform.position, Quaternion.identity);
 
         popup.transform.name = resource.name;
         return popup;
@@ -210,7 +210,7 @@ public partial class gameMgr : MonoBehaviour
         }
 
         GameObject popup =
-            (GameObject)GameObject.Instantiate(resource, pos, Quaternion.identity);
+            GameObject.Instantiate(resource, pos, Quaternion.identity);
 
         popup.transform.name = resource.name;
 
@@ -236,7 +236,7 @@ public partial class gameMgr : MonoBehaviour
         }
 
         GameObject popup =
-            (GameObject)GameObject.Instantiate(resource, pos, Quaternion.identity);
+            GameObject.Instantiate(resource, pos, Quaternion.identity);
 
         popup.transform.parent = GameObject.Find("fellowInfoPopup/fellowBg/fellowModel").transform;
 
@@ -303,7 +303,7 @@ public partial class gameMgr : MonoBehaviour
         }
 
         GameObject popup =
-            (GameObject)GameObject.Instantiate(resource, parent.transform.position, Quaternion.identity);
+            GameObject.Instantiate(resource, parent.transform.position, Quaternion.identity);
 
         popup.transform.parent = parent.transform;
 
@@ -375,7 +375,7 @@ public partial class gameMgr : MonoBehaviour
 
 
         GameObject popup =
-            (GameObject)GameObject.Instantiate(resource, popupPoision.transform.position, Quaternion.identity);
+            GameObject.Instantiate(resource, popupPoision.transform.position, Quaternion.identity);
 
         popup.transform.name = resource.name;
     }
@@ -405,7 +405,7 @@ public partial class gameMgr : MonoBehaviour
         }
 
         GameObject popup =
-            (GameObject)GameObject.Instantiate(resource, popupPoision.transform.position, Quaternion.identity);
+            GameObject.Instantiate(resource, popupPoision.transform.position, Quaternion.identity);
 
         popup.transform.name = resource.name;
     }
@@ -425,7 +425,7 @@ public partial class gameMgr : MonoBehaviour
         }
 
         GameObject popup =
-            (GameObject)GameObject.Instantiate(resource, popupPoision.transform.position, Quaternion.identity);
+            GameObject.Instantiate(resource, popupPoision.transform.position, Quaternion.identity);
 
         popup.transform.name = resource.name;
 
@@ -480,7 +480,7 @@ public partial class gameMgr : MonoBehaviour
         CDTables.rootJson["iapPackage"].AsInt = type;
 
         GameObject popup =
-            (GameObject)GameObject.Instantiate(resource, popupPoision.transform.position, Quaternion.identity);
+            GameObject.Instantiate(resource, popupPoision.transform.position, Quaternion.identity);
 
         popup.transform.name = resource.name;
     }
@@ -498,7 +498,7 @@ public partial class gameMgr : MonoBehaviour
         }
 
         GameObject popup =
-            (GameObject)GameObject.Instantiate(resource, pos, Quaternion.identity);
+            GameObject.Instantiate(resource, pos, Quaternion.identity);
 
         popup.transform.name = resource.name;
 
@@ -517,7 +517,7 @@ public partial class gameMgr : MonoBehaviour
         }
 
         GameObject popup =
-            (GameObject)GameObject.Instantiate(resource, popupPoision.transform.position, Quaternion.identity);
+            GameObject.Instantiate(resource, popupPoision.transform.position, Quaternion.identity);
 
         popup.transform.name = resource.name;
     }
@@ -535,7 +535,7 @@ public partial class gameMgr : MonoBehaviour
         }
 
         GameObject popup =
-            (GameObject)GameObject.Instantiate(resource, popupPoision.transform.position, Quaternion.identity);
+            GameObject.Instantiate(resource, popupPoision.transform.position, Quaternion.identity);
 
         popup.transform.name = resource.name;
     }
@@ -553,7 +553,7 @@ public partial class gameMgr : MonoBehaviour
         }
 
         GameObject popup =
-            (GameObject)GameObject.Instantiate(resource, popupPoision.transform.position, Quaternion.identity);
+            GameObject.Instantiate(resource, popupPoision.transform.position, Quaternion.identity);
 
         popup.transform.name = resource.name;
 
@@ -590,7 +590,7 @@ public partial class gameMgr : MonoBehaviour
         }
 
         GameObject popup =
-            (GameObject)GameObject.Instantiate(resource, popupPoision.transform.position, Quaternion.identity);
+            GameObject.Instantiate(resource, popupPoision.transform.position, Quaternion.identity);
 
         popup.transform.name = resource.name;
     }
@@ -622,7 +622,7 @@ public partial class gameMgr : MonoBehaviour
         }
 
         GameObject popup =
-            (GameObject)GameObject.Instantiate(resource, popupPoision.transform.position, Quaternion.identity);
+            GameObject.Instantiate(resource, popupPoision.transform.position, Quaternion.identity);
 
         popup.transform.name = resource.name;
     }
@@ -652,7 +652,7 @@ public partial class gameMgr : MonoBehaviour
         }
 
         GameObject popup =
-            (GameObject)GameObject.Instantiate(resource, popupPoision.transform.position, Quaternion.identity);
+            GameObject.Instantiate(resource, popupPoision.transform.position, Quaternion.identity);
 
         popup.transform.name = resource.name;
     }
@@ -682,7 +682,7 @@ public partial class gameMgr : MonoBehaviour
         }
 
         GameObject popup =
-            (GameObject)GameObject.Instantiate(resource, popupPoision.transform.position, Quaternion.identity);
+            GameObject.Instantiate(resource, popupPoision.transform.position, Quaternion.identity);
 
         popup.transform.name = resource.name;
     }
@@ -712,7 +712,7 @@ public partial class gameMgr : MonoBehaviour
         }
 
         GameObject popup =
-            (GameObject)GameObject.Instantiate(resource, popupPoision.transform.position, Quaternion.identity);
+            GameObject.Instantiate(resource, popupPoision.transform.position, Quaternion.identity);
 
         Transform messageLabel = popup.transform.FindChild("comment");
         UILabel uiLabel = messageLabel.GetComponent<UILabel>();
@@ -728,9 +728,9 @@ public partial class gameMgr : MonoBehaviour
     //faceBook
     public void faceBookLinkBtn()
     {
-        string nullCheckPath = "/DB/playData/faceBookCash/cash";
+        string cashPath = "/DB/playData/faceBookCash/cash";
         // Substring(4) turns the path into "playData/faceBookCash/cash".
-        JSONNode faceBookCash = CDTables.instance.GetData(nullCheckPath.Substring(4));
+        JSONNode faceBookCash = CDTables.instance.GetData(cashPath.Substring(4));
         int cash = faceBookCash.AsInt;
 
         string msg = stringMgr.instance.getJsonToStringData("faceBookLink");
@@ -771,16 +771,16 @@ public partial class gameMgr : MonoBehaviour
     IEnumerator faceBookCompleteDelay()
     {
         yield return new WaitForSeconds(2f);
-        string nullCheckPath = "/DB/playData/faceBookCash/cash";
-        JSONNode faceBookCash = CDTables.instance.GetData(nullCheckPath.Substring(4));
+        string cashPath = "/DB/playData/faceBookCash/cash";
+        JSONNode faceBookCash = CDTables.instance.GetData(cashPath.Substring(4));
         int cash = faceBookCash.AsInt;
         payRise(globalGameData.payType.cash, cash, string.Empty, false, 3);
         // Recording the share in the user history happens in the same step as the payout. Both are
         // persisted by the save inside loadNoticePopupPrefab below.
         CDTables.rootJson["tables"]["user"]["history"]["faceBookLink"].AsBool = true;
 
-        string asdf = string.Format(stringMgr.instance.getJsonToStringData("faceBookLinkComplete"), cash);
-        loadNoticePopupPrefab(asdf, null);
+        string message = string.Format(stringMgr.instance.getJsonToStringData("faceBookLinkComplete"), cash);
+        loadNoticePopupPrefab(message, null);
     }
 
     public void payHelpPopup()
@@ -824,7 +824,7 @@ public partial class gameMgr : MonoBehaviour
         }
 
         GameObject popup =
-            (GameObject)GameObject.Instantiate(resource, popupPoision.transform.position, Quaternion.identity);
+            GameObject.Instantiate(resource, popupPoision.transform.position, Quaternion.identity);
         popup.transform.name = resource.name;
 
 
@@ -909,7 +909,7 @@ public partial class gameMgr : MonoBehaviour
         }
 
         GameObject popup =
-            (GameObject)GameObject.Instantiate(resource, popupPoision.transform.position, Quaternion.identity);
+            GameObject.Instantiate(resource, popupPoision.transform.position, Quaternion.identity);
 
 
         Transform messageLabels = popup.transform.FindChild("comment");
@@ -944,11 +944,11 @@ public partial class gameMgr : MonoBehaviour
             path = "UI Root";
         }
 
-        string poisionText = string.Format("/root/{0}/uiCamera/systemMessage", path);
+        string messagePath = string.Format("/root/{0}/uiCamera/systemMessage", path);
 
         // GameObject.Find skips inactive objects, so the message object must still be active when
         // this runs. It is left active after fading.
-        GameObject popup = GameObject.Find(poisionText);
+        GameObject popup = GameObject.Find(messagePath);
 
         Transform messageLabel = popup.transform.FindChild("systemMsgLabel");
         UILabel uiLabel = messageLabel.GetComponent<UILabel>();
@@ -981,9 +981,9 @@ public partial class gameMgr : MonoBehaviour
             path = "UI Root";
         }
 
-        string poisionText = string.Format("/root/{0}/uiCamera/fellowTakeMessage", path);
+        string messagePath = string.Format("/root/{0}/uiCamera/fellowTakeMessage", path);
 
-        GameObject popup = GameObject.Find(poisionText);
+        GameObject popup = GameObject.Find(messagePath);
 
         Transform messageLabel = popup.transform.FindChild("msgLabel");
         UILabel uiLabel = messageLabel.GetComponent<UILabel>();
@@ -1039,9 +1039,9 @@ public partial class gameMgr : MonoBehaviour
             path = "UI Root";
         }
 
-        string poisionText = string.Format("/root/{0}/uiCamera/payMessage", path);
+        string messagePath = string.Format("/root/{0}/uiCamera/payMessage", path);
 
-        GameObject popup = GameObject.Find(poisionText);
+        GameObject popup = GameObject.Find(messagePath);
 
 
         string textType = stringMgr.instance.getJsonToStringData("payTakeText");

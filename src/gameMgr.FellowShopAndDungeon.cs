@@ -8,35 +8,35 @@ public partial class gameMgr : MonoBehaviour
 {
 	public void setFellowShopUpdate(int remainTime = 0)
 	{
-		List <string> tempFellow5 = new List <string> ();
-		List <string> tempFellow4 = new List <string> ();
-		List <string> tempFellow3 = new List <string> ();
-		List <string> tempFellow2 = new List <string> ();
+		List <string> grade4Fellows = new List <string> ();
+		List <string> grade3Fellows = new List <string> ();
+		List <string> grade2Fellows = new List <string> ();
+		List <string> grade1Fellows = new List <string> ();
 		List <string> tempFellowShopList = new List <string> ();
 		string path = "/DB/baseStateFellowList/arrayFellow";
 		JSONNode fellowArray;
 		fellowArray = CDTables.instance.GetData (path.Substring (4));
-		JSONClass Arr = fellowArray as JSONClass;
+		JSONClass fellowTable = fellowArray as JSONClass;
 		int tempGrade = 0;
 		
-		for(int loop = 0; loop < Arr.Count; loop++)
+		for(int loop = 0; loop < fellowTable.Count; loop++)
 		{
-			tempGrade = Arr[loop]["grade"].AsInt;
-			if(Arr[loop]["shop"].AsInt > 0)
+			tempGrade = fellowTable[loop]["grade"].AsInt;
+			if(fellowTable[loop]["shop"].AsInt > 0)
 			{
 				switch(tempGrade)
 				{
 				case 1 :
-					tempFellow2.Add(Arr.GetKey(loop));
+					grade1Fellows.Add(fellowTable.GetKey(loop));
 					break;
 				case 2 :
-					tempFellow3.Add(Arr.GetKey(loop));
+					grade2Fellows.Add(fellowTable.GetKey(loop));
 					break;
 				case 3 :
-					tempFellow4.Add(Arr.GetKey(loop));
+					grade3Fellows.Add(fellowTable.GetKey(loop));
 					break;
 				case 4 :
-					tempFellow5.Add(Arr.GetKey(loop));
+					grade4Fellows.Add(fellowTable.GetKey(loop));
 					break;
 				}
 			}
@@ -53,19 +53,19 @@ public partial class gameMgr : MonoBehaviour
 			{
 				if(index < 1)
 				{
-					randomIndex = UnityEngine.Random.Range (0, tempFellow5.Count);
-					fellowid = tempFellow5 [randomIndex];
-					tempFellow5.Remove (fellowid);
+					randomIndex = UnityEngine.Random.Range (0, grade4Fellows.Count);
+					fellowid = grade4Fellows [randomIndex];
+					grade4Fellows.Remove (fellowid);
 				} else if(index < 3)
 				{
-					randomIndex = UnityEngine.Random.Range (0, tempFellow4.Count);
-					fellowid = tempFellow4 [randomIndex];
-					tempFellow4.Remove (fellowid);
+					randomIndex = UnityEngine.Random.Range (0, grade3Fellows.Count);
+					fellowid = grade3Fellows [randomIndex];
+					grade3Fellows.Remove (fellowid);
 				} else
 				{
-					randomIndex = UnityEngine.Random.Range (0, tempFellow3.Count);
-					fellowid = tempFellow3 [randomIndex];
-					tempFellow3.Remove (fellowid);
+					randomIndex = UnityEngine.Random.Range (0, grade2Fellows.Count);
+					fellowid = grade2Fellows [randomIndex];
+					grade2Fellows.Remove (fellowid);
 				}
 				tempFellowShopList.Add(fellowid);
 			}
@@ -77,25 +77,25 @@ public partial class gameMgr : MonoBehaviour
 					
 					if (UnityEngine.Random.Range (0, 10) < 1) {
 						
-						randomIndex = UnityEngine.Random.Range (0, tempFellow5.Count);
-						fellowid = tempFellow5 [randomIndex];
-						tempFellow5.Remove (fellowid);
+						randomIndex = UnityEngine.Random.Range (0, grade4Fellows.Count);
+						fellowid = grade4Fellows [randomIndex];
+						grade4Fellows.Remove (fellowid);
 					} else {
 						
-						randomIndex = UnityEngine.Random.Range (0, tempFellow4.Count);
-						fellowid = tempFellow4 [randomIndex];
-						tempFellow4.Remove (fellowid);
+						randomIndex = UnityEngine.Random.Range (0, grade3Fellows.Count);
+						fellowid = grade3Fellows [randomIndex];
+						grade3Fellows.Remove (fellowid);
 					}
 				} else if (index < 3) {
 					
-					randomIndex = UnityEngine.Random.Range (0, tempFellow3.Count);
-					fellowid = tempFellow3 [randomIndex];
-					tempFellow3.Remove (fellowid);
+					randomIndex = UnityEngine.Random.Range (0, grade2Fellows.Count);
+					fellowid = grade2Fellows [randomIndex];
+					grade2Fellows.Remove (fellowid);
 				} else {
 					
-					randomIndex = UnityEngine.Random.Range (0, tempFellow2.Count);
-					fellowid = tempFellow2 [randomIndex];
-					tempFellow2.Remove (fellowid);
+					randomIndex = UnityEngine.Random.Range (0, grade1Fellows.Count);
+					fellowid = grade1Fellows [randomIndex];
+					grade1Fellows.Remove (fellowid);
 				}
 				tempFellowShopList.Add(fellowid);
 			}
@@ -164,7 +164,7 @@ public partial class gameMgr : MonoBehaviour
 		JSONNode userFellowShopNode = CDTables.instance.GetData(path.Substring(4));
 		path = "/DB/baseStateFellowList/arrayFellow";
 		JSONNode fellowArray = CDTables.instance.GetData(path.Substring(4));
-		Transform tempTransform;
+		Transform slotTr;
 		
 		JSONArray userFellowShopArray = userFellowShopNode.AsArray;
 
@@ -239,14 +239,14 @@ public partial class gameMgr : MonoBehaviour
 		{
 			path = string.Format("panel/{0}",i);
 			
-			tempTransform = shopPopup.transform.FindChild(path);
+			slotTr = shopPopup.transform.FindChild(path);
 			
-			if(tempTransform == null)
+			if(slotTr == null)
 			{
 				continue;
 			}
 			
-			fellowShopInit(i, userFellowShopArray, fellowArray, tempTransform);
+			fellowShopInit(i, userFellowShopArray, fellowArray, slotTr);
 		}
 	}
 	
@@ -344,7 +344,7 @@ public partial class gameMgr : MonoBehaviour
 
 		int maxUpgrade = fellowNode["maxUpgrade"].AsInt;
 
-		Transform tempTransform = completeTr.FindChild("complete");
+		Transform completeLabelTr = completeTr.FindChild("complete");
 
 		string completeData = stringMgr.instance.getJsonToStringData("fellowBuyComplete");
 		if(upgradeValue == maxUpgrade)
@@ -352,7 +352,7 @@ public partial class gameMgr : MonoBehaviour
 			completeData = stringMgr.instance.getJsonToStringData("fellowUpgradeComplete");
 		}
 
-		gameObjectSetMgr.instance.setGameObjectLabel(tempTransform,completeData);
+		gameObjectSetMgr.instance.setGameObjectLabel(completeLabelTr,completeData);
 
 		if(upgradeValue == maxUpgrade || buy)
 		{
@@ -412,41 +412,41 @@ public partial class gameMgr : MonoBehaviour
 
 	public string getPayIcon(int type)
 	{
-		string temp = string.Empty;
+		string iconName = string.Empty;
 		switch((globalGameData.payType)type)
 		{
-		case globalGameData.payType.gold: temp = "19_gold_icon_00";
+		case globalGameData.payType.gold: iconName = "19_gold_icon_00";
 			break;
 			
-		case globalGameData.payType.cash: temp = "21_jewelry_icon_00";
+		case globalGameData.payType.cash: iconName = "21_jewelry_icon_00";
 			break;
 			
-		case globalGameData.payType.mapae: temp = "20_Mapae_icon_00";
+		case globalGameData.payType.mapae: iconName = "20_Mapae_icon_00";
 			break;
 			
-		case globalGameData.payType.mileage: temp = "21_Mileage_icon_00";
+		case globalGameData.payType.mileage: iconName = "21_Mileage_icon_00";
 			break;
 			
-		case globalGameData.payType.soulStone: temp = "21_Fragments_icon_00";
+		case globalGameData.payType.soulStone: iconName = "21_Fragments_icon_00";
 			break;
 			
-		case globalGameData.payType.jungsu: temp = "21_essence_icon_00";
+		case globalGameData.payType.jungsu: iconName = "21_essence_icon_00";
 			break;
 
-		case globalGameData.payType.exp: temp = "21_EXP_icon_00";
+		case globalGameData.payType.exp: iconName = "21_EXP_icon_00";
 			break;
-		case globalGameData.payType.cfBoost: temp = "00_booster";
+		case globalGameData.payType.cfBoost: iconName = "00_booster";
 			break;
-		case globalGameData.payType.eventType: temp = "eventPay";
+		case globalGameData.payType.eventType: iconName = "eventPay";
 			break;	
-		case globalGameData.payType.highMapae: temp = "highMapae";
+		case globalGameData.payType.highMapae: iconName = "highMapae";
 			break;	
-		default :temp = string.Empty;
+		default :iconName = string.Empty;
 			break;			
 		}
 
 
-		return temp;
+		return iconName;
 
 
 	}	
@@ -518,9 +518,9 @@ public partial class gameMgr : MonoBehaviour
 
 		Transform currentLabelTr = null;
 
-		Transform titleLabelTr = null;
+		Transform freeBtnTextTr = null;
 
-		Transform buttonTr = null;
+		Transform nameTr = null;
 
 		int MAX_DUNGEON_PAGE = 100;
 
@@ -534,7 +534,7 @@ public partial class gameMgr : MonoBehaviour
 		
 		JSONNode dungeonInfo = CDTables.instance.GetData(path.Substring(4));
 
-		Transform tempTransform = objRoot.transform.FindChild(dungeonNmae + "/openBg");
+		Transform openBgTr = objRoot.transform.FindChild(dungeonNmae + "/openBg");
 
 		path = "/DB/tables/user/cartoonNormalDungeon/" + dungeonNmae;
 
@@ -548,7 +548,7 @@ public partial class gameMgr : MonoBehaviour
 
 			currentString = "Lv.1(" + currentString + ")";
 			
-			currentLabelTr = tempTransform.FindChild("currentStageText1");
+			currentLabelTr = openBgTr.FindChild("currentStageText1");
 
 			if(page == MAX_DUNGEON_PAGE)
 			{
@@ -563,7 +563,7 @@ public partial class gameMgr : MonoBehaviour
 
 			currentString = "Lv.2(" + currentString + ")";
 
-			currentLabelTr = tempTransform.FindChild("currentStageText2");
+			currentLabelTr = openBgTr.FindChild("currentStageText2");
 			
 			if(page == MAX_DUNGEON_PAGE)
 			{
@@ -574,13 +574,13 @@ public partial class gameMgr : MonoBehaviour
 
 		}				
 
-		buttonTr = objRoot.transform.FindChild(dungeonNmae + "/name");
-		gameObjectSetMgr.instance.setGameObjectLabel(buttonTr,stringMgr.instance.getJsonToStringData(dungeonNmae+"Title"));
+		nameTr = objRoot.transform.FindChild(dungeonNmae + "/name");
+		gameObjectSetMgr.instance.setGameObjectLabel(nameTr,stringMgr.instance.getJsonToStringData(dungeonNmae+"Title"));
 
 
-		titleLabelTr = tempTransform.FindChild("freeBtn/text");
+		freeBtnTextTr = openBgTr.FindChild("freeBtn/text");
 		
-		gameObjectSetMgr.instance.setGameObjectLabel(titleLabelTr, stringMgr.instance.getJsonToStringData("openDungeonBtnText"));
+		gameObjectSetMgr.instance.setGameObjectLabel(freeBtnTextTr, stringMgr.instance.getJsonToStringData("openDungeonBtnText"));
 
 
 		closeBgTr = objRoot.transform.FindChild(dungeonNmae + "/closeBg");
@@ -900,39 +900,39 @@ public partial class gameMgr : MonoBehaviour
 
 		path = "/DB/tables/user/cartoonNormalDungeon";
 
-		JSONNode temp = CDTables.instance.GetData(path.Substring(4));
+		JSONNode dungeons = CDTables.instance.GetData(path.Substring(4));
 		
-		if(temp != null)
+		if(dungeons != null)
 		{
-			dunInfo = temp["animalDungeon"];
+			dunInfo = dungeons["animalDungeon"];
 			
 			if(dunInfo != null)
 			{
 				normalDungeonEnterInit(dunInfo);
 			}
 			
-			dunInfo = temp["religiousBodyDungeon"];
-			
-			if(dunInfo != null)
-			{
-				normalDungeonEnterInit(dunInfo);
-			}
-
-			dunInfo = temp["indieDungeon"];
+			dunInfo = dungeons["religiousBodyDungeon"];
 			
 			if(dunInfo != null)
 			{
 				normalDungeonEnterInit(dunInfo);
 			}
 
-			dunInfo = temp["driftingDungeon"];
+			dunInfo = dungeons["indieDungeon"];
 			
 			if(dunInfo != null)
 			{
 				normalDungeonEnterInit(dunInfo);
 			}
 
-			dunInfo = temp["hsiYuChiDungeon"];
+			dunInfo = dungeons["driftingDungeon"];
+			
+			if(dunInfo != null)
+			{
+				normalDungeonEnterInit(dunInfo);
+			}
+
+			dunInfo = dungeons["hsiYuChiDungeon"];
 			
 			if(dunInfo != null)
 			{
@@ -943,39 +943,39 @@ public partial class gameMgr : MonoBehaviour
 		}
 		path = "/DB/tables/user/cartoonSaintDungeon"; 
 
-		temp = CDTables.instance.GetData(path.Substring(4));
+		dungeons = CDTables.instance.GetData(path.Substring(4));
 		
-		if(temp != null)
+		if(dungeons != null)
 		{
-			dunInfo = temp["animalDungeon"];
+			dunInfo = dungeons["animalDungeon"];
 			
 			if(dunInfo != null)
 			{
 				saintDungeonEnterInit(dunInfo,"saintDungeon1");
 			}
 			
-			dunInfo = temp["religiousBodyDungeon"];
+			dunInfo = dungeons["religiousBodyDungeon"];
 			
 			if(dunInfo != null)
 			{
 				saintDungeonEnterInit(dunInfo,"saintDungeon2");
 			}
 			
-			dunInfo = temp["indieDungeon"];
+			dunInfo = dungeons["indieDungeon"];
 			
 			if(dunInfo != null)
 			{
 				saintDungeonEnterInit(dunInfo,"saintDungeon3");
 			}
 			
-			dunInfo = temp["driftingDungeon"];
+			dunInfo = dungeons["driftingDungeon"];
 			
 			if(dunInfo != null)
 			{
 				saintDungeonEnterInit(dunInfo,"saintDungeon4");
 			}
 			
-			dunInfo = temp["hsiYuChiDungeon"];
+			dunInfo = dungeons["hsiYuChiDungeon"];
 			
 			if(dunInfo != null)
 			{
