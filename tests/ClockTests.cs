@@ -6,7 +6,7 @@ using UnityEngine;
 using Xunit;
 
 /// <summary>gameMgr's clocks: the game clock and what it runs, the quest income, the skill
-/// cooldowns, the costume and rebirth events' days and the low-battery quit (gameMgr.10, gameMgr.11).</summary>
+/// cooldowns, the costume and rebirth events' days and the low-battery quit (gameMgr.CostumeAndHelpers, gameMgr.EventRewardsAndIapButtons).</summary>
 public class ClockTests : GameSceneTest, System.IDisposable
 {
 	/// <summary>The event manager outlives the scene: the event day set here is not left to others.</summary>

@@ -4,7 +4,7 @@ using UnityEngine;
 using Xunit;
 using pay = globalGameData.payType;
 
-/// <summary>gameMgr.9: currencies granted and spent with their log, the fever gauge, costumes and the smuggler shop.</summary>
+/// <summary>gameMgr.CurrencyAndSmugglerShop: currencies granted and spent with their log, the fever gauge, costumes and the smuggler shop.</summary>
 public class CurrencyTests : GameSceneTest
 {
 	const string info = "/root/UI Root/uiCamera/main/ui/userInfo/";

@@ -4,7 +4,7 @@ using UnityEngine;
 using Xunit;
 
 /// <summary>The costume, dungeon, fellow-shop and achievement panels gameMgr fills
-/// (gameMgr.10, gameMgr_cs).</summary>
+/// (gameMgr.CostumeAndHelpers, gameMgr.FellowShopAndDungeon).</summary>
 public class PanelTests : GameSceneTest, System.IDisposable
 {
 	/// <summary>The event manager outlives the scene: the event day set here is not left to others.</summary>

@@ -4,7 +4,7 @@ using DMSimpleJSON;
 using UnityEngine;
 using Xunit;
 
-/// <summary>gameMgr's popups, models and messages (gameMgrFunction, gameMgr.10, gameMgr.12).</summary>
+/// <summary>gameMgr's popups, models and messages (gameMgr.Popups, gameMgr.CostumeAndHelpers, gameMgr.IapResults).</summary>
 public class PopupTests : GameSceneTest, System.IDisposable
 {
 	/// <summary>The event manager outlives the scene: the event day set here is not left to others.</summary>

@@ -2,7 +2,7 @@ using DMSimpleJSON;
 using UnityEngine;
 using Xunit;
 
-/// <summary>gameMgr.8: relics awarded, drawn and listed, the reward pages and the popups it loads.</summary>
+/// <summary>gameMgr.Relic: relics awarded, drawn and listed, the reward pages and the popups it loads.</summary>
 public class RelicRewardTests : GameSceneTest
 {
 	const string panel = "/root/UI Root/uiCamera/main/ui/relicPanel/relicScorll/";

@@ -3,7 +3,7 @@ using DMSimpleJSON;
 using UnityEngine;
 using Xunit;
 
-/// <summary>gameMgr.cs, .2 and .3: the session's start, its one-off repairs, the timers,
+/// <summary>gameMgr.cs, gameMgr.Lifecycle and gameMgr.SaintDungeonAndTimers: the session's start, its one-off repairs, the timers,
 /// the connect reward, the shop rows, the fellows and the dungeons, through the game scene.</summary>
 public class SessionTests : GameSceneTest
 {

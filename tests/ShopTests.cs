@@ -5,7 +5,7 @@ using UnityEngine;
 using Xunit;
 
 /// <summary>The store's buy buttons and their grants, the pending purchases, the fixed
-/// charge and the auto-play upgrade (gameMgr.11, gameMgr.12).</summary>
+/// charge and the auto-play upgrade (gameMgr.EventRewardsAndIapButtons, gameMgr.IapResults).</summary>
 public class ShopTests : GameSceneTest
 {
 	static readonly string[] buttons = { "cashIAPBtn1", "cashIAPBtn2", "cashIAPBtn3", "cashIAPBtn4", "IAPgameSpeedBtn", "IAPgameSpeedExtendBtn",

@@ -4,7 +4,7 @@ using DMSimpleJSON;
 using UnityEngine;
 using Xunit;
 
-/// <summary>The speed and auto timers of gameMgr.5 and the user data and HUD of gameMgr.6, in the
+/// <summary>The speed and auto timers of gameMgr.SpawnAndSpeed and the user data and HUD of gameMgr.UserHudAndLists, in the
 /// game scene.</summary>
 public class SpeedHudTests : GameSceneTest, IDisposable
 {

@@ -4,7 +4,7 @@ using DMSimpleJSON;
 using UnityEngine;
 using Xunit;
 
-/// <summary>The stage flow and the spawns of gameMgr.4 and gameMgr.5, played in the game scene.</summary>
+/// <summary>The stage flow and the spawns of gameMgr.Stage and gameMgr.SpawnAndSpeed, played in the game scene.</summary>
 public class StageTests : GameSceneTest
 {
 	const string top = "/root/UI Root/uiCamera/main/topUi/";

@@ -2,7 +2,7 @@ using DMSimpleJSON;
 using UnityEngine;
 using Xunit;
 
-/// <summary>gameMgr.7: stone defence (grid, taps, summons, upgrades), the fellow card and the skill buttons.</summary>
+/// <summary>gameMgr.StoneAndSkill: stone defence (grid, taps, summons, upgrades), the fellow card and the skill buttons.</summary>
 public class StoneSkillTests : GameSceneTest
 {
 	const string grid = "stoneDefenceManagerPopup/panel/stoneComponet/";
