@@ -11,8 +11,10 @@ public class ServiceAnswerTests : GameSceneTest
 	[Fact]
 	public void TheSocialSamplesSendButtonsWorkAgainOnceAnswered()
 	{
-		// No game left running by an earlier test sends beside the sample.
+		// No game left running by an earlier test sends beside the sample, and what an earlier
+		// test sent is answered before the sample starts.
 		Run("scene none");
+		Run("frames 1");
 		EngineLoop.Find("/s", true).AddComponent<MadSocialSample>();
 		var sent = ((MadSocial)MadGpg.instance).sent;
 		int before = sent.Count;
